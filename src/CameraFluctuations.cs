@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class CameraFluctuations : MonoBehaviour {
+
+	public CameraFluctuations()
+	{
+		
+	}
+}

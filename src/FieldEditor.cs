@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AnotherComponent : MonoBehaviour
+{
+    
+}
+
+public class FieldEditor : MonoBehaviour
+{
+   
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class Location : MonoBehaviour 
+{
+  
+  void Start () 
+  {
+  
+  }
+  
+  void Update () 
+  {
+    
+  }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Declares no fields or methods.
+/// </summary>
+public class MenuButton : MonoBehaviour
+{
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Shipyard : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
