@@ -28,6 +28,8 @@ public class Builder : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (ShowConnection) ConnectedEngineeringBay.ShowConnection = true;
+        ShowConnection = false;
         Target = null;
 
         if (ConnectedEngineeringBay.Tasks.Count > 0 && ConnectedEngineeringBay.EnoughResources == true)

@@ -17,8 +17,8 @@ public class BuilderController : MonoBehaviour
             {
                 int TaksType = -1; // No task
 
-                if (TargetModule.BuildProgress < 1.0f) TaksType = 0; // Build
-                if (TargetModule.GetComponent<HitPoints>().Factor < 1.0f) TaksType = 2; // Repair
+                if (TargetModule.BuildProgress < 1.0f) TaksType = 1; // Build
+                if (TargetModule.GetComponent<HitPoints>().Factor < 1.0f) TaksType = 0; // Repair
 
                 if (TaksType != -1)
                 {
@@ -28,11 +28,11 @@ public class BuilderController : MonoBehaviour
 
                         if (UserInputs.GetShifts())
                         {
-                            SelectedBuilder.GetComponent<NetworkView>().RPC("AddTask", RPCMode.All, TargetObjectID, TaksType);
+                            SelectedBuilder.ConnectedEngineeringBay.GetComponent<NetworkView>().RPC("AddTask", RPCMode.All, TargetObjectID, TaksType);
                         }
                         else
                         {
-                            SelectedBuilder.GetComponent<NetworkView>().RPC("ClearAndAddTask", RPCMode.All, TargetObjectID, TaksType);
+                            SelectedBuilder.ConnectedEngineeringBay.GetComponent<NetworkView>().RPC("ClearAndAddTask", RPCMode.All, TargetObjectID, TaksType);
                         }
                     }
                 }

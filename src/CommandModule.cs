@@ -374,6 +374,21 @@ public partial class CommandModule : MonoBehaviour
 	public Storage FirstPowerStorageInChain;
 	public Storage LastPowerStorageInChain;
 
+	// Links the ship's power storages one after another through their connectors
+	public void CreatePowerChain ()
+	{
+		List <Storage> Chain = new List<Storage>();
+		foreach (Storage s in transform.root.GetComponentsInChildren <Storage> ())
+		{
+			if (s.ForContentType == ContentTypes.Power && s.connector != null)
+				Chain.Add (s);
+		}
+		for (int i = 0; i < Chain.Count - 1; i++)
+			Chain[i].connector.ConnectToRPC (Chain[i + 1].gameObject);
+		FirstPowerStorageInChain = Chain.Count > 0 ? Chain[0] : null;
+		LastPowerStorageInChain = Chain.Count > 0 ? Chain[Chain.Count - 1] : null;
+	}
+
 	public int GetClosest (Vector3 ToPoint, List <Transform> Objects) 
 	{
 		float MinimalDistance = 99999f;

@@ -83,8 +83,8 @@ public class Connector : MonoBehaviour {
 
         // Only the connector Index and the target's ObjectID go over the network; each peer
         // resolves them itself.
-        if (GetComponent<NetworkView>() != null)
-        GetComponent<NetworkView>().RPC("AttachConnector", RPCMode.All, Index, ToID);
+        if (moduleCore.GetComponent<NetworkView>() != null)
+        moduleCore.GetComponent<NetworkView>().RPC("AttachConnector", RPCMode.All, Index, ToID);
     }
 
     public void ConnectSync(int ToID)
@@ -98,7 +98,7 @@ public class Connector : MonoBehaviour {
 
     public void DisconnectRPC()
     {
-        GetComponent<NetworkView>().RPC("DetachConnector", RPCMode.All, Index);
+        moduleCore.GetComponent<NetworkView>().RPC("DetachConnector", RPCMode.All, Index);
     }
     [RPC]
     public void DisconnectSync()

@@ -216,7 +216,7 @@ public class DockingPort : MonoBehaviour, ISaveLoad {
 	}
 	
 	[RPC] public void Connect(int DockingPortID) {
-		GameObject DockingPortObject = NetworkUtility.FindObjectWithID(DockingPortID);
+		GameObject DockingPortObject = NetworkUtility.FindObjectWithID(DockingPortID).gameObject;
 		DockingPort OtherDockingPort = DockingPortObject.GetComponent<DockingPort>();
 		
 		ConnectToDockingPort(OtherDockingPort);

@@ -47,6 +47,7 @@ public class Forcefield_Mobile : MonoBehaviour {
 		}
 	}
 
+	public void OnHit(Vector3 hitPoint, float hitAlpha, float scale) { OnHit(hitPoint, hitAlpha); }
 	public void OnHit(Vector3 hitPoint, float hitAlpha=1f)
 	{
 		// Hits less than ReactSpeed seconds apart are dropped. curTime starts at 0, so hits in the

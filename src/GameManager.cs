@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Pathfinding.Serialization.JsonFx;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;

@@ -156,7 +156,7 @@ public class ModuleJoint : MonoBehaviour
                         // Peers are sent the object ID and the list index of the target joint, so
                         // Joints must be in the same order everywhere.
                         int _indexJoint = AbleConnectTo.GetComponent<ModuleCore>().Joints.IndexOf(AbleConnectTo);
-                        GetComponent<NetworkView>().RPC("AttachJoint", RPCMode.All, new object[3] { Index, _iteID, _indexJoint });
+                        moduleCore.GetComponent<NetworkView>().RPC("AttachJoint", RPCMode.All, new object[3] { Index, _iteID, _indexJoint });
                     }
                     return true;
                 }
@@ -198,7 +198,7 @@ public class ModuleJoint : MonoBehaviour
     /// </summary>
     public void Detach()
     {
-        GetComponent<NetworkView>().RPC("DetachJoint", RPCMode.All, new object[1] { Index });
+        moduleCore.GetComponent<NetworkView>().RPC("DetachJoint", RPCMode.All, new object[1] { Index });
     }
     public void DetachSync()
     {

@@ -19,6 +19,7 @@ public class ModuleJointCreator : MonoBehaviour
         NewJoint.SmallSubstrate = SmallSubstrate;
 
         ModuleCore ModuleCore = GetComponentInParent<ModuleCore>();
+        NewJoint.Index = ModuleCore.Joints.Count;
         ModuleCore.Joints.Add(NewJoint);
         NewJoint.moduleCore = ModuleCore;
 

@@ -178,6 +178,7 @@ public class ResourcesList : MonoBehaviour
         // density.
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(193);
+        tmp.EngName = "Ammo";
         tmp.Symbol = LocalizationCore.GetTextByID(193);
         tmp.Density = 4000;
         tmp.Type = 1;
@@ -186,6 +187,7 @@ public class ResourcesList : MonoBehaviour
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(194);
+        tmp.EngName = "Power";
         tmp.Symbol = LocalizationCore.GetTextByID(194);
         tmp.Density = 0f;
         // The only entry with type 2, so lookups for gas (0) or solid (1) never return it.
@@ -195,17 +197,27 @@ public class ResourcesList : MonoBehaviour
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(195);
+        tmp.EngName = "Food";
         tmp.Symbol = LocalizationCore.GetTextByID(195);
         tmp.Density = 2f;
         tmp.Type = 1;
         AllResources.Add(tmp);
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(594);
+        tmp.EngName = "Supplies";
         tmp.Symbol = LocalizationCore.GetTextByID(594);
         tmp.Density = 500;
         tmp.Type = 1;
         tmp.Indivisible = true;
         AllResources.Add(tmp);
+
+        // IDs are list indexes; the other entries are named in code by their symbol
+        for (int i = 0; i < AllResources.Count; i++)
+        {
+            AllResources[i].ID = i;
+            if (AllResources[i].EngName == null)
+                AllResources[i].EngName = AllResources[i].Symbol;
+        }
 
         // Colours map to entries by position, so Colors[i] colours the entry at index i. Entries
         // past the end of Colors keep the default colour. Colors longer than the list throws an

@@ -220,6 +220,8 @@ public class SaveLoadCore : MonoBehaviour
 
 		// ships
 		ShipSaver.Global.LoadAllShips((object[])LoadedData[2]);
+		if (WorldCreator.Global.BaseStationIDtoLoad > 0)
+			WorldCreator.Global.BaseStation = NetworkUtility.FindObjectWithID(WorldCreator.Global.BaseStationIDtoLoad).transform;
 
 		// players
 		PlayersDatabase.Global.Load((object[])LoadedData[3]);

@@ -31,7 +31,7 @@ public class ShieldGenerator : MonoBehaviour, ISaveLoad
     public AudioSource audioSource;
     public PowerConsumer powerConsumer;
     public Collider ShieldCollider;
-    public Forcefield forcefield;
+    public Forcefield_Mobile forcefield;
     public Transform ImpactEffectPrefab;
     bool LoadShieldUpNextFrame;
     public bool ShowBar;

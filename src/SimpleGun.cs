@@ -12,7 +12,7 @@ public class SimpleGun : MonoBehaviour
             // Only hits within 500 units count, and only objects carrying a Forcefield react.
             if (Physics.Raycast(ray, out Hit, 500))
             {
-                Forcefield ShieldComponent = Hit.transform.gameObject.GetComponent<Forcefield>();
+                Forcefield_Mobile ShieldComponent = Hit.transform.gameObject.GetComponent<Forcefield_Mobile>();
 
                 if (ShieldComponent != null)
                 {

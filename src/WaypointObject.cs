@@ -60,6 +60,16 @@ public class WaypointObject : MonoBehaviour {
 		}
 	}
 	
+	[RPC]
+	public void SetLookAt(Vector3 Point) {
+		transform.root.LookAt(Point);
+	}
+
+	[RPC]
+	public void SetPosition(Vector3 Point) {
+		transform.position = Point;
+	}
+
 	public void SetLocked(bool NewValue) {
 		// Without orbital mechanics the lock state stays as it was.
 		if (GameManager.Global.OrbitalMechanics == false) {return;}

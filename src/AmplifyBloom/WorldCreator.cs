@@ -753,7 +753,8 @@ namespace AmplifyBloom
 	public enum DemoUIElementAction
 	{
 		Press,
-		Slide
+		Slide,
+		Push
 	}
 }
 public struct PointerEventArgs

@@ -1,0 +1,81 @@
+// The scene, built in code (no scene file): one GameObject for each of the game's scene singletons (the
+// classes with a `public static X Global`), blank placeholders for the UI objects and prefabs that their
+// fields name, and the prefabs with real structure that the jobs need (Prefabs.cs). Prefabs live under an
+// inactive holder, as assets do: they get no life cycle, and their clones are active scene objects.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace HeadlessPlayer
+{
+    public static partial class Scene
+    {
+        public static GameObject PrefabHolder;
+        static readonly Dictionary<Type, Component> Singletons = new Dictionary<Type, Component>();
+        const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        // game/ beside player/: from the working directory or the player's build folder upward.
+        public static string GameFolder()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    if (d.Name == "game" && Directory.Exists(Path.Combine(d.FullName, "..", "player"))) return d.FullName;
+                    if (Directory.Exists(Path.Combine(d.FullName, "game")) && Directory.Exists(Path.Combine(d.FullName, "player"))) return Path.Combine(d.FullName, "game");
+                }
+            return Directory.GetCurrentDirectory();
+        }
+
+        public static T Get<T>() where T : Component => (T)Singletons[typeof(T)];
+
+        public static void Build()
+        {
+            EngineHost.SceneLoader = _ => Build();
+            Singletons.Clear();
+            PrefabHolder = new GameObject("Prefabs");
+            PrefabHolder.SetActive(false);
+            var roots = new List<GameObject>();
+            foreach (Type t in typeof(GameManager).Assembly.GetTypes().OrderBy(x => x.Name))
+            {
+                FieldInfo g = t.GetField("Global", BindingFlags.Public | BindingFlags.Static);
+                if (g == null || g.FieldType != t || !t.IsSubclassOf(typeof(MonoBehaviour)) || t.IsAbstract) continue;
+                Component kept = (Component)UnityEngine.Object.FindObjectOfType(t);
+                if (kept != null) { Singletons[t] = kept; continue; }
+                var go = new GameObject(t.Name);
+                go.SetActive(false);
+                Singletons[t] = go.AddComponent(t);
+                go.AddComponent<NetworkView>();
+                roots.Add(go);
+            }
+            BuildStructure();
+            foreach (Component c in Singletons.Values.ToList()) Fill(c, 0);
+            foreach (GameObject go in roots) go.SetActive(true);
+        }
+
+        // A null field that names a GameObject, a Transform or a UI component gets a blank placeholder named
+        // after it, as a child; one that names a prefab gets it under the holder; one that names a singleton's
+        // type gets the singleton. Other fields are the game's to set.
+        static void Fill(Component c, int depth)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields(Fields))
+            {
+                if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+                Type t = f.FieldType;
+                if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) continue;
+                if (Singletons.TryGetValue(t, out Component single)) { f.SetValue(c, single); continue; }
+                bool prefab = f.Name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                if (depth > 2 || !(prefab || t == typeof(GameObject) || t == typeof(Transform) || t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI")) continue;
+                var go = new GameObject(f.Name);
+                go.transform.SetParent(prefab ? PrefabHolder.transform : c.transform, false);
+                if (t == typeof(GameObject)) { f.SetValue(c, go); continue; }
+                Component made = t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
+                f.SetValue(c, made);
+                if (made is MonoBehaviour) Fill(made, depth + 1);
+            }
+        }
+    }
+}

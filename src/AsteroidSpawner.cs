@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Fills the belt between MinRadius and MaxRadius round the origin with static asteroids.
+/// PrefabID is the index in AsteroidsPrefabs, so a saved world loads them again.
+/// </summary>
+public class AsteroidSpawner : MonoBehaviour
+{
+    public GameObject[] AsteroidsPrefabs;
+    public float MinRadius;
+    public float MaxRadius;
+    public int Amount;
+    public bool SpawnSmallAsteroids;
+
+    public AsteroidMineral[] Generate()
+    {
+        AsteroidMineral[] Result = new AsteroidMineral[Amount];
+        for (int i = 0; i < Amount; i++)
+        {
+            float Angle = Random.Range(0, 2 * Mathf.PI);
+            float Distance = Random.Range(MinRadius, MaxRadius);
+            Vector3 Pos = new Vector3(Mathf.Sin(Angle), 0, Mathf.Cos(Angle)) * Distance;
+
+            int PrefabID = AsteroidSpawnerOrbital.PickPrefab(AsteroidsPrefabs, SpawnSmallAsteroids);
+            AsteroidMineral Prefab = AsteroidsPrefabs[PrefabID].GetComponent<AsteroidMineral>();
+            AsteroidMineral NewAsteroid = Instantiate(Prefab, Pos, Quaternion.Euler(0, Random.Range(0, 360f), 0)) as AsteroidMineral;
+            NewAsteroid.name = "Asteroid (Static)";
+            NewAsteroid.PrefabID = PrefabID;
+            NewAsteroid.Small = SpawnSmallAsteroids;
+            NewAsteroid.Static = true;
+            NewAsteroid.Radius = Prefab.Radius * Random.Range(0.7f, 1.3f);
+            if (NewAsteroid.MeshAndCollider != null)
+                NewAsteroid.MeshAndCollider.eulerAngles = new Vector3(Random.Range(0, 360f), Random.Range(0, 360f), Random.Range(0, 360f));
+            NewAsteroid.Generate();
+            NetworkUtility.AssignIdArray(NetworkUtility.AllocateIdForObject(NewAsteroid.gameObject), NewAsteroid.gameObject);
+            Result[i] = NewAsteroid;
+        }
+        return Result;
+    }
+}
