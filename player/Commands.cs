@@ -36,7 +36,11 @@ namespace HeadlessPlayer
                     default: Console.WriteLine("Unknown command: " + t[0]); break;
                 }
             }
-            catch (Exception e) { Console.WriteLine("Error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message); }
+            catch (Exception e)
+            {
+                if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                Console.WriteLine("Error: " + string.Join("\n", e.ToString().Split('\n').Take(4)));
+            }
         }
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(); }

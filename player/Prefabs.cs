@@ -1,16 +1,76 @@
 // The scene's real structure: what the jobs need beyond blank placeholders.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace HeadlessPlayer
 {
     public static partial class Scene
     {
-        static void BuildStructure()
+        // Objects whose Awake others' Awake relies on, as the scene's script order had them.
+        static readonly string[] AwakeFirst = { "GameGUI", "PartsList", "SkillsList", "EventSystem" };
+
+        static GameObject SceneObject(string name, params System.Type[] components)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            foreach (System.Type t in components) go.AddComponent(t);
+            return go;
+        }
+
+        // Non-singleton scene objects, created before the placeholders are filled.
+        static IEnumerable<GameObject> BuildStructure()
         {
             GameManager gm = Get<GameManager>();
             gm.networkView = gm.GetComponent<NetworkView>();
             gm.ShieldLayerID = LayerMask.NameToLayer("Shield");
             gm.Version = 0.8f;
+            GameObject cam = Get<CameraController>().gameObject;
+            cam.AddComponent<Camera>();
+            cam.tag = "MainCamera";
+            yield return SceneObject("PartsList", typeof(PartsList));
+            yield return SceneObject("SkillsList", typeof(SkillsList));
+            yield return SceneObject("EventSystem", typeof(EventSystem));
+            foreach (GameObject go in BuildWorld()) yield return go;
+            foreach (GameObject go in BuildModules()) yield return go;
+        }
+
+        // A blank prefab gets the game's component that its clones are used through, with placeholders.
+        static void Prefab(Component prefab, params System.Type[] components)
+        {
+            foreach (System.Type t in components) Fill(prefab.gameObject.AddComponent(t), prefab.transform, 1);
+        }
+
+        // Values the scene's objects hold, after the placeholders exist.
+        static void Setup()
+        {
+            GameSettings settings = Get<GameSettings>();
+            CursorManager cursors = Get<CursorManager>();
+            cursors.Cursors = new Texture2D[8];
+            for (int i = 0; i < cursors.Cursors.Length; i++) cursors.Cursors[i] = new Texture2D(32, 32);
+            cursors.Offsets = new Vector2[cursors.Cursors.Length];
+            Get<MusicManager>().MusicTracks = new[] { AudioClip.Create("Track", 44100, 1, 44100, false) };
+            Prefab(Get<InputEditor>().ButtonsPrefab, typeof(InputEditorButtons));
+            foreach (FieldInfo f in typeof(GameSettings).GetFields().Where(f => f.Name.StartsWith("InputField")))
+                ((InputField)f.GetValue(settings)).text = typeof(GameSettings).GetField(f.Name.Substring(10)).GetValue(settings).ToString();
+            settings.Vsync.Options = new[] { "Off", "On" };
+            settings.AA.Options = new[] { "Off", "2x", "4x", "8x" };
+            settings.TextureQuality.Options = new[] { "Full", "Half", "Quarter" };
+            settings.controlElements.AudioScrollbar.maxValue = settings.controlElements.MusicScrollbar.maxValue = 10;
+            settings.controlElements.SliderAutoSaveInterval.maxValue = 30;
+            settings.controlElements.SliderAutoSaveInterval.wholeNumbers = true;
+            settings.controlElements.SliderAutoSaveInterval.onValueChanged.AddListener(settings.SetAutoSaveInterval);
+            LocalizationCore localization = Get<LocalizationCore>();
+            foreach (DropDownButton d in Resources.FindObjectsOfTypeAll<DropDownButton>()) if (string.IsNullOrEmpty(d.EventName)) d.EventObject = null;
+            localization.LanguageDropDownButton.EventObject = localization.gameObject;
+            localization.LanguageDropDownButton.EventName = "SetLanguage";
+            foreach (GameObjectActivator a in Get<SelectionManager>().GetComponentsInChildren<GameObjectActivator>(true))
+                a.Target = a.Target ?? new GameObject(a.name + " Target");
+            SetupWorld();
+            SetupModules();
         }
     }
 }

@@ -50,31 +50,38 @@ namespace HeadlessPlayer
                 go.AddComponent<NetworkView>();
                 roots.Add(go);
             }
-            BuildStructure();
-            foreach (Component c in Singletons.Values.ToList()) Fill(c, 0);
-            foreach (GameObject go in roots) go.SetActive(true);
+            roots.AddRange(BuildStructure());
+            foreach (Component c in Singletons.Values.ToList()) Fill(c, c.transform, 0);
+            Setup();
+            foreach (GameObject go in roots.OrderBy(r => Array.IndexOf(AwakeFirst, r.name) is int i && i >= 0 ? i : AwakeFirst.Length)) go.SetActive(true);
         }
 
-        // A null field that names a GameObject, a Transform or a UI component gets a blank placeholder named
-        // after it, as a child; one that names a prefab gets it under the holder; one that names a singleton's
-        // type gets the singleton. Other fields are the game's to set.
-        static void Fill(Component c, int depth)
+        // A null field that names a GameObject or a component gets a blank placeholder named after it, as a
+        // child; one that names a prefab gets it under the holder; one that names a singleton's type gets the
+        // singleton. Fields that the game sets while it runs (the selection, the active ship...) stay empty.
+        static readonly System.Text.RegularExpressions.Regex Runtime = new System.Text.RegularExpressions.Regex(
+            "^(Selected|Hovered|Grabbed|Dragged|DragFrom|Active|Connected|Preview|ChangeFor|From$|To$|ShipToSave|engineeringBay|RepairBy|SellBy|ConstructionBy|DebugDetected|Target|crewMember$)|Instance$");
+        static void Fill(object holder, Transform at, int depth)
         {
-            foreach (FieldInfo f in c.GetType().GetFields(Fields))
+            foreach (FieldInfo f in holder.GetType().GetFields(Fields))
             {
                 if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+                object value = f.GetValue(holder);
                 Type t = f.FieldType;
+                if (value != null && !(value is UnityEngine.Object) && !t.IsArray && !t.IsGenericType && t.IsSerializable && t.Assembly == typeof(GameManager).Assembly && depth < 2) { Fill(value, at, depth + 1); continue; }
+                if (value is UnityEngine.Object o && o != null) continue;
                 if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) continue;
-                if (Singletons.TryGetValue(t, out Component single)) { f.SetValue(c, single); continue; }
+                if (Singletons.TryGetValue(t, out Component single)) { f.SetValue(holder, single); continue; }
                 bool prefab = f.Name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0;
-                if (depth > 2 || !(prefab || t == typeof(GameObject) || t == typeof(Transform) || t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI")) continue;
+                bool game = t.Assembly == typeof(GameManager).Assembly;
+                if (depth > 2 || (!prefab && Runtime.IsMatch(f.Name)) || (game && depth > 0 && !prefab) || typeof(Collider).IsAssignableFrom(t) || t == typeof(Rigidbody)) continue;
                 var go = new GameObject(f.Name);
-                go.transform.SetParent(prefab ? PrefabHolder.transform : c.transform, false);
-                if (t == typeof(GameObject)) { f.SetValue(c, go); continue; }
+                go.transform.SetParent(prefab ? PrefabHolder.transform : at, false);
+                if (t == typeof(GameObject)) { f.SetValue(holder, go); continue; }
+                if (t == typeof(PointLineRenderer)) go.AddComponent<LineRenderer>();
                 Component made = t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
-                f.SetValue(c, made);
-                if (made is MonoBehaviour) Fill(made, depth + 1);
+                f.SetValue(holder, made);
+                if (made is MonoBehaviour) Fill(made, go.transform, depth + 1);
             }
         }
     }

@@ -1,0 +1,14 @@
+// The ships' prefabs: the ship root, one module prefab for each module class that a job uses (the build
+// menu's SpawnWindow.Objects), and the starter ships of PlayerRespawner.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace HeadlessPlayer
+{
+    public static partial class Scene
+    {
+        static IEnumerable<GameObject> BuildModules() { yield break; }
+
+        static void SetupModules() { }
+    }
+}
