@@ -7,8 +7,8 @@ namespace HeadlessPlayer
 {
     public static partial class Scene
     {
-        static IEnumerable<GameObject> BuildModules() { yield break; }
+        static partial void BuildModules(List<GameObject> roots) { }
 
-        static void SetupModules() { }
+        static partial void SetupModules() { }
     }
 }

@@ -21,6 +21,14 @@ namespace HeadlessPlayer
             return go;
         }
 
+        // Each area of the game adds its part of the scene in its own file.
+        static partial void BuildWorld(List<GameObject> roots);
+        static partial void BuildModules(List<GameObject> roots);
+        static partial void SetupWorld();
+        static partial void SetupModules();
+        static partial void SetupSettings();
+        static partial void SetupMultiplayer();
+
         // Non-singleton scene objects, created before the placeholders are filled.
         static IEnumerable<GameObject> BuildStructure()
         {
@@ -34,8 +42,10 @@ namespace HeadlessPlayer
             yield return SceneObject("PartsList", typeof(PartsList));
             yield return SceneObject("SkillsList", typeof(SkillsList));
             yield return SceneObject("EventSystem", typeof(EventSystem));
-            foreach (GameObject go in BuildWorld()) yield return go;
-            foreach (GameObject go in BuildModules()) yield return go;
+            var more = new List<GameObject>();
+            BuildWorld(more);
+            BuildModules(more);
+            foreach (GameObject go in more) yield return go;
         }
 
         // A blank prefab gets the game's component that its clones are used through, with placeholders.
@@ -71,6 +81,8 @@ namespace HeadlessPlayer
                 a.Target = a.Target ?? new GameObject(a.name + " Target");
             SetupWorld();
             SetupModules();
+            SetupSettings();
+            SetupMultiplayer();
         }
     }
 }

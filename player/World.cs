@@ -7,8 +7,8 @@ namespace HeadlessPlayer
 {
     public static partial class Scene
     {
-        static IEnumerable<GameObject> BuildWorld() { yield break; }
+        static partial void BuildWorld(List<GameObject> roots) { }
 
-        static void SetupWorld() { }
+        static partial void SetupWorld() { }
     }
 }
