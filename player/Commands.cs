@@ -115,7 +115,9 @@ namespace HeadlessPlayer
 
         public static void Show(GameObject go)
         {
-            Console.WriteLine(go.name + (go.activeInHierarchy ? "" : " (inactive)") + " at " + go.transform.position);
+            string path = go.name;
+            for (Transform p = go.transform.parent; p != null; p = p.parent) path = p.name + "/" + path;
+            Console.WriteLine(path + (go.activeInHierarchy ? "" : " (inactive)") + " at " + go.transform.position);
             foreach (Component c in go.GetComponents<Component>())
             {
                 Console.WriteLine("  " + c.GetType().Name);

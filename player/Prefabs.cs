@@ -29,6 +29,29 @@ namespace HeadlessPlayer
         static partial void SetupSettings();
         static partial void SetupMultiplayer();
 
+        // The main menu's windows, each opened by GUIMenu.OpenMenu; the options serve both menus.
+        static readonly System.Type[] MenuScreens = { typeof(CreateWorldGUI), typeof(SelectWorldWindow), typeof(ServerListGUI), typeof(Bookmarks), typeof(SteamGlobal) };
+        static readonly System.Type[] OptionsParts = { typeof(GameSettings), typeof(InputEditor), typeof(LocalizationCore) };
+        static readonly Dictionary<System.Type, GameObject> Screens = new Dictionary<System.Type, GameObject>();
+
+        static GameObject UiObject(string name, Transform parent, bool active)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            go.SetActive(active);
+            return go;
+        }
+
+        // Where a singleton's UI placeholders go: its menu screen, the options, the main menu, or the game's HUD.
+        static Transform UiParent(Component c)
+        {
+            GameManager gm = Get<GameManager>();
+            if (Screens.TryGetValue(c.GetType(), out GameObject screen)) return screen.transform;
+            if (System.Array.IndexOf(OptionsParts, c.GetType()) >= 0) return Get<MainMenu>().Options.transform;
+            if (c is GameManager || c is MainMenu || c is GUIMenu) return Get<MainMenu>().MainScreen.transform;
+            return gm.CanvasGameUI.transform;
+        }
+
         // Non-singleton scene objects, created before the placeholders are filled.
         static IEnumerable<GameObject> BuildStructure()
         {
@@ -36,6 +59,19 @@ namespace HeadlessPlayer
             gm.networkView = gm.GetComponent<NetworkView>();
             gm.ShieldLayerID = LayerMask.NameToLayer("Shield");
             gm.Version = 0.8f;
+            gm.CanvasMenu = UiObject("CanvasMenu", gm.transform, true);
+            gm.CanvasGameUI = UiObject("CanvasGameUI", gm.transform, false);
+            MainMenu menu = Get<MainMenu>();
+            menu.RootMainMenu = UiObject("RootMainMenu", gm.CanvasMenu.transform, true);
+            menu.RootIngameMenu = UiObject("RootIngameMenu", gm.CanvasMenu.transform, false);
+            menu.MainScreen = UiObject("MainScreen", menu.RootMainMenu.transform, true);
+            menu.Options = UiObject("Options", gm.CanvasMenu.transform, false);
+            Get<GUIMenu>().Menu = new List<GameObject> { menu.MainScreen };
+            Screens.Clear();
+            foreach (string label in new[] { "New Game", "Load Game", "Multiplayer", "Options", "Exit" })
+                UiObject(label + " Label", menu.MainScreen.transform, true).AddComponent<Text>().text = label;
+            foreach (System.Type t in MenuScreens)
+                Get<GUIMenu>().Menu.Add(Screens[t] = UiObject(t.Name + "Screen", menu.RootMainMenu.transform, false));
             GameObject cam = Get<CameraController>().gameObject;
             cam.AddComponent<Camera>();
             cam.tag = "MainCamera";
@@ -51,7 +87,7 @@ namespace HeadlessPlayer
         // A blank prefab gets the game's component that its clones are used through, with placeholders.
         static void Prefab(Component prefab, params System.Type[] components)
         {
-            foreach (System.Type t in components) Fill(prefab.gameObject.AddComponent(t), prefab.transform, 1);
+            foreach (System.Type t in components) Fill(prefab.gameObject.AddComponent(t), prefab.transform, prefab.transform, 1);
         }
 
         // Values the scene's objects hold, after the placeholders exist.
@@ -73,7 +109,8 @@ namespace HeadlessPlayer
             settings.controlElements.SliderAutoSaveInterval.maxValue = 30;
             settings.controlElements.SliderAutoSaveInterval.wholeNumbers = true;
             settings.controlElements.SliderAutoSaveInterval.onValueChanged.AddListener(settings.SetAutoSaveInterval);
-            LocalizationCore localization = Get<LocalizationCore>();
+            LocalizationCore localization = LocalizationCore.Global = Get<LocalizationCore>();
+            FileBrowser.LoadLocalization("English");
             foreach (DropDownButton d in Resources.FindObjectsOfTypeAll<DropDownButton>()) if (string.IsNullOrEmpty(d.EventName)) d.EventObject = null;
             localization.LanguageDropDownButton.EventObject = localization.gameObject;
             localization.LanguageDropDownButton.EventName = "SetLanguage";

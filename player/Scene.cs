@@ -51,24 +51,24 @@ namespace HeadlessPlayer
                 roots.Add(go);
             }
             roots.AddRange(BuildStructure());
-            foreach (Component c in Singletons.Values.ToList()) Fill(c, c.transform, 0);
+            foreach (Component c in Singletons.Values.ToList()) Fill(c, c.transform, UiParent(c), 0);
             Setup();
             foreach (GameObject go in roots.OrderBy(r => Array.IndexOf(AwakeFirst, r.name) is int i && i >= 0 ? i : AwakeFirst.Length)) go.SetActive(true);
         }
 
         // A null field that names a GameObject or a component gets a blank placeholder named after it, as a
-        // child; one that names a prefab gets it under the holder; one that names a singleton's type gets the
+        // child (UI ones under the canvas or menu screen that shows them, UiParent); one that names a prefab gets it under the holder; one that names a singleton's type gets the
         // singleton. Fields that the game sets while it runs (the selection, the active ship...) stay empty.
         static readonly System.Text.RegularExpressions.Regex Runtime = new System.Text.RegularExpressions.Regex(
             "^(Selected|Hovered|Grabbed|Dragged|DragFrom|Active|Connected|Preview|ChangeFor|From$|To$|ShipToSave|engineeringBay|RepairBy|SellBy|ConstructionBy|DebugDetected|Target|crewMember$)|Instance$");
-        static void Fill(object holder, Transform at, int depth)
+        static void Fill(object holder, Transform at, Transform uiAt, int depth)
         {
             foreach (FieldInfo f in holder.GetType().GetFields(Fields))
             {
                 if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                 object value = f.GetValue(holder);
                 Type t = f.FieldType;
-                if (value != null && !(value is UnityEngine.Object) && !t.IsArray && !t.IsGenericType && t.IsSerializable && t.Assembly == typeof(GameManager).Assembly && depth < 2) { Fill(value, at, depth + 1); continue; }
+                if (value != null && !(value is UnityEngine.Object) && !t.IsArray && !t.IsGenericType && t.IsSerializable && t.Assembly == typeof(GameManager).Assembly && depth < 2) { Fill(value, at, uiAt, depth + 1); continue; }
                 if (value is UnityEngine.Object o && o != null) continue;
                 if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) continue;
                 if (Singletons.TryGetValue(t, out Component single)) { f.SetValue(holder, single); continue; }
@@ -76,12 +76,13 @@ namespace HeadlessPlayer
                 bool game = t.Assembly == typeof(GameManager).Assembly;
                 if (depth > 2 || (!prefab && Runtime.IsMatch(f.Name)) || (game && depth > 0 && !prefab) || typeof(Collider).IsAssignableFrom(t) || t == typeof(Rigidbody)) continue;
                 var go = new GameObject(f.Name);
-                go.transform.SetParent(prefab ? PrefabHolder.transform : at, false);
+                bool ui = t == typeof(GameObject) || t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI" || game;
+                go.transform.SetParent(prefab ? PrefabHolder.transform : ui ? uiAt : at, false);
                 if (t == typeof(GameObject)) { f.SetValue(holder, go); continue; }
                 if (t == typeof(PointLineRenderer)) go.AddComponent<LineRenderer>();
                 Component made = t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
                 f.SetValue(holder, made);
-                if (made is MonoBehaviour) Fill(made, go.transform, depth + 1);
+                if (made is MonoBehaviour) Fill(made, go.transform, go.transform, depth + 1);
             }
         }
     }
