@@ -28,6 +28,8 @@ namespace HeadlessPlayer
         static partial void SetupModules();
         static partial void SetupSettings();
         static partial void SetupMultiplayer();
+        static partial void SetupSaveLoad();
+        static partial void SetupHud();
 
         // The main menu's windows, each opened by GUIMenu.OpenMenu; the options serve both menus.
         static readonly System.Type[] MenuScreens = { typeof(CreateWorldGUI), typeof(SelectWorldWindow), typeof(ServerListGUI), typeof(Bookmarks), typeof(SteamGlobal) };
@@ -120,6 +122,8 @@ namespace HeadlessPlayer
             SetupModules();
             SetupSettings();
             SetupMultiplayer();
+            SetupSaveLoad();
+            SetupHud();
         }
     }
 }
