@@ -30,6 +30,17 @@ namespace HeadlessPlayer
         static partial void SetupMultiplayer();
         static partial void SetupSaveLoad();
         static partial void SetupHud();
+        static partial void SetupFlight();
+        static partial void SetupBuild();
+        static partial void SetupBlueprints();
+        static partial void SetupResources();
+        static partial void SetupMining();
+        static partial void SetupTrade();
+        static partial void SetupCombat();
+        static partial void SetupAI();
+        static partial void SetupDocking();
+        static partial void SetupStation();
+        static partial void SetupOrbits();
 
         // The main menu's windows, each opened by GUIMenu.OpenMenu; the options serve both menus.
         static readonly System.Type[] MenuScreens = { typeof(CreateWorldGUI), typeof(SelectWorldWindow), typeof(ServerListGUI), typeof(Bookmarks), typeof(SteamGlobal) };
@@ -124,6 +135,17 @@ namespace HeadlessPlayer
             SetupMultiplayer();
             SetupSaveLoad();
             SetupHud();
+            SetupFlight();
+            SetupBuild();
+            SetupBlueprints();
+            SetupResources();
+            SetupMining();
+            SetupTrade();
+            SetupCombat();
+            SetupAI();
+            SetupDocking();
+            SetupStation();
+            SetupOrbits();
         }
     }
 }
