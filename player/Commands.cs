@@ -73,6 +73,8 @@ namespace HeadlessPlayer
             GameObject found = null;
             foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
                 if (go.name == name && go.transform.root != Scene.PrefabHolder.transform && (found == null || (go.activeInHierarchy && !found.activeInHierarchy))) found = go;
+            // Else the entry that shows it: the holder of an active Text with that text (a list entry, a button).
+            if (found == null) found = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(x => x.text == name && x.transform.parent != null)?.transform.parent.gameObject;
             if (found == null) throw new ArgumentException("No object named " + name);
             return found;
         }
@@ -101,6 +103,7 @@ namespace HeadlessPlayer
             if (type == typeof(bool)) return bool.Parse(s);
             if (type.IsEnum) return Enum.Parse(type, s, true);
             if (type == typeof(Vector3)) { float[] v = s.Split(',').Select(x => float.Parse(x, Inv)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
+            if (s == "null" && !type.IsValueType) return null;
             if (type == typeof(GameObject)) return s == "null" ? null : Find(s);
             if (typeof(Component).IsAssignableFrom(type)) return s == "null" ? null : Find(s).GetComponent(type);
             return System.Convert.ChangeType(s, type, Inv);

@@ -111,7 +111,6 @@ namespace HeadlessPlayer
             cursors.Cursors = new Texture2D[8];
             for (int i = 0; i < cursors.Cursors.Length; i++) cursors.Cursors[i] = new Texture2D(32, 32);
             cursors.Offsets = new Vector2[cursors.Cursors.Length];
-            Get<MusicManager>().MusicTracks = new[] { AudioClip.Create("Track", 44100, 1, 44100, false) };
             Prefab(Get<InputEditor>().ButtonsPrefab, typeof(InputEditorButtons));
             foreach (FieldInfo f in typeof(GameSettings).GetFields().Where(f => f.Name.StartsWith("InputField")))
                 ((InputField)f.GetValue(settings)).text = typeof(GameSettings).GetField(f.Name.Substring(10)).GetValue(settings).ToString();
@@ -127,7 +126,7 @@ namespace HeadlessPlayer
             foreach (DropDownButton d in Resources.FindObjectsOfTypeAll<DropDownButton>()) if (string.IsNullOrEmpty(d.EventName)) d.EventObject = null;
             localization.LanguageDropDownButton.EventObject = localization.gameObject;
             localization.LanguageDropDownButton.EventName = "SetLanguage";
-            foreach (GameObjectActivator a in Get<SelectionManager>().GetComponentsInChildren<GameObjectActivator>(true))
+            foreach (GameObjectActivator a in Get<GameManager>().CanvasGameUI.GetComponentsInChildren<GameObjectActivator>(true))
                 a.Target = a.Target ?? new GameObject(a.name + " Target");
             SetupWorld();
             SetupModules();

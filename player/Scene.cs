@@ -17,17 +17,8 @@ namespace HeadlessPlayer
         static readonly Dictionary<Type, Component> Singletons = new Dictionary<Type, Component>();
         const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        // game/ beside player/: from the working directory or the player's build folder upward.
-        public static string GameFolder()
-        {
-            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-                {
-                    if (d.Name == "game" && Directory.Exists(Path.Combine(d.FullName, "..", "player"))) return d.FullName;
-                    if (Directory.Exists(Path.Combine(d.FullName, "game")) && Directory.Exists(Path.Combine(d.FullName, "player"))) return Path.Combine(d.FullName, "game");
-                }
-            return Directory.GetCurrentDirectory();
-        }
+        // game/ beside player/ in the source tree, as the build recorded it.
+        public static string GameFolder() => Path.GetFullPath(typeof(Scene).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameFolder").Value);
 
         public static T Get<T>() where T : Component => (T)Singletons[typeof(T)];
 
@@ -53,14 +44,14 @@ namespace HeadlessPlayer
             roots.AddRange(BuildStructure());
             foreach (Component c in Singletons.Values.ToList()) Fill(c, c.transform, UiParent(c), 0);
             Setup();
-            foreach (GameObject go in roots.OrderBy(r => Array.IndexOf(AwakeFirst, r.name) is int i && i >= 0 ? i : AwakeFirst.Length)) go.SetActive(true);
+            foreach (GameObject go in roots.Where(r => r.transform.parent == null).OrderBy(r => Array.IndexOf(AwakeFirst, r.name) is int i && i >= 0 ? i : AwakeFirst.Length)) go.SetActive(true);
         }
 
         // A null field that names a GameObject or a component gets a blank placeholder named after it, as a
         // child (UI ones under the canvas or menu screen that shows them, UiParent); one that names a prefab gets it under the holder; one that names a singleton's type gets the
         // singleton. Fields that the game sets while it runs (the selection, the active ship...) stay empty.
         static readonly System.Text.RegularExpressions.Regex Runtime = new System.Text.RegularExpressions.Regex(
-            "^(Selected|Hovered|Grabbed|Dragged|DragFrom|Active|Connected|Preview|ChangeFor|From$|To$|ShipToSave|engineeringBay|RepairBy|SellBy|ConstructionBy|DebugDetected|Target|crewMember$)|Instance$");
+            "^(Selected|Hovered|Grabbed|Dragged|DragFrom|Active|Connected|Preview|ChangeFor|ChangeKeyFor|From$|To$|ShipToSave|engineeringBay|RepairBy|SellBy|ConstructionBy|DebugDetected|Target|crewMember$)|Instance$");
         static void Fill(object holder, Transform at, Transform uiAt, int depth)
         {
             foreach (FieldInfo f in holder.GetType().GetFields(Fields))

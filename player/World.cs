@@ -50,6 +50,8 @@ namespace HeadlessPlayer
                 WorldArea("C", "Al", "Si", "Ag", "Ti", "Fe", "Co", "Ni", "Cu", "Nb", "Ice", "U"), WorldArea("U") };
             world.GenerateStations = true;
             world.AsteroidSpawnerStatic = WorldPart("AsteroidSpawnerStatic", world.transform, typeof(AsteroidSpawner)).GetComponent<AsteroidSpawner>();
+            world.AsteroidSpawnerStatic.MinRadius = 2500;
+            world.AsteroidSpawnerStatic.MaxRadius = 5000;
             world.AsteroidSpawnerStatic.AsteroidsPrefabs = Get<AsteroidSpawnerOrbital>().AsteroidPrefabs =
                 new[] { WorldAsteroid("Asteroid", 10, false), WorldAsteroid("Small Asteroid", 2, true) };
             OrbitRendererCore orbits = Get<OrbitRendererCore>();
@@ -60,8 +62,19 @@ namespace HeadlessPlayer
             line.PeriapsisMarker = WorldPart("PeriapsisMarker", line.transform).transform;
             line.ApoapsisMarker = WorldPart("ApoapsisMarker", line.transform).transform;
             orbits.OrbitTrajectoryRendererPrefab = line;
+            WarpDriveController warp = Get<WarpDriveController>();
+            warp.ArrivalObject = WorldPart("ArrivalObject", PrefabHolder.transform, typeof(Rigidbody), typeof(OrbitTrajectory)).GetComponent<Rigidbody>();
+            warp.TargetHandlerAeroMode = WorldPart("TargetHandlerAeroMode", PrefabHolder.transform).transform;
+            Get<CameraController>().TempTargetPrefab = WorldPart("TempTarget", PrefabHolder.transform, typeof(Rigidbody)).GetComponent<Rigidbody>();
         }
 
-        static partial void SetupWorld() { }
+        // The scene holds the resource list as generated in the editor (nothing generates it at start),
+        // with the English names; WorldCreator.Start resolves the areas' names through it.
+        static partial void SetupWorld()
+        {
+            LocalizationCore.Global = Get<LocalizationCore>();
+            FileBrowser.LoadLocalization("English");
+            Get<ResourcesList>().Generate();
+        }
     }
 }

@@ -60,8 +60,7 @@ public class Bookmarks : MonoBehaviour {
 	
 	public void Join() {
 		Debug.Log("Join button pressed in direct IP connection window");
-		// The password comes from GameManager's box, not from this screen's PasswordBox.
-		GameManager.Global.ConnectToIPCoroutine(IPBox.text, int.Parse(PortBox.text), GameManager.Global.PasswordBox.text);
+		GameManager.Global.ConnectToIPCoroutine(IPBox.text, int.Parse(PortBox.text), PasswordBox.text);
 	}
 
 	public void EditServerInfo() {

@@ -204,6 +204,7 @@ public class EnemySpawner : MonoBehaviour
 		string PrefabPath = "NPS/" + Ships [PrefabID].Path + ".ship";
 		ShipSaver.Global.SpawnedShipLevel = 0.2f;
 		ShipSaver.Global.InstantiateShipFromFile (PrefabPath, Pos, 3);
+		ShipSaver.Global.SpawnedShipLevel = 1f;
 	}
 
 	[RPC]

@@ -361,11 +361,9 @@ public class GameSettings : MonoBehaviour {
 		TextureQuality.SetState((int)data[9]);
 		FullScreen.isOn						= (bool)data[10];
 
-		ApplyGraphicSettings();
-
 		// Slots from 11 on are optional so shorter files from older layouts still load.
 		if(data.Length > 11)
-			FileBrowser.LoadLocalization((string)data[11]);else FileBrowser.LoadLocalization("English");
+			FileBrowser.LoadLocalization(Language = (string)data[11]);else FileBrowser.LoadLocalization("English");
 		if(data.Length > 12)
 			ShowGuideButton	= (bool)data[12];
 		if(data.Length > 13)
@@ -386,6 +384,7 @@ public class GameSettings : MonoBehaviour {
 		if(data.Length > 19)
 			DebugModeToggle.isOn	= (bool)data[19];
 
+		ApplyGraphicSettings();
 		Debug.Log("Settings: Settings loaded");
 	}
 
@@ -401,8 +400,8 @@ public class GameSettings : MonoBehaviour {
 		controlElements.LocalConnect.isOn	= false;
 		ShowGuideButton	= true;
 		
-		controlElements.AudioScrollbar.value= 0.8f;
-		controlElements.MusicScrollbar.value= 0.4f;
+		controlElements.AudioScrollbar.value= 8f;
+		controlElements.MusicScrollbar.value= 4f;
 		// Picks the last entry of Screen.resolutions.
 		ResolutionButton.SetState (Screen.resolutions.Length-1);
 		Vsync.SetState(0);

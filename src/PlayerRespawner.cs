@@ -148,7 +148,7 @@ public class PlayerRespawner : MonoBehaviour
             {
                 int[] Ids = NetworkUtility.AllocateIdForPrefab(ShipsPrefabs[ShipID]);
                 byte[] ChangedIDs = ByteConvertor.IntArrayToBytes(Ids);
-                GetComponent<NetworkView>().RPC("SpawnPlayerShip", RPCMode.Others, ShipID, Position, Rotate, ForFaction, ChangedIDs);
+                GetComponent<NetworkView>().RPC("SpawnPlayerShip", RPCMode.All, ShipID, Position, Rotate, ForFaction, ChangedIDs);
                 GameManager.Global.ReallocateSpecificObject(Ids[0]);
                 GameObject Ship = NetworkUtility.FindObjectWithID(Ids[0]).gameObject;
                 CommandModule CM = Ship.GetComponentInChildren<CommandModule>();
@@ -179,7 +179,7 @@ public class PlayerRespawner : MonoBehaviour
 
         //Set faction and send errors
         CommandModule CM = NewShip.GetComponentInChildren<CommandModule>();
-        CM.moduleCore.SetFaction(ForFaction);
+        GameUtility.SetFaction(NewShip.transform, ForFaction);
         if (ForFaction == GameManager.Global.MyFactionID)
         {
             ShipSwitcher.Global.GetAllShips();
@@ -196,7 +196,7 @@ public class PlayerRespawner : MonoBehaviour
 
     private void TakeShip(int ForFaction)
     {
-        GetComponent<NetworkView>().RPC("TakeShipRPC", RPCMode.Others, ForFaction); //Others - because if server works as host - average client won't receive RPC, that we need
+        GetComponent<NetworkView>().RPC("TakeShipRPC", RPCMode.All, ForFaction);
     }
 
     [RPC]

@@ -120,8 +120,7 @@ public class SteamGlobal : MonoBehaviour {
 			}
 		}
 		
-		// The rows are rebuilt only when the number of friends in this game changes; FriendsCheck
-		// itself creates no rows.
+		// The rows are rebuilt only when the number of friends in this game changes.
 		if(FriendsPlayNow != FriendsPlayOld)
 		{
 		FriendInfo[] Friends = FriendsRoot.GetComponentsInChildren<FriendInfo> ();
@@ -129,6 +128,7 @@ public class SteamGlobal : MonoBehaviour {
 			{
 			Destroy (fInfo.gameObject);
 			}
+			FriendsList();
 			FriendsPlayOld = FriendsPlayNow;
 		}
 		

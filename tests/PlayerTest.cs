@@ -6,13 +6,14 @@ using UnityEngine;
 // Each test starts the player's scene afresh, in a copy of game/ so that its saves stay its own.
 public abstract class PlayerTest : IDisposable
 {
+    static readonly string Game = Scene.GameFolder();
     readonly string dir = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
 
     protected PlayerTest()
     {
         EngineHost.Reset();
         UnityEngine.Random.InitState(1);
-        CopyDirectory(Scene.GameFolder(), dir);
+        CopyDirectory(Game, dir);
         Directory.SetCurrentDirectory(dir);
         Scene.Build();
         Commands.Frames(1);

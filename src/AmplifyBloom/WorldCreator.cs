@@ -669,7 +669,7 @@ public class WorldCreator : MonoBehaviour {
 			// The planet at index 0 is always rebuilt from the star prefab. Every later index is
 			// rebuilt from the planet prefab.
 			CreateStar ();
-			StarSystemClass.Planets [0].Load ((object[])PlanetsSaves [0], false);
+			StarSystemClass.Planets [0].Load ((object[])PlanetsSaves [0], true);
 		}
 
 		for (int i = 1; i < Planets; i++) {
