@@ -70,11 +70,6 @@ namespace HeadlessPlayer
 
         // The scene holds the resource list as generated in the editor (nothing generates it at start),
         // with the English names; WorldCreator.Start resolves the areas' names through it.
-        static partial void SetupWorld()
-        {
-            LocalizationCore.Global = Get<LocalizationCore>();
-            FileBrowser.LoadLocalization("English");
-            Get<ResourcesList>().Generate();
-        }
+        static partial void SetupWorld() => Get<ResourcesList>().Generate();
     }
 }
