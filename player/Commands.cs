@@ -27,7 +27,7 @@ namespace HeadlessPlayer
                     case "key": Input.HostHold(Key(t[1])); Frames(1); Input.HostRelease(Key(t[1])); Frames(1); break;
                     case "hold": Input.HostHold(Key(t[1])); break;
                     case "release": Input.HostRelease(Key(t[1])); break;
-                    case "mouse": Input.HostMousePosition(new Vector3(float.Parse(t[1], Inv), float.Parse(t[2], Inv), 0)); break;
+                    case "mouse": Vector3 at = new Vector3(float.Parse(t[1], Inv), float.Parse(t[2], Inv), 0); Input.HostMousePosition(at); UnityEngine.EventSystems.EventSystem.HostPointerOver = UiAt(at); break;
                     case "click": int b = int.Parse(t[1]); Input.HostMouseHold(b); Frames(1); Input.HostMouseRelease(b); Frames(1); break;
                     case "call": Call(t); break;
                     case "type": Type(t[1], string.Join(" ", t.Skip(2))); break;
@@ -42,6 +42,12 @@ namespace HeadlessPlayer
                 Console.WriteLine("Error: " + string.Join("\n", e.ToString().Split('\n').Take(4)));
             }
         }
+
+        // The UI element under the cursor, as the canvas raycast finds it: an active Graphic whose rect holds the point,
+        // of those that a grid lays out on the screen (blank placeholders have no place).
+        static GameObject UiAt(Vector3 p) => UnityEngine.Object.FindObjectsOfType<Graphic>().LastOrDefault(g => g.raycastTarget && g.transform is RectTransform r
+            && g.GetComponentInParent<UiGrid>() != null
+            && Mathf.Abs(p.x - r.position.x - r.rect.center.x) <= r.rect.width / 2 && Mathf.Abs(p.y - r.position.y - r.rect.center.y) <= r.rect.height / 2)?.gameObject;
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(); }
 
@@ -75,6 +81,7 @@ namespace HeadlessPlayer
                 if (go.name == name && go.transform.root != Scene.PrefabHolder.transform && (found == null || (go.activeInHierarchy && !found.activeInHierarchy))) found = go;
             // Else the entry that shows it: the holder of an active Text with that text (a list entry, a button).
             if (found == null) found = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(x => x.text == name && x.transform.parent != null)?.transform.parent.gameObject;
+            if (found == null && name.Contains('/')) found = GameObject.Find(name);
             if (found == null) throw new ArgumentException("No object named " + name);
             return found;
         }

@@ -184,7 +184,7 @@ namespace HeadlessPlayer
             core.HideInBuildList = true;
             Get<CommandModule>(core).Active = true;
 
-            ModuleCore engine = Module("Engine", typeof(Engine));
+            ModuleCore engine = Module("Engine", typeof(PowerConsumer), typeof(Engine));
             Engine e = Get<Engine>(engine);
             e.AutoMode = true;
             e.FuelConsumption1 = 0.1f;
@@ -194,7 +194,7 @@ namespace HeadlessPlayer
 
             Storage fuel = Tank("Fuel Tank", ContentTypes.PressurisedLiquid, 100);
             Tank("Cargo Container", ContentTypes.Solid, 100);
-            Tank("Battery", ContentTypes.Power, 100);
+            Storage battery = Tank("Battery", ContentTypes.Power, 100);
             Module("Connector");
 
             ModuleCore generator = Module("Generator", typeof(PowerSource), typeof(PowerGenerator));
@@ -207,14 +207,14 @@ namespace HeadlessPlayer
             Get<SolarPanel>(solar).Efficiency = 0.2f;
             Get<SolarPanel>(solar).AreaSize = 1;
 
-            Module("Reaction Wheel", typeof(PowerConsumer), typeof(ReactionWheel));
+            ModuleCore wheel = Module("Reaction Wheel", typeof(PowerConsumer), typeof(ReactionWheel));
 
             // Weapons go on a turret's weapon joint.
-            ModuleCore cannon = Module("Cannon", typeof(Cannon));
+            ModuleCore cannon = Module("Cannon", typeof(AudioSource), typeof(Cannon));
             Pipe(cannon, 17);
             Cannon gun = Get<Cannon>(cannon);
             gun.cannon = gun;
-            gun.Projectile = Body("Projectile", typeof(Projectile)).GetComponent<Rigidbody>();
+            gun.Projectile = Body("Projectile", typeof(ObjectID), typeof(NetworkView), typeof(Projectile)).GetComponent<Rigidbody>();
             gun.BarrelPoints = new[] { new Vector3(0, 0, 0.5f) };
             gun.BurstInterval = 1;
             ModuleCore laser = Module("Laser", typeof(PowerConsumer), typeof(Laser));
@@ -224,10 +224,10 @@ namespace HeadlessPlayer
             beam.Damage = 10;
             beam.ChargingTime = 1;
             beam.PowerConsumption = 1;
-            ModuleCore launcher = Module("Rocket Launcher", typeof(RocketLauncher));
+            ModuleCore launcher = Module("Rocket Launcher", typeof(AudioSource), typeof(RocketLauncher));
             RocketLauncher rockets = Get<RocketLauncher>(launcher);
             rockets.storageConnector = Pipe(launcher, 17);
-            ModuleCore rocket = Part("Rocket", PrefabHolder.transform, typeof(ObjectID), typeof(NetworkView), typeof(HitPoints), typeof(ModuleCore)).GetComponent<ModuleCore>();
+            ModuleCore rocket = Part("Rocket", PrefabHolder.transform, typeof(ObjectID), typeof(NetworkView), typeof(HitPoints), typeof(ModuleInterface), typeof(AudioSource), typeof(MovementAI), typeof(ModuleCore)).GetComponent<ModuleCore>();
             FreeBody(rocket.gameObject);
             rocket.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
             rocket.hitPoints = rocket.GetComponent<HitPoints>();
@@ -237,7 +237,7 @@ namespace HeadlessPlayer
             foreach (ModuleCore w in new[] { cannon, laser, launcher })
             {
                 w.IsWeapon = true;
-                foreach (ModuleJointCreator j in w.GetComponentsInChildren<ModuleJointCreator>()) Object.DestroyImmediate(j.gameObject);
+                foreach (ModuleJointCreator j in w.GetComponentsInChildren<ModuleJointCreator>(true)) Object.DestroyImmediate(j.gameObject);
             }
 
             ModuleCore turretModule = Module("Turret", typeof(PowerConsumer));
@@ -273,12 +273,13 @@ namespace HeadlessPlayer
             Get<ShieldGenerator>(shield).ShieldCollider = field.GetComponent<SphereCollider>();
             Get<ShieldGenerator>(shield).forcefield = field.GetComponent<Forcefield_Mobile>();
 
-            Module("Docking Port", typeof(DockingPort));
+            Module("Docking Port", typeof(AudioSource), typeof(DockingPort));
 
             ModuleCore bay = Module("Engineering Bay", typeof(PowerConsumer), typeof(EngineeringBay));
             EngineeringBay eb = Get<EngineeringBay>(bay);
             eb.BuildRate = 1;
-            eb.ResourceConnectors = new[] { Pipe(bay, 5) };
+            eb.ResourceConnectors = new Connector[6]; // by resource ID (EngineeringBay.ExtractResources): iron
+            eb.ResourceConnectors[5] = Pipe(bay, 5);
             eb.ArmBase = eb.IKTarget = eb.WeldingEffectHolder = bay.transform;
             eb.RendererPrefab = Part("BuildTaskRenderer", PrefabHolder.transform, typeof(LineRenderer), typeof(BuildTaskRenderer)).GetComponent<BuildTaskRenderer>();
 
@@ -343,14 +344,21 @@ namespace HeadlessPlayer
             el.powerConnector = Pipe(electrolyzer, 18);
             el.HydrogenConnector = Pipe(electrolyzer, 11, -1);
             el.OxygenConnector = Pipe(electrolyzer, 10, -1);
-            Module("Parts Storage", typeof(PartsStorage));
+            Part("Storage", Module("Parts Storage").transform, typeof(PartsStorage)); // its panel takes the module from the parent
+            // The cargo gate takes in debris through a trigger in front of it.
+            ModuleCore cargoGate = Module("Cargo Gate");
+            GameObject gate = Part("Gate", cargoGate.transform, typeof(BoxCollider), typeof(CargoGate));
+            gate.transform.localPosition = new Vector3(0, 0, 1);
+            gate.GetComponent<BoxCollider>().isTrigger = true;
+            gate.GetComponent<CargoGate>().moduleCore = cargoGate;
 
             foreach (ModuleCore m in ModulePrefabs)
                 foreach (MonoBehaviour c in m.GetComponentsInChildren<MonoBehaviour>(true)) Art(c);
             Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
 
             // The starter ship: its command module ahead and in control, the fuel tank with fuel, the engine
-            // behind it pushing forward and fed from the tank, a solar panel at the side; joined on start.
+            // behind it pushing forward and fed from the tank, a solar panel and a reaction wheel at the sides,
+            // a charged battery ahead of the command module; joined on start.
             ShipCore starter = ShipRoot("Shuttle");
             starter.AttachAllOnStart = true;
             Place(starter, command, 0, 1).GetComponent<CommandModule>().Active = true;
@@ -359,6 +367,10 @@ namespace HeadlessPlayer
             tank.GetComponent<Storage>().ContentVolume = 100;
             Place(starter, engine, 0, -1, 180).GetComponent<Connector>().AutoAttachTo = tank.gameObject;
             Place(starter, solar, 1, 0, 90);
+            Place(starter, wheel, -1, 0, 270);
+            ModuleCore cell = Place(starter, battery.moduleCore, 0, 2);
+            cell.GetComponent<Storage>().ContentID = 18;
+            cell.GetComponent<Storage>().ContentVolume = 100;
             Get<PlayerRespawner>().ShipsPrefabs = new[] { starter.gameObject };
         }
 

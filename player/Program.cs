@@ -1,5 +1,6 @@
 // The headless player: does Unity's part for the game's scripts. It builds the scene (Scene.cs), runs
-// frames and hands the user's input lines to the game (Commands.cs), with game/ as working directory.
+// frames and hands the user's input lines to the game (Commands.cs), with game/ (or a copy of it that is
+// the current directory) as working directory.
 using System;
 using System.IO;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace HeadlessPlayer
     {
         public static int Main(string[] args)
         {
-            Directory.SetCurrentDirectory(Scene.GameFolder());
+            if (!Directory.Exists("NPS")) Directory.SetCurrentDirectory(Scene.GameFolder());
             EngineHost.QuitHandler = () => Environment.Exit(0);
             Scene.Build();
             EngineHost.Frame();

@@ -25,7 +25,7 @@ namespace HeadlessPlayer
 
         static GameObject WorldAsteroid(string name, float radius, bool small)
         {
-            GameObject go = WorldPart(name, PrefabHolder.transform, typeof(Rigidbody), typeof(ObjectID), typeof(NetworkView));
+            GameObject go = WorldPart(name, PrefabHolder.transform, typeof(Rigidbody), typeof(Gravity), typeof(ObjectID), typeof(NetworkView));
             if (small) { go.AddComponent<HitPoints>(); go.AddComponent<ModuleCore>(); }
             AsteroidMineral rock = go.AddComponent<AsteroidMineral>();
             rock.Radius = radius;

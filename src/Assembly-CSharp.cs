@@ -356,7 +356,7 @@ public class TurretController : MonoBehaviour
 
                 Rigidbody rigidbody = turret.Target.root.GetComponent<Rigidbody>();
 
-                Vector3 RelativeVelocity = rigidbody.GetPointVelocity(CurrentPos);
+                Vector3 RelativeVelocity = rigidbody.GetPointVelocity(CurrentPos) - transform.root.GetComponent<Rigidbody>().velocity;
 
                 Vector3 PredictToPos = CurrentPos + RelativeVelocity * TimeToHit;
 

@@ -37,11 +37,10 @@ public class BuildTaskRenderer : MonoBehaviour
                 Lines[i].SetPosition(0, ToPosition);
                 Lines[i].SetPosition(1, FromPosition);
             }
-
-            if (engineeringBay == null)
-            {
-                Destroy(gameObject);
-            }
+        }
+        else
+        {
+            Destroy(gameObject);
         }
     }
 

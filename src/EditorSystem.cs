@@ -204,6 +204,7 @@ public class EditorSystem : MonoBehaviour
 
 			if (Input.GetMouseButtonDown(0))
 			{
+				Debug.Log("DBG click gui=" + GuiRaycaster.CursorOnGUI + " inrange=" + InRangeOfSelectedShipyard + " bay=" + SpawnWindow.Global.engineeringBay + " on=" + GuiRaycaster.CursorOn);
 				// Если кликнули не по элементам UI
 				if (!GuiRaycaster.CursorOnGUI)
 				{
@@ -385,6 +386,17 @@ public class EditorSystem : MonoBehaviour
 
 		int PrefabID = PreviewObject.PrefabID;
 
+		if (JointForAttach != null && PreviewObject.GetComponent<CommandModule>() != null)
+		{
+			CommandModule ExistedCommandModule = JointForAttach.AbleConnectTo.moduleCore.PartOf.GetMainCommandModule();
+			if (ExistedCommandModule)
+            {
+                NotificationManager.Global.color = GameGUI.Global.ColorYellow;
+                NotificationManager.Global.MakeNotification(string.Empty, LocalizationCore.GetTextByID(662), 10f);
+                return;
+			}
+		}
+
 		if (GameManager.Global.SandboxMode == false)
 		{
 			if (ConstructionByNPCShipyard != null)
@@ -410,20 +422,9 @@ public class EditorSystem : MonoBehaviour
 		}
 		else
 		{
-			if (PreviewObject.GetComponent<CommandModule>() != null)
-			{
-				CommandModule ExistedCommandModule = JointForAttach.AbleConnectTo.moduleCore.PartOf.GetMainCommandModule();
-				if (ExistedCommandModule)
-                {
-                    NotificationManager.Global.color = GameGUI.Global.ColorYellow;
-                    NotificationManager.Global.MakeNotification(string.Empty, LocalizationCore.GetTextByID(662), 10f);
-                    return;
-				}
-			}
-
 			int JointIndex = PreviewObject.Joints.IndexOf(JointForAttach);
-			int AbleConnectToModuleID = JointForAttach.AbleConnectTo.GetComponent<ObjectID>().ID;
-			int AbleIndex = JointForAttach.AbleConnectTo.GetComponent<ModuleCore>().Joints.IndexOf(JointForAttach.AbleConnectTo);
+			int AbleConnectToModuleID = JointForAttach.AbleConnectTo.moduleCore.GetComponent<ObjectID>().ID;
+			int AbleIndex = JointForAttach.AbleConnectTo.moduleCore.Joints.IndexOf(JointForAttach.AbleConnectTo);
 			int ToShipID = Ship.transform.root.GetComponent<ObjectID>().ID;
 
 			InvokeRequestBuild(ToShipID, PrefabID, JointIndex, AbleConnectToModuleID, AbleIndex, ConstructionByNPCShipyard != null, GameManager.Global.MyFactionID);

@@ -30,12 +30,12 @@ public class Electrolyzer : MonoBehaviour {
 		
 		// Only a source with ContentID 13 is drawn from.
 		if (IceConnector.ConnectedTo != null && (IceConnector.ConnectedTo.ContentID == 13)) {
-			if (IceConnector.ConnectedTo.Modify (-ProductionSpeed * Time.deltaTime)) {
+			if (IceConnector.ConnectedTo.Modify (-ProductionSpeed * Time.deltaTime, false)) {
 				IceConnected = true;
 			}
 		} 
 		if (powerConnector.ConnectedTo != null) {
-			if (powerConnector.ConnectedTo.Modify(-PowerConsumption * Time.deltaTime)) {
+			if (powerConnector.ConnectedTo.Modify(-PowerConsumption * Time.deltaTime, false)) {
 				PowerConnected = true;
 			}
 		}
@@ -45,14 +45,14 @@ public class Electrolyzer : MonoBehaviour {
 			if (HydrogenConnector.ConnectedTo.ContentID == 11 || HydrogenConnector.ConnectedTo.ContentID == -1) {
 				// Output splits two thirds to hydrogen and one third to oxygen: speed 3 at dt 0.02
 				// uses 0.06 and gives 0.04 and 0.02.
-				if (HydrogenConnector.ConnectedTo.Modify(ProductionSpeed * Time.deltaTime * 0.666666f)) {
+				if (HydrogenConnector.ConnectedTo.Modify(ProductionSpeed * Time.deltaTime * 0.666666f, false)) {
 					Output1Connected = true;
 				}
 			}
 		}
 		if (OxygenConnector.ConnectedTo != null) {
 			if (OxygenConnector.ConnectedTo.ContentID == 10 || OxygenConnector.ConnectedTo.ContentID == -1) {
-				if (OxygenConnector.ConnectedTo.Modify(ProductionSpeed * Time.deltaTime * 0.333333f)) {
+				if (OxygenConnector.ConnectedTo.Modify(ProductionSpeed * Time.deltaTime * 0.333333f, false)) {
 					Output2Connected = true;
 				}
 			}

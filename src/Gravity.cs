@@ -21,5 +21,11 @@ public class Gravity : MonoBehaviour
 		float Distance = ToPlanet.magnitude;
 		if (Distance < 0.01f) return;
 		RB.AddForce(ToPlanet / Distance * (InPlanetSoI.Mass / (Distance * Distance)), ForceMode.Acceleration);
+		// A planet's body also keeps to the planet's frame: the star's pull that carries the planet on its orbit
+		Planet Star = StarSystem.Global.Planets[0];
+		if (InPlanetSoI == Star) return;
+		Vector3 ToStar = Star.transform.position - InPlanetSoI.transform.position;
+		ToStar.y = 0;
+		RB.AddForce(ToStar.normalized * (Star.Mass / ToStar.sqrMagnitude), ForceMode.Acceleration);
 	}
 }

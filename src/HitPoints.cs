@@ -43,10 +43,19 @@ public class HitPoints : MonoBehaviour
 		if (CurHP <= 0) DestroyModule();
 	}
 
+	// The module blows up and leaves a wreck holding half of the first resource it was built from
 	void DestroyModule ()
 	{
 		if (Destroyed) return;
 		Destroyed = true;
+		Instantiate(ExplosionManager.Global.DefaultExplosion, transform.position, transform.rotation);
+		if (moduleCore != null && !moduleCore.isDebris && moduleCore.RequiredResources.Length > 0)
+		{
+			Debris Wreck = Instantiate(HitPointsCore.Global.DebrisPrefab, transform.position, transform.rotation);
+			Wreck.Content = new Debris.ContentResource { ID = moduleCore.RequiredResources[0].ID, Amount = Mathf.Round(moduleCore.RequiredResources[0].Amount / 2) };
+			Rigidbody Root = transform.root.GetComponent<Rigidbody>();
+			if (Root != null) Wreck.GetComponent<Rigidbody>().velocity = Root.GetPointVelocity(transform.position);
+		}
 		if (moduleCore != null) EditorSystem.Global.RemoveLocally(moduleCore);
 		else Destroy(gameObject);
 	}

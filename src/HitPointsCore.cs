@@ -4,6 +4,7 @@ public class HitPointsCore : MonoBehaviour
 {
 	public static HitPointsCore Global;
 	public HPBar HPBarPrefab;
+	public Debris DebrisPrefab;
 	public Transform Holder;
 	public Color MinColorForShield;
 	public Color MaxColorForShield;

@@ -152,10 +152,10 @@ public class ModuleJoint : MonoBehaviour
                     MoveTo(AbleConnectTo);
                     if (!TestMode)
                     {
-                        int _iteID = AbleConnectTo.GetComponent<ObjectID>().ID;
+                        int _iteID = AbleConnectTo.moduleCore.GetComponent<ObjectID>().ID;
                         // Peers are sent the object ID and the list index of the target joint, so
                         // Joints must be in the same order everywhere.
-                        int _indexJoint = AbleConnectTo.GetComponent<ModuleCore>().Joints.IndexOf(AbleConnectTo);
+                        int _indexJoint = AbleConnectTo.moduleCore.Joints.IndexOf(AbleConnectTo);
                         moduleCore.GetComponent<NetworkView>().RPC("AttachJoint", RPCMode.All, new object[3] { Index, _iteID, _indexJoint });
                     }
                     return true;
@@ -184,7 +184,7 @@ public class ModuleJoint : MonoBehaviour
         MoveTo(_iteModuleJoint);
         ConnectedTo = _iteModuleJoint;
         _iteModuleJoint.ConnectedTo = this;
-        EditorSystem.Global.ConnectObjects(this.transform, _iteModuleJoint.transform);
+        EditorSystem.Global.ConnectObjects(moduleCore.transform, _iteModuleCore.transform);
         transform.root.BroadcastMessage("UpdateParts", SendMessageOptions.DontRequireReceiver);
         // A module attached to a hidden module is hidden as well.
         if (!_iteModuleCore.GetIsVisible())

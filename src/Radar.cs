@@ -237,7 +237,7 @@ public class Radar : MonoBehaviour
 
     public void SwitchActive()
     {
-        GetComponent<NetworkView>().RPC("SetActiveRPC", RPCMode.Others, !Active);
+        GetComponent<NetworkView>().RPC("SetActiveRPC", RPCMode.All, !Active);
     }
 
     [RPC]

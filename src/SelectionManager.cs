@@ -167,7 +167,7 @@ public class SelectionManager : MonoBehaviour {
 
 		Vector2 GuiMousePos = GameUtility.GetMouseViewportPosCentered();
 		
-		CursorPos = Camera.main.transform.position + Camera.main.transform.TransformDirection(new Vector3 (GuiMousePos.x /1.2f, GuiMousePos.y /2f, 1)) * NewSideLength;
+		CursorPos = Camera.main.transform.position + Camera.main.transform.TransformDirection(new Vector3 (GuiMousePos.x /1.2f, GuiMousePos.y /2f, 1)).normalized * NewSideLength;
 		// The drag point is flattened onto the ground plane.
 		CursorPos.y = 0;
 		

@@ -33,10 +33,6 @@ public class SimpleTrader : MonoBehaviour
         // A negative amount always passes the balance check while credits are non-negative, so
         // credits rise by Value and are broadcast.
         ExtractMoney(GameManager.Global.MyFactionID, -Value);
-        // Broadcasts the storage content after ejecting so every peer sees the same content.
-        FromStorage.GetComponent<NetworkView>().RPC("SetContent", RPCMode.All,
-            FromStorage.ContentID,
-            FromStorage.ContentVolume);
     }
 
     public void HireCrew(CrewModule crewModule)
@@ -84,7 +80,7 @@ public class SimpleTrader : MonoBehaviour
                 GameManager.Global.Credits -= Amount;
 
                 Debug.Log("New Credits: " + GameManager.Global.Credits);
-                PlayersDatabase.Global.GetComponent<NetworkView>().RPC("SetCredits", RPCMode.All, FactionID, GameManager.Global.Credits);
+                PlayersDatabase.Global.GetComponent<NetworkView>().RPC("SetCredits", RPCMode.All, FactionID, -Amount);
             }
 
             //Returns 0, because there are not missing Credits

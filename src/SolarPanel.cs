@@ -81,7 +81,7 @@ public class SolarPanel : MonoBehaviour
         {
             MaxLenght = NumberOfSegments * SegmentWidth;
 
-            SetDirectionRPC(false);
+            SetDirectionRPC(Direction);
 
             RootDefaultPos = Panels.localPosition;
 

@@ -98,8 +98,8 @@ public class VisibleOnRadar : MonoBehaviour
     }
 
     /// <summary>
-    /// A ShipCore changes every module it consists of; otherwise this object must carry a
-    /// ModuleCore.
+    /// A ShipCore changes every module it consists of; otherwise a ModuleCore, if the object has
+    /// one (large asteroids have none and always show).
     /// </summary>
     public void SetVisibility(bool NewState)
     {
@@ -113,7 +113,8 @@ public class VisibleOnRadar : MonoBehaviour
         }
         else
         {
-            GetComponent<ModuleCore>().SetVisibility(NewState);
+            ModuleCore moduleCore = GetComponent<ModuleCore>();
+            if (moduleCore != null) moduleCore.SetVisibility(NewState);
         }
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 
 public class SaveLoadTests : PlayerTest
 {
-    // The world as the save holds it: star, planets and their orbits, asteroids with their resources, the ship's
+    // The world as the save holds it: star, planets and their orbits, asteroids with their resources, the ships and their
     // modules in place with faction, content and links, the players' credits, and ids that resolve.
     static List<string> World()
     {
@@ -14,10 +14,12 @@ public class SaveLoadTests : PlayerTest
         foreach (Planet p in StarSystem.Global.Planets)
         {
             OrbitOnRails o = p.GetComponent<OrbitOnRails>();
-            w.Add($"{p.Name} star={p.isStar} m={p.Mass:F1} r={p.Radius} at {p.transform.position} orbit={o?.Phase:F4}/{o?.OrbitRadius}");
+            w.Add($"{Id(p)} {p.Name} star={p.isStar} m={p.Mass:F1} r={p.Radius} at {p.transform.position} orbit={o?.Phase:F4}/{o?.OrbitRadius}");
         }
         foreach (AsteroidMineral a in Object.FindObjectsOfType<AsteroidMineral>().OrderBy(a => a.GetComponent<ObjectID>().ID))
             w.Add($"{Id(a)} {a.transform.position} r={a.Radius} {string.Join(",", a.Id)} {string.Join(",", a.Amount)}");
+        foreach (ShipCore s in Object.FindObjectsOfType<ShipCore>().OrderBy(s => Id(s)))
+            w.Add($"ship {Id(s)} at {s.transform.position} orbit={s.GetComponent<OrbitOnRails>()?.CenterPlanet.Name}");
         foreach (ModuleCore m in Object.FindObjectsOfType<ModuleCore>().Where(m => !m.IsAsteroid).OrderBy(m => m.GetObjectID()))
             w.Add($"{Id(m)} {m.name} {m.PrefabID} in {Id(m.transform.root)} at {m.transform.root.InverseTransformPoint(m.transform.position)} f={m.Faction} " +
                 $"{m.GetComponent<Storage>()?.ContentID}:{m.GetComponent<Storage>()?.ContentVolume} c={m.GetComponent<Connector>()?.GetConnectedToID()} " +
@@ -36,7 +38,7 @@ public class SaveLoadTests : PlayerTest
     [Fact]
     public void AWorldSavedAndLoadedComesBackTheSame()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "type StationsAmount 0", "type InputFieldStarMass 2",
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "type InputFieldStarMass 2",
             "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5",
             "key Escape", "call GameGUI GameGUI.OpenSaveMenuFromIngameMenu", "type InputFieldSaveFileName First", "call SelectWorldWindow SelectWorldWindow.Save");
         List<string> saved = World();

@@ -384,6 +384,8 @@ public class WorldCreator : MonoBehaviour {
 			GenerateNPC ();
 
 		}
+		// Saved orbits name their planet by ID (CoreAI.Save, CompleteLoadRails).
+		foreach (Planet P in StarSystemClass.Planets) P.GetComponent<ObjectID> ().AllocateNewID ();
 		WorldCreated = true;
 		GameManager.Global.ReallocateViewID ();
 	}

@@ -5,7 +5,10 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool isTrigger;
+        bool m_Enabled = true;
+        // Disabling drops its contacts, so enabling it again reports them as new (OnTriggerEnter), as in Unity.
+        public bool enabled { get => m_Enabled; set { if (!value) Physics.HostForget(this); m_Enabled = value; } }
         public Rigidbody attachedRigidbody => gameObject != null ? gameObject.GetComponentInParent<Rigidbody>() : null;
         public Bounds bounds => WorldBounds();
         internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);

@@ -187,6 +187,12 @@ namespace UnityEngine
                 Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a);
             }
         }
+        internal static void HostForget(Collider c)
+        {
+            var kept = new Dictionary<(Collider, Collider), bool>();
+            foreach (var kv in touching) if (kv.Key.Item1 != c && kv.Key.Item2 != c) kept[kv.Key] = kv.Value;
+            touching = kept;
+        }
         static bool Alive(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy;
 
         // To the collider's object and, if different, its rigidbody's object.

@@ -1,0 +1,118 @@
+// Combat: what the projectiles, lasers and shields hit, the weapons' and shield's values, the rocket's and
+// explosion's parts, and the fighter among the respawn ships: turrets with a cannon and a rocket launcher
+// fed from an ammunition container, an empty turret, a shield generator, a radar and a charged battery.
+using System.Linq;
+using UnityEngine;
+
+namespace HeadlessPlayer
+{
+    public static partial class Scene
+    {
+        static partial void SetupCombat()
+        {
+            Get<GameManager>().ProjectileLayerMask = LayerMask.GetMask("Default", "Ship", "Shield");
+            ModuleCore[] modules = Get<SpawnWindow>().Objects;
+            T Of<T>(string name) where T : Component => modules.First(m => m.name == name).GetComponentInChildren<T>(true);
+
+            Cannon cannon = Of<Cannon>("Cannon");
+            cannon.Scatter = 0;
+            cannon.FireEffect = Part("FireEffect", PrefabHolder.transform).transform;
+            Projectile shot = cannon.Projectile.GetComponent<Projectile>();
+            shot.Damage = 10;
+            shot.ImpactEffect = Part("ImpactEffect", PrefabHolder.transform, typeof(Rigidbody)).GetComponent<Rigidbody>();
+
+            Rocket rocket = Of<RocketLauncher>("Rocket Launcher").RocketPrefab;
+            rocket.Damage = 10;
+            rocket.ExplosionRadius = 1.5f;
+            rocket.EngineStartDelay = 0.2f;
+            rocket.MaxEngineTime = 3;
+            rocket.DestroyTime = 10;
+            rocket.engine.DontResetFactor = true;
+            rocket.engine.MaxForce = 10;
+            rocket.Model = Part("Model", rocket.transform).transform;
+            rocket.SmokeTrail = Part("SmokeTrail", rocket.transform, typeof(ParticleSystem)).transform;
+            rocket.ArmIndicator = Part("ArmIndicator", rocket.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+            rocket.ImpactEffect = Part("RocketImpact", PrefabHolder.transform, typeof(Rigidbody));
+
+            Of<Laser>("Laser").MaxDistance = 30;
+
+            TurretController turret = Of<TurretController>("Turret");
+            turret.turret.TurnRate = 90;
+            turret.turret.FiringArcInDeg = 180;
+            Hotkeys(turret, ("SwitchManualControl", 574, null), ("SwitchAutoMode", 575, null));
+            foreach (string weapon in new[] { "Cannon", "Laser", "Rocket Launcher" }) Of<BoxCollider>(weapon).size = new Vector3(0.3f, 0.3f, 0.3f);
+
+            ShieldGenerator shield = Of<ShieldGenerator>("Shield Generator");
+            shield.Density = 0.001f;
+            shield.MaximumHP = 50;
+            shield.ActivationEffectPrefab.AddComponent<ParticleSystem>();
+            shield.DeactivationEffectPrefab.AddComponent<ParticleSystem>();
+            shield.forcefield.shield.AddComponent<MeshFilter>();
+            shield.forcefield.shield.AddComponent<MeshRenderer>();
+            Hotkeys(shield, ("Switch", -1, "Shield"));
+            Get<IngameGizmosCore>().Circle = Part("Circle", PrefabHolder.transform, typeof(LineRenderer)).transform;
+            Get<IngameGizmosCore>().Circle.GetComponent<LineRenderer>().materials = new[] { Blank() };
+
+            // The selected module's panels: its functions' buttons, the shield's size sliders.
+            Transform ui = Get<GameManager>().CanvasGameUI.transform;
+            HotkeyControllerCP functions = HudPart<HotkeyControllerCP>("HotkeyControllerCP", ui, true);
+            Fill(functions, functions.transform, functions.transform, 1);
+            Fill(HudPart<ShieldCP>("ShieldCP", ui, true), ui, ui, 1);
+
+            // A destroyed module's blast (plays once, then goes) and wreck.
+            Effect blast = NewEffect("Explosion", PrefabHolder.transform);
+            blast.Play = true;
+            blast.Particles.loop = false;
+            blast.gameObject.AddComponent<AutoDestroy>();
+            Get<ExplosionManager>().DefaultExplosion = blast.transform;
+            GameObject wreck = Body("Debris", typeof(ObjectID), typeof(NetworkView), typeof(MeshRenderer), typeof(HitPoints), typeof(ModuleCore), typeof(Debris));
+            wreck.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+            wreck.GetComponent<ModuleCore>().hitPoints = wreck.GetComponent<HitPoints>();
+            Get<HitPointsCore>().DebrisPrefab = wreck.GetComponent<Debris>();
+
+            PlayerRespawner respawner = Get<PlayerRespawner>();
+            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(Fighter(modules).gameObject).ToArray();
+        }
+
+        static void Hotkeys(Component on, params (string function, int nameID, string name)[] actions)
+        {
+            HotkeyController keys = on.gameObject.AddComponent<HotkeyController>();
+            keys.Actions = actions.Select(a => new HotkeyController.Action { Function = a.function, NameID = a.nameID, Name = a.name, Hotkey = new KeyCombination() }).ToArray();
+        }
+
+        // Its turrets face the sides and turn all round; the weapons sit on the turrets' joints, armed to their range.
+        static ShipCore Fighter(ModuleCore[] modules)
+        {
+            ModuleCore Prefab(string name) => modules.First(m => m.name == name);
+            ShipCore ship = ShipRoot("Fighter");
+            ship.AttachAllOnStart = true;
+            Place(ship, Prefab("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
+            ModuleCore ammo = Place(ship, Prefab("Cargo Container"), 0, 0);
+            ammo.GetComponent<Storage>().ContentID = 17;
+            ammo.GetComponent<Storage>().ContentVolume = 20;
+            ModuleCore battery = Place(ship, Prefab("Battery"), -1, 0);
+            battery.GetComponent<Storage>().ContentID = 18;
+            battery.GetComponent<Storage>().ContentVolume = 100;
+            Place(ship, Prefab("Solar Panel"), -1, 1, 270);
+            Place(ship, Prefab("Shield Generator"), 0, -1);
+            Place(ship, Prefab("Radar"), -1, -1);
+            Armed(ship, Prefab("Turret"), Prefab("Cannon"), 1, 1, ammo);
+            Armed(ship, Prefab("Turret"), Prefab("Rocket Launcher"), 1, 0, ammo);
+            Place(ship, Prefab("Turret"), 1, -1, 90);
+            return ship;
+        }
+
+        static void Armed(ShipCore ship, ModuleCore turretPrefab, ModuleCore weaponPrefab, float x, float z, ModuleCore ammo)
+        {
+            TurretController turret = Place(ship, turretPrefab, x, z, 90).GetComponentInChildren<TurretController>(true);
+            ModuleCore weapon = Place(ship, weaponPrefab, x, z, 90);
+            weapon.transform.SetParent(turret.transform, false);
+            weapon.transform.localPosition = Vector3.zero;
+            weapon.transform.localRotation = Quaternion.identity;
+            weapon.GetComponent<Connector>().AutoAttachTo = ammo.gameObject;
+            turret.ConnectedWeaponJoint.AttachedWeapon = weapon.GetComponent<Weapon>();
+            Cannon cannon = weapon.GetComponent<Cannon>();
+            turret.MaxRange = turret.turretVisualContact.MaxRange = ((SphereCollider)turret.turretTargetFinder.collider).radius = cannon != null ? cannon.GetMaxRange() : 40;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Linq;
+using HeadlessPlayer;
+using UnityEngine;
+using Xunit;
+
+public class FlightTests : PlayerTest
+{
+    [Fact]
+    public void HeldThrustMovesTheShipForwardAndUsesFuel()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5");
+        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        Rigidbody body = ship.GetComponent<Rigidbody>();
+        Storage tank = ship.Storages.First(s => s.ContentID == 11);
+        Vector3 forward = ship.CommandModules[0].transform.forward, v0 = body.velocity, p0 = body.position;
+
+        Run("hold W", "frames 50", "release W");
+
+        Assert.InRange(Vector3.Dot(body.velocity - v0, forward), 1f, 2f);
+        Assert.True(Vector3.Dot(body.position - p0 - v0, forward) > 0.3f);
+        Assert.InRange(100 - tank.ContentVolume, 0.3f, 1f);
+        Assert.True(ship.CurrentPowerCapacity < 100);
+    }
+}
