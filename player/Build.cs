@@ -33,8 +33,6 @@ namespace HeadlessPlayer
             category.Content.AddComponent<UiGrid>();
             spawn.Categories = new[] { category };
             ((RectTransform)spawn.IconPrefab.IconTexture.gameObject.AddComponent<RectTransform>()).sizeDelta = new Vector2(64, 64);
-            Texture2D icon = new Texture2D(256, 256);
-            foreach (ModuleCore m in spawn.Objects) m.IconTexture = icon;
             Named("Shield Generator").LevelThreshold = Named("Warp Drive").LevelThreshold = 50;
 
             ModuleInfoPanel info = Get<ModuleInfoPanel>();
@@ -44,23 +42,33 @@ namespace HeadlessPlayer
             BuildTaskRenderer tasks = Named("Engineering Bay").GetComponent<EngineeringBay>().RendererPrefab;
             tasks.LinePrefab = Part("TaskLine", PrefabHolder.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
             tasks.PointPrefab = Part("TaskPoint", PrefabHolder.transform).transform;
-            Get<EditorSystem>().gameObject.AddComponent<EngineeringBayController>();
+            EditorSystem editor = Get<EditorSystem>();
+            editor.MaterialRed = new Material((Shader)null) { name = "Red" };
+            editor.MaterialGreen = new Material((Shader)null) { name = "Green" };
+            editor.gameObject.AddComponent<EngineeringBayController>();
+            // The project's layer collision matrix: the joints' icons are for the cursor only, and a placement
+            // preview meets modules, not the AI's and radars' search spheres.
+            for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("ModuleJoint"), layer);
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("ModulePreview"), LayerMask.NameToLayer("TargetFinder"));
             // The camera, turned 180 on its holder (GameManager.ActivateGameGUI), looks down with +z up on the screen.
             Get<GameManager>().CameraHolder.localEulerAngles = new Vector3(270, 180, 0);
 
             // The builder: the command module with a docking port ahead, an engineering bay fed from a container of
-            // iron, a charged battery.
+            // iron, a charged battery, food for the crew.
             ShipCore ship = ShipRoot("Builder");
             ship.AttachAllOnStart = true;
             Place(ship, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
             Place(ship, Named("Docking Port"), 0, 2);
             ModuleCore iron = Place(ship, Named("Cargo Container"), 0, 0);
             iron.GetComponent<Storage>().ContentID = 5;
-            iron.GetComponent<Storage>().ContentVolume = 30;
+            iron.GetComponent<Storage>().ContentVolume = 15;
             Place(ship, Named("Engineering Bay"), 0, -1).GetComponent<Connector>().AutoAttachTo = iron.gameObject;
             Storage battery = Place(ship, Named("Battery"), 1, 0, 90).GetComponent<Storage>();
             battery.ContentID = 18;
             battery.ContentVolume = 100;
+            Storage food = Place(ship, Named("Cargo Container"), 1, 1).GetComponent<Storage>();
+            food.ContentID = 19;
+            food.ContentVolume = 10;
             PlayerRespawner respawner = Get<PlayerRespawner>();
             respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
         }

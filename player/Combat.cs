@@ -3,6 +3,7 @@
 // fed from an ammunition container, an empty turret, a shield generator, a radar and a charged battery.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace HeadlessPlayer
 {
@@ -14,6 +15,7 @@ namespace HeadlessPlayer
             ModuleCore[] modules = Get<SpawnWindow>().Objects;
             T Of<T>(string name) where T : Component => modules.First(m => m.name == name).GetComponentInChildren<T>(true);
 
+            // Weapons: the cannon's shot and its effects, the homing rocket's parts, the laser's reach.
             Cannon cannon = Of<Cannon>("Cannon");
             cannon.Scatter = 0;
             cannon.FireEffect = Part("FireEffect", PrefabHolder.transform).transform;
@@ -25,49 +27,63 @@ namespace HeadlessPlayer
             rocket.Damage = 10;
             rocket.ExplosionRadius = 1.5f;
             rocket.EngineStartDelay = 0.2f;
-            rocket.MaxEngineTime = 3;
+            rocket.MaxEngineTime = 5;
             rocket.DestroyTime = 10;
             rocket.engine.DontResetFactor = true;
-            rocket.engine.MaxForce = 10;
+            MovementAI homing = rocket.GetComponent<MovementAI>();
+            homing.Active = homing.DirectionIsPriority = true;
+            homing.DecelerateOnApproach = false;
+            homing.DistanceOffset = 0;
+            rocket.engine.MaxForce = 20;
+            rocket.TurnRate = 180;
             rocket.Model = Part("Model", rocket.transform).transform;
             rocket.SmokeTrail = Part("SmokeTrail", rocket.transform, typeof(ParticleSystem)).transform;
             rocket.ArmIndicator = Part("ArmIndicator", rocket.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
             rocket.ImpactEffect = Part("RocketImpact", PrefabHolder.transform, typeof(Rigidbody));
 
-            Of<Laser>("Laser").MaxDistance = 30;
+            Laser laser = Of<Laser>("Laser");
+            laser.MaxDistance = 100;
+            laser.Damage = 20;
 
+            // Turrets turn all round; their panel's buttons switch manual and automatic fire. A weapon's collider is
+            // smaller than its turret's, so a click on a turret selects the turret.
             TurretController turret = Of<TurretController>("Turret");
             turret.turret.TurnRate = 90;
             turret.turret.FiringArcInDeg = 180;
             Hotkeys(turret, ("SwitchManualControl", 574, null), ("SwitchAutoMode", 575, null));
             foreach (string weapon in new[] { "Cannon", "Laser", "Rocket Launcher" }) Of<BoxCollider>(weapon).size = new Vector3(0.3f, 0.3f, 0.3f);
 
+            // The shield: a small charge that a battery keeps up, its switch, and the circle that shows its size.
             ShieldGenerator shield = Of<ShieldGenerator>("Shield Generator");
             shield.Density = 0.001f;
-            shield.MaximumHP = 50;
+            shield.MaximumHP = 10;
+            shield.RestoreRate = 1;
             shield.ActivationEffectPrefab.AddComponent<ParticleSystem>();
             shield.DeactivationEffectPrefab.AddComponent<ParticleSystem>();
             shield.forcefield.shield.AddComponent<MeshFilter>();
             shield.forcefield.shield.AddComponent<MeshRenderer>();
-            Hotkeys(shield, ("Switch", -1, "Shield"));
-            Get<IngameGizmosCore>().Circle = Part("Circle", PrefabHolder.transform, typeof(LineRenderer)).transform;
-            Get<IngameGizmosCore>().Circle.GetComponent<LineRenderer>().materials = new[] { Blank() };
+            Hotkeys(shield, ("Switch", -1, "Shield charge"));
+            LineRenderer circle = Part("Circle", PrefabHolder.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
+            circle.materials = new[] { Blank() };
+            Get<IngameGizmosCore>().Circle = circle.transform;
 
-            // The selected module's panels: its functions' buttons, the shield's size sliders.
+            // The selected shield generator's panel with its size sliders.
             Transform ui = Get<GameManager>().CanvasGameUI.transform;
-            HotkeyControllerCP functions = HudPart<HotkeyControllerCP>("HotkeyControllerCP", ui, true);
-            Fill(functions, functions.transform, functions.transform, 1);
-            Fill(HudPart<ShieldCP>("ShieldCP", ui, true), ui, ui, 1);
+            ShieldCP sizes = HudPart<ShieldCP>("ShieldCP", ui, true);
+            Fill(sizes, ui, ui, 1);
+            foreach (Slider s in new[] { sizes.NewSizeXSlider, sizes.NewSizeYSlider }) { s.minValue = shield.MinRadius; s.maxValue = shield.MaxRadius; }
 
             // A destroyed module's blast (plays once, then goes) and wreck.
             Effect blast = NewEffect("Explosion", PrefabHolder.transform);
             blast.Play = true;
-            blast.Particles.loop = false;
+            ParticleSystem.MainModule fire = blast.Particles.main;
+            fire.loop = false;
+            fire.duration = 1;
+            fire.startLifetime = 1;
             blast.gameObject.AddComponent<AutoDestroy>();
             Get<ExplosionManager>().DefaultExplosion = blast.transform;
             GameObject wreck = Body("Debris", typeof(ObjectID), typeof(NetworkView), typeof(MeshRenderer), typeof(HitPoints), typeof(ModuleCore), typeof(Debris));
             wreck.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
-            wreck.GetComponent<ModuleCore>().hitPoints = wreck.GetComponent<HitPoints>();
             Get<HitPointsCore>().DebrisPrefab = wreck.GetComponent<Debris>();
 
             PlayerRespawner respawner = Get<PlayerRespawner>();
@@ -80,7 +96,8 @@ namespace HeadlessPlayer
             keys.Actions = actions.Select(a => new HotkeyController.Action { Function = a.function, NameID = a.nameID, Name = a.name, Hotkey = new KeyCombination() }).ToArray();
         }
 
-        // Its turrets face the sides and turn all round; the weapons sit on the turrets' joints, armed to their range.
+        // The cannon's turret at the nose, the rocket launcher's and the empty one at the sides of the command module;
+        // they turn all round. The weapons sit on the turrets' joints, armed to their range.
         static ShipCore Fighter(ModuleCore[] modules)
         {
             ModuleCore Prefab(string name) => modules.First(m => m.name == name);
@@ -93,19 +110,19 @@ namespace HeadlessPlayer
             ModuleCore battery = Place(ship, Prefab("Battery"), -1, 0);
             battery.GetComponent<Storage>().ContentID = 18;
             battery.GetComponent<Storage>().ContentVolume = 100;
-            Place(ship, Prefab("Solar Panel"), -1, 1, 270);
-            Place(ship, Prefab("Shield Generator"), 0, -1);
-            Place(ship, Prefab("Radar"), -1, -1);
-            Armed(ship, Prefab("Turret"), Prefab("Cannon"), 1, 1, ammo);
-            Armed(ship, Prefab("Turret"), Prefab("Rocket Launcher"), 1, 0, ammo);
-            Place(ship, Prefab("Turret"), 1, -1, 90);
+            Place(ship, Prefab("Shield Generator"), 1, 0);
+            Place(ship, Prefab("Solar Panel"), -1, -1, 270);
+            Place(ship, Prefab("Radar"), 0, -1);
+            Armed(ship, Prefab("Turret"), Prefab("Cannon"), 0, 2, ammo);
+            Armed(ship, Prefab("Turret"), Prefab("Rocket Launcher"), 1, 1, ammo);
+            Place(ship, Prefab("Turret"), -1, 1);
             return ship;
         }
 
         static void Armed(ShipCore ship, ModuleCore turretPrefab, ModuleCore weaponPrefab, float x, float z, ModuleCore ammo)
         {
-            TurretController turret = Place(ship, turretPrefab, x, z, 90).GetComponentInChildren<TurretController>(true);
-            ModuleCore weapon = Place(ship, weaponPrefab, x, z, 90);
+            TurretController turret = Place(ship, turretPrefab, x, z).GetComponentInChildren<TurretController>(true);
+            ModuleCore weapon = Place(ship, weaponPrefab, x, z);
             weapon.transform.SetParent(turret.transform, false);
             weapon.transform.localPosition = Vector3.zero;
             weapon.transform.localRotation = Quaternion.identity;

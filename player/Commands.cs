@@ -44,9 +44,9 @@ namespace HeadlessPlayer
         }
 
         // The UI element under the cursor, as the canvas raycast finds it: an active Graphic whose rect holds the point,
-        // of those that a grid lays out on the screen (blank placeholders have no place).
+        // of those that a grid lays out on the screen or the game places itself (blank placeholders have no place).
         static GameObject UiAt(Vector3 p) => UnityEngine.Object.FindObjectsOfType<Graphic>().LastOrDefault(g => g.raycastTarget && g.transform is RectTransform r
-            && g.GetComponentInParent<UiGrid>() != null
+            && (g.GetComponentInParent<UiGrid>() != null || g.GetComponent<ModuleWarningGUI>() != null || g.GetComponentInParent<StorageIcon>() != null)
             && Mathf.Abs(p.x - r.position.x - r.rect.center.x) <= r.rect.width / 2 && Mathf.Abs(p.y - r.position.y - r.rect.center.y) <= r.rect.height / 2)?.gameObject;
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(); }
@@ -73,7 +73,7 @@ namespace HeadlessPlayer
             return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         }
 
-        // A scene object by name: active ones first, then inactive ones.
+        // A scene object by name: active ones first, then inactive ones; or by its path, "Root/Child".
         public static GameObject Find(string name)
         {
             GameObject found = null;

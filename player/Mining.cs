@@ -16,21 +16,27 @@ namespace HeadlessPlayer
             ModuleCore Prefab(string name) => modules.First(m => m.name == name);
             Hotkey(Prefab("Mining Laser"), "Laser on/off", KeyCode.L);
             Hotkey(Prefab("Planet Extractor"), "Extractor on/off", KeyCode.K);
-            Prefab("Mining Laser").GetComponent<MiningLaser>().MiningRate = 10;
+            Prefab("Mining Laser").GetComponent<MiningLaser>().MiningRate = 20;
 
             ShipCore ship = ShipRoot("Miner");
             ship.AttachAllOnStart = true;
             Place(ship, Prefab("Mining Laser"), 1, 1);
-            Place(ship, Prefab("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
+            ModuleCore command = Place(ship, Prefab("Command Module"), 0, 1);
+            command.GetComponent<CommandModule>().Active = true;
+            command.GetComponent<EngineController>().PreferReactionWheel = true;
             Place(ship, Prefab("Planet Extractor"), -1, 1);
             Place(ship, Prefab("Cargo Gate"), 0, 2);
-            ModuleCore battery = Place(ship, Prefab("Battery"), 1, 0);
-            battery.GetComponent<Storage>().ContentID = 18;
-            battery.GetComponent<Storage>().ContentVolume = 100;
+            foreach (float x in new[] { 1f, 2f })
+            {
+                Storage battery = Place(ship, Prefab("Battery"), x, 0).GetComponent<Storage>();
+                battery.ContentID = 18;
+                battery.ContentVolume = 100;
+            }
             ModuleCore tank = Place(ship, Prefab("Fuel Tank"), 0, 0);
             tank.GetComponent<Storage>().ContentID = 11;
             tank.GetComponent<Storage>().ContentVolume = 10;
             Place(ship, Prefab("Cargo Container"), -1, 0);
+            Place(ship, Prefab("Radar"), -2, 0);
             Place(ship, Prefab("Reaction Wheel"), 1, -1, 90);
             Place(ship, Prefab("Engine"), 0, -1, 180).GetComponent<Connector>().AutoAttachTo = tank.gameObject;
             Place(ship, Prefab("Fuel Tank"), -1, -1);

@@ -9,6 +9,7 @@ namespace HeadlessPlayer
     public static partial class Scene
     {
         static readonly List<ModuleCore> ModulePrefabs = new List<ModuleCore>();
+        static readonly Texture2D BlankIcon = new Texture2D(256, 256); // the build menu's icon (ModuleBuildButton)
 
         static GameObject Part(string name, Transform parent, params System.Type[] components)
         {
@@ -51,6 +52,7 @@ namespace HeadlessPlayer
             m.MaxBuildPoints = m.CurBuildPoints = 10;
             m.RequiredResources = new[] { new Debris.ContentResource { ID = 5, Amount = 10 } };
             m.Price = 10;
+            m.IconTexture = BlankIcon;
             for (int a = 0; a < 360; a += 90)
             {
                 Transform j = Part("Joint", go.transform, typeof(ModuleJointCreator)).transform;
@@ -227,12 +229,14 @@ namespace HeadlessPlayer
             ModuleCore launcher = Module("Rocket Launcher", typeof(AudioSource), typeof(RocketLauncher));
             RocketLauncher rockets = Get<RocketLauncher>(launcher);
             rockets.storageConnector = Pipe(launcher, 17);
-            ModuleCore rocket = Part("Rocket", PrefabHolder.transform, typeof(ObjectID), typeof(NetworkView), typeof(HitPoints), typeof(ModuleInterface), typeof(AudioSource), typeof(MovementAI), typeof(ModuleCore)).GetComponent<ModuleCore>();
+            ModuleCore rocket = Part("Rocket", PrefabHolder.transform, typeof(ObjectID), typeof(NetworkView), typeof(HitPoints), typeof(AudioSource), typeof(MovementAI), typeof(ModuleCore)).GetComponent<ModuleCore>();
             FreeBody(rocket.gameObject);
             rocket.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
             rocket.hitPoints = rocket.GetComponent<HitPoints>();
             rockets.RocketPrefab = rocket.gameObject.AddComponent<Rocket>();
-            rockets.RocketPrefab.engine = rocket.gameObject.AddComponent<Engine>();
+            rockets.RocketPrefab.engine = Part("Engine", rocket.transform, typeof(ModuleInterface), typeof(Engine)).GetComponent<Engine>();
+            rockets.RocketPrefab.engine.transform.localEulerAngles = new Vector3(0, 180, 0);
+            rockets.RocketPrefab.engine.moduleCore = rocket;
             rockets.RocketPrefab.engine.RequiresFuel = false;
             foreach (ModuleCore w in new[] { cannon, laser, launcher })
             {
@@ -288,7 +292,7 @@ namespace HeadlessPlayer
             Get<CrewModule>(crew).SlotType = new int[2];
 
             ModuleCore radarModule = Module("Radar", typeof(PowerConsumer));
-            GameObject radarPart = Part("RadarDish", radarModule.transform, typeof(SphereCollider), typeof(Radar));
+            GameObject radarPart = Part("RadarDish", radarModule.transform, typeof(SphereCollider), typeof(Radar), typeof(NetworkView));
             radarPart.layer = LayerMask.NameToLayer("TargetFinder");
             radarPart.GetComponent<SphereCollider>().isTrigger = true;
             Radar radar = radarPart.GetComponent<Radar>();

@@ -1,5 +1,6 @@
-// The orbits job's scene values: the polar grid's circle, the warp drive's bubble ring, cooldown and
-// arrival effect and its planner's handles, the radar's own view, and a scout ship on the respawn panel: the starter ship's
+// Orbits, warp and radar: the polar grid's circle; the warp drive's bubble ring, cooldown, arrival effect,
+// function buttons and radius panel; the planner's drag handles for the warp target; the radar's range and
+// on/off button; the camera's view angle; and a surveyor ship on the respawn panel: the starter ship's
 // command module, fuel tank and engine with a charged battery, a solar panel, a radar and a warp drive.
 using System.Linq;
 using UnityEngine;
@@ -10,51 +11,60 @@ namespace HeadlessPlayer
     {
         static partial void SetupOrbits()
         {
-            PolarGrid grid = Get<GameGUI>().PolarGridPrefab;
-            grid.CirclePrefab = WorldCircle("PolarCircle").GetComponent<CircleRenderer>();
-
+            Get<GameGUI>().PolarGridPrefab.CirclePrefab = WorldCircle("PolarCircle").GetComponent<CircleRenderer>();
             ModuleCore[] modules = Get<SpawnWindow>().Objects;
             ModuleCore Named(string name) => modules.First(m => m.name == name);
+            void Buttons(GameObject on, params string[] functionThenName) => on.AddComponent<HotkeyController>().Actions = Enumerable.Range(0, functionThenName.Length / 2)
+                .Select(i => new HotkeyController.Action { Function = functionThenName[2 * i], Name = functionThenName[2 * i + 1], Hotkey = new KeyCombination() }).ToArray();
+
             WarpDrive warp = Named("Warp Drive").GetComponent<WarpDrive>();
-            warp.ChargeTime = 2;
-            warp.JumpInterval = 5;
+            warp.ChargeTime = 1;
+            warp.JumpInterval = 1;
             warp.PowerPerKilometer = 0.02f;
             warp.ArrivalEffectPrefab.AddComponent<Rigidbody>();
             warp.circleRaycaster = Child<CircleRaycaster>(warp, "BubbleRing");
             warp.circleRaycaster.transform.localEulerAngles = new Vector3(90, 0, 0);
-            warp.circleRaycaster.Segments = 16;
+            warp.circleRaycaster.Segments = 32;
             warp.circleRaycaster.layerMask = LayerMask.GetMask("Default", "Ship");
             warp.circleRaycaster.gameObject.SetActive(false);
-            Named("Radar").GetComponentInChildren<Radar>(true).gameObject.AddComponent<NetworkView>();
+            Buttons(warp.gameObject, "BeginSetTarget", "Set target", "BeginCharging", "Jump", "AbortJump", "Abort jump");
+            WarpDriveCP panel = UiObject("WarpDriveCP", Get<GameManager>().CanvasGameUI.transform, true).AddComponent<WarpDriveCP>();
+            Fill(panel, panel.transform, panel.transform, 1);
+            panel.RadiusSlider.minValue = warp.MinRadius;
+            panel.RadiusSlider.maxValue = warp.MaxRadius;
+            Radar radar = Named("Radar").GetComponentInChildren<Radar>(true);
+            radar.TrackingRadius = 300;
+            Buttons(radar.gameObject, "SwitchActive", "Radar on/off");
 
-            // The warp target's planner: drag handles for the arrival point (moving the whole planner) and for
-            // the arrival velocity, clickable on the UI layer, so a click on them keeps the warp drive selected.
-            // The camera's view angle that SelectionManager's cursor point assumes (half height 0.5 at depth 1).
-            Get<CameraController>().GetComponent<Camera>().fieldOfView = 2 * Mathf.Atan(0.5f) * Mathf.Rad2Deg;
+            // The warp target's planner: drag handles on the UI layer (touching no body) for the arrival point
+            // (moving the whole planner) and the arrival velocity; a click on them keeps the warp drive selected.
             OrbitalPlanner planner = Get<WarpDriveController>().Handler;
             planner.transform.SetParent(PrefabHolder.transform, false);
             foreach (Transform handle in new[] { planner.PositionObject, planner.VelocityGizmo })
             {
                 handle.gameObject.layer = LayerMask.NameToLayer("UI");
-                handle.gameObject.AddComponent<SphereCollider>().radius = 10;
+                handle.gameObject.AddComponent<SphereCollider>().radius = 5;
                 handle.gameObject.AddComponent<DragableObject>().ConnectedObject = handle == planner.PositionObject ? planner.transform : handle;
             }
+            for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("UI"), layer);
+            // The view angle that SelectionManager's cursor point assumes (half height 0.5 at depth 1).
+            Get<CameraController>().GetComponent<Camera>().fieldOfView = 2 * Mathf.Atan(0.5f) * Mathf.Rad2Deg;
 
-            ShipCore scout = ShipRoot("Scout");
-            scout.AttachAllOnStart = true;
-            Place(scout, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
-            Storage fuel = Place(scout, Named("Fuel Tank"), 0, 0).GetComponent<Storage>();
+            ShipCore surveyor = ShipRoot("Surveyor");
+            surveyor.AttachAllOnStart = true;
+            Place(surveyor, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
+            Storage fuel = Place(surveyor, Named("Fuel Tank"), 0, 0).GetComponent<Storage>();
             fuel.ContentID = 11;
             fuel.ContentVolume = 100;
-            Place(scout, Named("Engine"), 0, -1, 180).GetComponent<Connector>().AutoAttachTo = fuel.gameObject;
-            Storage battery = Place(scout, Named("Battery"), 1, 0).GetComponent<Storage>();
+            Place(surveyor, Named("Engine"), 0, -1, 180).GetComponent<Connector>().AutoAttachTo = fuel.gameObject;
+            Storage battery = Place(surveyor, Named("Battery"), 1, 0).GetComponent<Storage>();
             battery.ContentID = 18;
             battery.ContentVolume = 100;
-            Place(scout, Named("Solar Panel"), -1, 0, 270);
-            Place(scout, Named("Radar"), 1, 1);
-            Place(scout, warp.GetComponent<ModuleCore>(), -1, 1);
+            Place(surveyor, Named("Solar Panel"), -1, 0, 270);
+            Place(surveyor, Named("Radar"), 1, 1);
+            Place(surveyor, warp.GetComponent<ModuleCore>(), -1, 1);
             PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(scout.gameObject).ToArray();
+            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(surveyor.gameObject).ToArray();
         }
     }
 }

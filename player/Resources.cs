@@ -2,7 +2,7 @@
 // between, the control panels of storages, generators and production facilities, the parts storages' panels,
 // a deployable solar array in the build menu, and a workshop ship on the respawn panel: a generator beside
 // a uranium container (not yet cabled), a battery, the solar array, a production facility from iron to ammo,
-// an electrolyzer fed with ice and power, fuel and food, and two parts storages.
+// an electrolyzer fed with ice and power, hydrogen, food in two containers, and two parts storages.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,19 +38,19 @@ namespace HeadlessPlayer
             cables.MaterialConnectorIconOutput = Blank();
             ConnectorRenderer icon = cables.ConnectorRendererPrefab;
             icon.gameObject.layer = LayerMask.NameToLayer("Connector");
-            icon.gameObject.AddComponent<SphereCollider>().radius = 0.15f;
+            icon.gameObject.AddComponent<SphereCollider>().radius = 0.3f;
             icon.bezierQubic = icon.gameObject.AddComponent<BezierQubic>();
             icon.bezierQubic.FirstPoint = icon.PointObjectA;
             icon.bezierQubic.OtherPoint = icon.PointObjectB;
             icon.ConnectorLine.enabled = false;
+            cables.pointLineRenderer.ConnectedLineRenderer = cables.pointLineRenderer.GetComponent<LineRenderer>();
             cables.pointLineRenderer.gameObject.SetActive(false);
 
             // Storage icons: the content's icon is grabbed, the storage's own icon takes the drop.
             StorageIcon storageIcon = Get<StorageIconCore>().StorageIconPrefab;
-            storageIcon.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(24, 24);
+            storageIcon.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
             storageIcon.gameObject.AddComponent<Image>();
-            storageIcon.BuyOrSell.raycastTarget = false;
-            ResourceIcon content = ResUi<Image>("ResourceIcon", storageIcon.ContentIconPrefab.transform, 20).gameObject.AddComponent<ResourceIcon>();
+            ResourceIcon content = ResUi<Image>("ResourceIcon", storageIcon.ContentIconPrefab.transform, 80).gameObject.AddComponent<ResourceIcon>();
             storageIcon.ContentIconPrefab.Icon = content;
             content.Symbol = ResUi<Text>("Symbol", content.transform, 20, false);
             content.Count = ResUi<Text>("Count", content.transform, 20, false);
@@ -60,14 +60,19 @@ namespace HeadlessPlayer
 
             // The control panels of the selected module.
             Panel<StoragePanel>("StoragePanel");
-            Panel<PowerGeneratorCP>("PowerGeneratorCP");
-            Panel<ProductionFacilityCP>("ProductionFacilityCP");
+            PowerGeneratorCP generator = Panel<PowerGeneratorCP>("PowerGeneratorCP");
+            generator.ActiveToggle = UiObject("GeneratorToggle", generator.Root.transform, true).AddComponent<Toggle>();
+            generator.ActiveToggle.onValueChanged.AddListener(generator.SetActive);
+            ProductionFacilityCP factory = Panel<ProductionFacilityCP>("ProductionFacilityCP");
+            factory.ActiveToggle = UiObject("FactoryToggle", factory.Root.transform, true).AddComponent<Toggle>();
+            factory.ActiveToggle.onValueChanged.AddListener(factory.SetActive);
 
             // Parts storages: a panel per opened storage with one icon per part.
             ControlPanelRenderer parts = UiObject("ControlPanelRenderer", gm.CanvasGameUI.transform, true).AddComponent<ControlPanelRenderer>();
             parts.CanvasGameUI = gm.CanvasGameUI.transform;
             PartsStorageCP partsPanel = ResUi<Image>("PartsStorageCP", PrefabHolder.transform, 120).gameObject.AddComponent<PartsStorageCP>();
             partsPanel.Highlight = partsPanel.GetComponent<Image>();
+            partsPanel.gameObject.AddComponent<UiGrid>();
             partsPanel.PartIconPrefab = ResUi<Image>("PartIcon", PrefabHolder.transform, 40).gameObject.AddComponent<PartIcon>();
             partsPanel.PartIconPrefab.Icon = partsPanel.PartIconPrefab.GetComponent<Image>();
             partsPanel.PartIconPrefab.CountLabel = ResUi<Text>("Count", partsPanel.PartIconPrefab.transform, 40, false);
@@ -90,42 +95,49 @@ namespace HeadlessPlayer
             solar.RotationAxis = Vector3.right;
             solar.AngleSmoothFactor = 0.3f;
             foreach (MonoBehaviour c in array.GetComponentsInChildren<MonoBehaviour>(true)) Art(c);
-            Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
+            modules = Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
 
+            // The facility draws more than the generator gives; the electrolyzer is on (nothing switches it).
             Named("Production Facility").GetComponent<PowerConsumer>().Consumption = 20;
             Named("Electrolyzer").GetComponent<Electrolyzer>().Active = true;
 
+            // The workshop, its storages named by content: three rows of five modules round the command module, one below.
             ShipCore ship = ShipRoot("Workshop");
             ship.AttachAllOnStart = true;
-            Storage Stock(ModuleCore prefab, float x, float z, int id, float amount)
+            ModuleCore Add(string prefab, string name, float x, float z, float angle = 0)
             {
-                Storage s = Place(ship, prefab, x, z).GetComponent<Storage>();
+                ModuleCore m = Place(ship, Named(prefab), x, z, angle);
+                m.name = name;
+                return m;
+            }
+            Storage Stock(string prefab, string name, float x, float z, int id, float amount)
+            {
+                Storage s = Add(prefab, name, x, z).GetComponent<Storage>();
                 s.ContentID = id;
                 s.ContentVolume = amount;
                 return s;
             }
-            PartsStorage stock = Place(ship, Named("Parts Storage"), -2, 1).GetComponentInChildren<PartsStorage>(true);
+            PartsStorage stock = Add("Parts Storage", "Parts A", -2, 1).GetComponentInChildren<PartsStorage>(true);
             stock.PartIDs.Add(0);
             stock.PartCounts.Add(150);
-            Place(ship, Named("Generator"), -1, 1);
-            Stock(Named("Cargo Container"), 0, 1, 16, 50);
-            Storage battery = Stock(Named("Battery"), 1, 1, 18, 50);
-            Place(ship, Named("Parts Storage"), 2, 1);
-            Stock(Named("Cargo Container"), -2, 0, 19, 20);
-            Storage hydrogen = Stock(Named("Fuel Tank"), -1, 0, 11, 50);
-            Place(ship, Named("Command Module"), 0, 0).GetComponent<CommandModule>().Active = true;
-            Place(ship, array, 1, 0, 90);
-            Storage oxygen = Place(ship, Named("Fuel Tank"), 2, 0).GetComponent<Storage>();
-            Storage iron = Stock(Named("Cargo Container"), -2, -1, 5, 20);
-            ProductionFacility factory = Place(ship, Named("Production Facility"), -1, -1).GetComponent<ProductionFacility>();
-            factory.Consumes[0].AutoAttachTo = iron.gameObject;
-            factory.Produce[0].AutoAttachTo = Place(ship, Named("Cargo Container"), 0, -1).gameObject;
-            Electrolyzer electrolyzer = Place(ship, Named("Electrolyzer"), 1, -1).GetComponent<Electrolyzer>();
-            electrolyzer.IceConnector.AutoAttachTo = Stock(Named("Cargo Container"), 2, -1, 13, 20).gameObject;
+            Add("Generator", "Generator", -1, 1);
+            Stock("Cargo Container", "Uranium", 0, 1, 16, 50);
+            Storage battery = Stock("Battery", "Battery", 1, 1, 18, 50);
+            Add("Parts Storage", "Parts B", 2, 1);
+            Stock("Cargo Container", "Food", -2, 0, 19, 20);
+            Storage hydrogen = Stock("Fuel Tank", "Hydrogen", -1, 0, 11, 50);
+            Add("Command Module", "Command Module", 0, 0).GetComponent<CommandModule>().Active = true;
+            Add("Solar Array", "Solar Array", 1, 0, 90);
+            Storage oxygen = Add("Fuel Tank", "Oxygen", 2, 0).GetComponent<Storage>();
+            ProductionFacility facility = Add("Production Facility", "Production Facility", -1, -1).GetComponent<ProductionFacility>();
+            facility.Consumes[0].AutoAttachTo = Stock("Cargo Container", "Iron", -2, -1, 5, 20).gameObject;
+            facility.Produce[0].AutoAttachTo = Add("Cargo Container", "Ammo", 0, -1).gameObject;
+            Electrolyzer electrolyzer = Add("Electrolyzer", "Electrolyzer", 1, -1).GetComponent<Electrolyzer>();
+            electrolyzer.IceConnector.AutoAttachTo = Stock("Cargo Container", "Ice", 2, -1, 13, 20).gameObject;
             electrolyzer.powerConnector.AutoAttachTo = battery.gameObject;
             electrolyzer.HydrogenConnector.AutoAttachTo = hydrogen.gameObject;
             electrolyzer.OxygenConnector.AutoAttachTo = oxygen.gameObject;
-            Stock(Named("Cargo Container"), 0, -2, 19, 90);
+            Stock("Cargo Container", "Food Store", 0, -2, 19, 90);
             PlayerRespawner respawner = Get<PlayerRespawner>();
             respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
         }

@@ -15,10 +15,12 @@ namespace HeadlessPlayer
             ModuleCore Named(string name) => modules.First(m => m.name == name);
             Named("Cargo Container").GetComponent<Storage>().MaxVolume = Named("Fuel Tank").GetComponent<Storage>().MaxVolume = 2000;
 
+            // The window's rows in a grid of 64 px cells from (600, 600), each a raycast target.
             TradeGUI trade = Get<TradeGlobal>().tradeGUI;
-            trade.gameObject.AddComponent<RectTransform>().position = new Vector3(640, 360, 0);
+            trade.RootBuy.position = new Vector3(600, 600, 0);
+            trade.RootBuy.gameObject.AddComponent<UiGrid>();
             TradeFieldGUI row = trade.TradeFieldPrefab;
-            row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(600, 30);
+            row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(64, 64);
             row.gameObject.AddComponent<Image>();
 
             SimpleTradePanel simple = Get<GameGUI>().simpleTradePanel;

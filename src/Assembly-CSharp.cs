@@ -767,6 +767,7 @@ public class WeaponAttacher : MonoBehaviour {
         // set ids for weapon and its objects id's
         int[] IDs = ByteConvertor.BytesToIntArray(ByteIdArray);
         NetworkUtility.AssignIdArray(IDs, obj.gameObject);
+        obj.GetComponent<ModuleCore>().SetFaction(Joint.GetComponentInParent<ModuleCore>().Faction);
         obj.GetComponent<ModuleCore>().MakeActive();
 
         RocketLauncher Launcher = obj.GetComponent<RocketLauncher>();    // if weapon is Rocket Launcher - attach TurretController

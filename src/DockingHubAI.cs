@@ -116,12 +116,12 @@ public class DockingHubAI : MonoBehaviour, ISaveLoad {
 					} 
 					QueueForDocking.RemoveAt (0);
 
-					// Tell each ship left in the queue its new index.
+					// Tell each ship left in the queue its new place, counted from 1 as when it joined.
 					for (int i = 0; i < QueueForDocking.Count; i++) {
 						if (QueueForDocking [i] != null) {
 							NetworkView networkView = QueueForDocking [i].GetComponent<NetworkView> ();
 							if (networkView != null) {
-								networkView.RPC ("SetPositionInQueue", RPCMode.All, i);
+								networkView.RPC ("SetPositionInQueue", RPCMode.All, i + 1);
 							}
 						}
 					}

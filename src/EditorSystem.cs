@@ -204,7 +204,6 @@ public class EditorSystem : MonoBehaviour
 
 			if (Input.GetMouseButtonDown(0))
 			{
-				Debug.Log("DBG click gui=" + GuiRaycaster.CursorOnGUI + " inrange=" + InRangeOfSelectedShipyard + " bay=" + SpawnWindow.Global.engineeringBay + " on=" + GuiRaycaster.CursorOn);
 				// Если кликнули не по элементам UI
 				if (!GuiRaycaster.CursorOnGUI)
 				{

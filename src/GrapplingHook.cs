@@ -13,9 +13,9 @@ public class GrapplingHook : MonoBehaviour
 
     void Update()
     {
+        if (DeployedHook == null) return;
         if (Input.GetKey(KeyCode.U) == true)
         {
-            // DeployedHook is needed here, so the keys are only meaningful once Fire has run.
             SoftJointLimit _linearLimit = DeployedHook.configurableJoint.linearLimit;
 
             // Shortening has no lower bound here, unlike the MaxLength cap on lengthening.

@@ -232,14 +232,19 @@ public class ModuleCore : MonoBehaviour
 		BuildFrame.localEulerAngles = new Vector3(0, X > Z ? 90 : 0, 0);
 	}
 
-	// Placement ghost: no physics of its own, colliders only as triggers for the free-space check
+	// Placement ghost: no physics of its own, colliders only as triggers for the free-space check, on the
+	// layer that the cursor's ray skips (SelectionManager.IgnoredLayers)
 	public void MakePreview ()
 	{
 		PreviewMode = true;
 		isBlueprint = true;
 		Rigidbody RB = GetComponent<Rigidbody>();
 		if (RB != null) RB.isKinematic = true;
-		foreach (Collider C in GetComponentsInChildren<Collider>()) C.isTrigger = true;
+		foreach (Collider C in GetComponentsInChildren<Collider>())
+		{
+			C.isTrigger = true;
+			C.gameObject.layer = LayerMask.NameToLayer("ModulePreview");
+		}
 	}
 
 	public void MakeActive ()

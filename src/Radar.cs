@@ -225,7 +225,7 @@ public class Radar : MonoBehaviour
 						}
 					}
 
-					ModuleCore OtherModuleCore = OtherCollider.GetComponent<ModuleCore>();
+					ModuleCore OtherModuleCore = OtherCollider.GetComponentInParent<ModuleCore>();
 					if (OtherModuleCore != null) // something that have no shipcore but have modulecore maybe it needs also 
 					{
 						OtherModuleCore.SetVisibility (false);
@@ -288,7 +288,7 @@ public class Radar : MonoBehaviour
 				}           
         }
 
-        ModuleCore OtherModuleCore = OtherCollider.GetComponent<ModuleCore>();
+        ModuleCore OtherModuleCore = OtherCollider.GetComponentInParent<ModuleCore>();
 		if (OtherModuleCore != null) // something that have no shipcore but have modulecore maybe it needs also
         {
 			OtherModuleCore.SetVisibility (true);

@@ -60,8 +60,13 @@ public class ShipSaver : MonoBehaviour
 			Tags[0]="Ship";
 			Tags[1]="NPC";
 			SteamStorageCore.Global.PublishWorkshopFile(FileToUpload+".ship",FileToUpload+".png",FileToUpload,FileToUpload+" Decription",ERemoteStoragePublishedFileVisibility.k_ERemoteStoragePublishedFileVisibilityPublic,Tags);
+			NotificationManager.Global.MakeNotification("","Upload completed",8f);
 		}
-		NotificationManager.Global.MakeNotification("","Upload completed",8f);
+		else
+		{
+			NotificationManager.Global.color=GameGUI.Global.ColorRed;
+			NotificationManager.Global.MakeNotification("","Upload failed",8f);
+		}
 	}
 
 

@@ -42,6 +42,7 @@ public class TestAI : MonoBehaviour {
 			// Without a selection nothing is started and no notice is shown.
 			if (SelectionManager.Selected == null) {return;}
 			coreAI = controller.gameObject.AddComponent<CoreAI>();
+			ShipSwitcher.Global.ActiveComModule.coreAI = coreAI;
 			coreAI.Target = SelectionManager.Selected.root.GetComponent<Rigidbody>();
 
 			NotificationManager.Global.MakeNotification(string.Empty, LocalizationCore.GetTextByID(211),4f ,null);

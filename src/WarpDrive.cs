@@ -165,9 +165,11 @@ public class WarpDrive : MonoBehaviour {
             TimeRemaining = JumpInterval;
             Vector3 PushDirection = (ArrivalPos - transform.position).normalized;
             Transform[] WarpObjects = GameUtility.GetRootsInRadius(transform.position, Radius);
+            // Offsets from where the drive starts: it moves along with its own ship's root
+            Vector3 StartPos = transform.position;
             foreach (Transform t in WarpObjects)
             {
-                Vector3 rootOffset = t.position - transform.position;
+                Vector3 rootOffset = t.position - StartPos;
                 // Keeps each body's offset from the drive, so the group arrives in the same
                 // formation.
                 t.GetComponent<Rigidbody>().position = ArrivalPos + rootOffset;

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using HeadlessPlayer;
 using UnityEngine;
@@ -6,76 +5,61 @@ using Xunit;
 
 public class MiningTests : PlayerTest
 {
-    static ShipCore Ship => ShipSwitcher.Global.ActiveShipCore;
-    static Rigidbody Body => Ship.GetComponent<Rigidbody>();
-    static string held = "";
-
-    static void Hold(string key)
-    {
-        if (held == key) return;
-        if (held != "") Run("release " + held);
-        if (key != "") Run("hold " + key);
-        held = key;
-    }
-
-    // One frame of turning `from` toward `dir`: hold the key until the stabilizer's run-out covers the rest; true when it faces it at rest.
-    static bool Turn(Transform from, Vector3 dir, string also = "")
-    {
-        float a = Utility.AngleBetweenVector3(from.forward, dir), w = Body.angularVelocity.y, aw = Mathf.Abs(w);
-        bool coast = Mathf.Abs(a) < 1f || (Mathf.Sign(a) == Mathf.Sign(w) && (20 * aw + 13 * aw * aw >= Mathf.Abs(a) || aw > 2));
-        Hold(coast ? also : a > 0 ? "D" : "A");
-        Run("frames 1");
-        if (Time.frameCount < 260) Console.WriteLine($"T a {a} w {w} held {held} f {Ship.GetComponentInChildren<ReactionWheel>().CurrentFactor}");
-        return Mathf.Abs(a) < 1f && aw < 0.01f;
-    }
-
-    // Point-and-burn: thrust toward the wanted relative velocity (closing at up to 6 u/s, 0 at `stop`), then face the target.
-    static void FlyTo(Transform from, Rigidbody target, float stop)
-    {
-        for (int n = 0; n < 3000; n++)
-        {
-            Vector3 to = target.position - from.position, rel = Body.velocity - target.velocity;
-            float d = to.magnitude - stop;
-            Vector3 dv = to.normalized * Mathf.Min(6f, Mathf.Sqrt(Mathf.Max(0, d))) - rel;
-            if (n % 50 == 0) Console.WriteLine($"f {Time.frameCount} d {d} rel {rel} dv {dv}");
-            if (d < 1f && dv.magnitude < 0.3f) break;
-            if (dv.magnitude < 0.3f) { Turn(Ship.transform, to); continue; }
-            bool aligned = Vector3.Angle(Ship.transform.forward, dv) < 15;
-            Turn(Ship.transform, dv, aligned ? "W" : "");
-        }
-        Hold("");
-        for (int n = 0; n < 500 && !Turn(from, target.position - from.position); n++) { }
-        Hold("");
-    }
-
     [Fact]
-    public void Debug()
+    public void MiningLaserFillsTheCargoWithTheHitSectorsOreUntilItIsFull()
     {
-        var sw = System.Diagnostics.Stopwatch.StartNew();
         Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "type AsteroidsAmount 8",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Miner Button.OnSubmit null", "frames 5", "key R");
-        foreach (float ang in new[] { 180f, 30f, -90f, 5f, -120f })
-        {
-            Vector3 dir = Quaternion.Euler(0, ang, 0) * Ship.transform.forward; int f0 = Time.frameCount;
-            int n = 0; while (n++ < 600 && !Turn(Ship.transform, dir)) { }
-            Hold("");
-            Console.WriteLine($"turn {ang} frames {Time.frameCount - f0} err {Utility.AngleBetweenVector3(Ship.transform.forward, dir)}");
-        }
-        Run("frames 1");
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Miner Button.OnSubmit null", "frames 5");
+        Assert.DoesNotContain(WorldCreator.Global.Areas, a => a.ResourcesID.Contains(-1));
+
+        // Flown up to the nearest large asteroid: the mining laser 8 units off its centre, facing it, at its speed.
+        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        MiningLaser mining = ship.GetComponentInChildren<MiningLaser>();
+        AsteroidMineral rock = Object.FindObjectsOfType<AsteroidMineral>().Where(r => !r.Small)
+            .OrderBy(r => Vector3.Distance(r.transform.position, ship.transform.position)).First();
+        Vector3 dir = (rock.transform.position - ship.transform.position).normalized;
+        ship.transform.rotation = Quaternion.LookRotation(dir);
+        ship.transform.position = rock.transform.position - dir * 8 - ship.transform.rotation * mining.transform.localPosition;
+        ship.GetComponent<Rigidbody>().velocity = rock.GetComponent<Rigidbody>().velocity;
+
+        Run("key L", "frames 5");
+        int sector = mining.MinedSector, ore = rock.Id[sector];
+        string name = ResourcesList.Global.AllResources[ore].Name;
+        Storage cargo = ship.GetComponentsInChildren<Storage>().Single(s => s.ContentID == ore);
+        Assert.Equal(ContentTypes.Solid, cargo.ForContentType);
+        Assert.Equal(name + " 10 / s", GameGUI.Global.PointLabelHolder.GetComponentInChildren<PointLabel>().TextLabel.text);
+        float left = rock.Amount[sector], held = cargo.ContentVolume;
+        Run("frames 10");
+        Assert.Equal(2f, left - rock.Amount[sector], 1);
+        Assert.Equal(held + 2f, cargo.ContentVolume, 3);
+
+        // At four times the speed until the cargo takes no more of what the beam hits: a second later the laser is off.
+        Laser laser = mining.GetComponent<Laser>();
+        Run("key RightBracket", "key RightBracket");
+        for (int n = 0; n < 100 && laser.KeepTryToFire; n++) Run("frames 5");
+        Assert.False(laser.KeepTryToFire);
+        Assert.False(ship.GetComponentInChildren<CargoManager>().ModifyResource(mining.ExtractedOre, mining.ExtractedAmount, true));
+        Assert.Contains("No free space: " + ResourcesList.Global.AllResources[mining.ExtractedOre].Name, NotificationManager.Global.Label.text);
     }
-    void X() { var sw = System.Diagnostics.Stopwatch.StartNew();
-        MiningLaser laser = Ship.GetComponentInChildren<MiningLaser>();
-        AsteroidMineral rock = UnityEngine.Object.FindObjectsOfType<AsteroidMineral>().Where(r => !r.Small).OrderBy(r => Vector3.Distance(r.transform.position, laser.transform.position)).First();
-        Console.WriteLine($"rock d {Vector3.Distance(rock.transform.position, laser.transform.position)} R {rock.Radius} mass {Body.mass} t {sw.ElapsedMilliseconds} f {Time.frameCount}");
-        FlyTo(laser.transform, rock.GetComponent<Rigidbody>(), 12);
-        Console.WriteLine($"arrived d {Vector3.Distance(rock.transform.position, laser.transform.position)} rel {Body.velocity - rock.GetComponent<Rigidbody>().velocity} t {sw.ElapsedMilliseconds} f {Time.frameCount}");
-        Run("key L", "frames 10");
-        var l = laser.GetComponent<Laser>();
-        Console.WriteLine($"laser {l.KeepTryToFire} pf {l.PowerFactor} hit {l.HitSomething} {l.LaserRayHit.collider} sector {laser.MinedSector} ore {laser.ExtractedOre} {laser.ExtractedAmount}");
-        Commands.Texts();
-        Run("key RightBracket", "key RightBracket", "key RightBracket", "frames 100");
-        Commands.Texts();
-        foreach (Storage s in Ship.GetComponentsInChildren<Storage>()) Console.WriteLine($"storage {s.name} {s.ContentID} {s.ContentVolume}");
-        Console.WriteLine($"laser {l.KeepTryToFire} pf {l.PowerFactor} hit {l.HitSomething} {l.LaserRayHit.collider} sector {laser.MinedSector} ore {laser.ExtractedOre} {laser.ExtractedAmount} t {sw.ElapsedMilliseconds} f {Time.frameCount}");
+
+    // The radar reveals an asteroid whose collider sits on a child, so the cursor finds it: its sector's ore and amount show.
+    [Fact]
+    public void HoveringAnAsteroidInRadarRangeShowsTheSectorsOre()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "type AsteroidsAmount 8",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Miner Button.OnSubmit null", "frames 5");
+        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        AsteroidMineral rock = Object.FindObjectsOfType<AsteroidMineral>().Where(r => r.Small)
+            .OrderBy(r => Vector3.Distance(r.transform.position, ship.transform.position)).First();
+        ship.transform.position = rock.transform.position + new Vector3(0, 0, -6);
+        ship.GetComponent<Rigidbody>().velocity = rock.GetComponent<Rigidbody>().velocity;
+        Assert.False(rock.GetComponent<ModuleCore>().GetIsVisible());
+        Run("hold Period", "frames 50", "release Period", "frames 100");
+        Assert.True(rock.GetComponent<ModuleCore>().GetIsVisible());
+
+        Vector3 at = Camera.main.WorldToScreenPoint(rock.transform.position + new Vector3(-0.5f, 0, -0.3f));
+        Run($"mouse {at.x} {at.y}", "frames 2");
+        int sector = rock.GetSector(SelectionManager.CursorHit.point);
+        Assert.Contains(ResourcesList.Global.AllResources[rock.Id[sector]].Name + "</color></size>\n" + Mathf.RoundToInt(rock.Amount[sector]) + " ", OnHoverInfoDisplayer.Global.Label.text);
     }
 }

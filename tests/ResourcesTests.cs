@@ -1,40 +1,77 @@
-using System;
 using System.Linq;
 using HeadlessPlayer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ResourcesTests : PlayerTest
 {
-    readonly ITestOutputHelper o;
-    public ResourcesTests(ITestOutputHelper o) { this.o = o; }
     static ShipCore Ship => ShipSwitcher.Global.ActiveShipCore;
-    static ModuleCore At(int x, int z) => Ship.ConsistOfModules.First(m => Vector3.Distance(Ship.transform.InverseTransformPoint(m.transform.position), new Vector3(x, 0, z)) < 0.1f);
-    static string Mouse(int x, int z) { Vector3 p = Camera.main.WorldToScreenPoint(At(x, z).transform.position); return $"mouse {p.x:F0} {p.y:F0}"; }
-    void State(string what)
+    static T At<T>(string module) where T : Component => Ship.ConsistOfModules.First(m => m.name == module).GetComponentInChildren<T>();
+
+    static string Mouse(string module)
     {
-        ShipCore s = Ship;
-        o.WriteLine($"--- {what} f{Time.frameCount} ui={UnityEngine.EventSystems.EventSystem.HostPointerOver?.name} hover={SelectionManager.HoverOn?.name} sel={SelectionManager.Selected?.name} drag={ConnectorCore.Global.DragFromConnector?.name} line={ConnectorCore.Global.pointLineRenderer.gameObject.activeSelf}");
-        o.WriteLine($"gen->{At(-1, 1).GetComponent<Connector>().ConnectedTo?.name} out={At(-1,1).GetComponent<PowerSource>().CurrentOutput} U={At(0,1).GetComponent<Storage>().ContentVolume} warn={At(-1,1).WarningText}");
-        o.WriteLine($"power cur={s.CurrentPowerCapacity} max={s.MaximumPowerCapacity} in={s.TotalProductionByGenerators} out={s.TotalPowerConsumption} bal={s.PowerBalance} sat={At(-1,-1).GetComponent<PowerConsumer>().Satisfaction}");
-        foreach (var r in UnityEngine.Object.FindObjectsOfType<ConnectorRenderer>().Where(r => r.AssignedConnector.name == "Generator")) o.WriteLine($"gen cable line {r.ConnectorLine.enabled}");
+        Vector3 p = Camera.main.WorldToScreenPoint(At<ModuleCore>(module).transform.position);
+        return $"mouse {(int)p.x} {(int)p.y}";
+    }
+
+    // A drag with the left button from one module's connector to another module (or to the screen's empty corner).
+    static void Drag(string from, string to) =>
+        Run(Mouse(from), "frames 2", "hold Mouse0", "frames 2", to == null ? "mouse 1260 20" : Mouse(to), "frames 2", "release Mouse0", "frames 2");
+
+    static void Workshop() => Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+        "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Workshop Button.OnSubmit null", "frames 5");
+
+    [Fact]
+    public void ACableDraggedToTheUraniumRunsTheGeneratorWhoseSurplusChargesTheBattery()
+    {
+        Workshop();
+        Run("call GameGUI GameGUI.SetShowConnectors true", "frames 2");
+        Connector cable = At<Connector>("Generator");
+        Drag("Generator", "Command Module");
+        Assert.Null(cable.ConnectedTo);
+
+        Drag("Generator", "Uranium");
+        Assert.Same(At<Storage>("Uranium"), cable.ConnectedTo);
+        Assert.True(cable.ConnectorRendererInstance.ConnectorLine.enabled);
+        float uranium = At<Storage>("Uranium").ContentVolume, charge = Ship.CurrentPowerCapacity;
+        Run("frames 25");
+        Assert.Equal(10, At<PowerSource>("Generator").CurrentOutput);
+        Assert.InRange(At<Storage>("Uranium").ContentVolume, uranium - 0.01f, uranium - 0.004f);
+        Assert.True(Ship.CurrentPowerCapacity > charge + 3);
+        Assert.Equal("100", ShipSwitcher.Global.PowerMonitor.Max.text);
+        Assert.True(float.Parse(ShipSwitcher.Global.PowerMonitor.Income.text) >= 10);
+
+        Drag("Generator", null);
+        Assert.Null(cable.ConnectedTo);
+        Run("frames 1");
+        Assert.Equal(0, At<PowerSource>("Generator").CurrentOutput);
     }
 
     [Fact]
-    public void Explore()
+    public void TheElectrolyzerTurnsIceIntoHydrogenAndOxygenOncePerStep()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Workshop Button.OnSubmit null", "frames 5",
-            "call GameGUI GameGUI.SetShowConnectors true", "call CameraController CameraController.SetRotateAsTarget true", "frames 150");
-        State("start");
-        Run(Mouse(-1, 1), "frames 2"); State("over gen");
-        Run("hold Mouse0", "frames 2"); State("pressed");
-        Run(Mouse(0, 0), "frames 3"); State("over command");
-        Run("release Mouse0", "frames 2"); State("released on command");
-        Run(Mouse(-1, 1), "frames 2", "hold Mouse0", "frames 2", Mouse(0, 1), "frames 3"); State("over U");
-        Run("release Mouse0", "frames 20"); State("released on U");
-        Run(Mouse(-1, 1), "frames 2", "hold Mouse0", "frames 2", "mouse 640 650", "frames 3"); State("over space");
-        Run("release Mouse0", "frames 2"); State("released in space");
+        Workshop();
+        float ice = At<Storage>("Ice").ContentVolume, hydrogen = At<Storage>("Hydrogen").ContentVolume, oxygen = At<Storage>("Oxygen").ContentVolume;
+        Run("frames 10");
+        Assert.Equal(0.2f, ice - At<Storage>("Ice").ContentVolume, 3);
+        Assert.Equal(0.1333f, At<Storage>("Hydrogen").ContentVolume - hydrogen, 3);
+        Assert.Equal(0.0667f, At<Storage>("Oxygen").ContentVolume - oxygen, 3);
+    }
+
+    [Fact]
+    public void TheSolarArrayKeepsItsDirectionThroughASaveAndLoad()
+    {
+        Workshop();
+        Run("call \"Solar Array\" SolarPanel.SwitchDirection", "frames 1", "key Escape", "call GameGUI GameGUI.OpenSaveMenuFromIngameMenu",
+            "type InputFieldSaveFileName Plant", "call SelectWorldWindow SelectWorldWindow.Save");
+        GameManager before = GameManager.Global;
+        Run("frames 1", "call GameGUI GameGUI.OpenLoadMenuFromIngameMenu", "frames 1", "call Plant SaveFileIcon.Click", "call SelectWorldWindow SelectWorldWindow.Load");
+        for (int i = 0; i < 200 && (GameManager.Global == before || !GameManager.Global.GameStarted); i++) Commands.Frames(1);
+        Run("frames 2");
+
+        SolarPanel array = At<SolarPanel>("Solar Array");
+        Assert.True(array.Direction);
+        Assert.Equal(35, array.TargetAngle);
+        Assert.Equal(array.transform.forward, array.DirectionVector);
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): joints. They hold their settings and connect nothing (no solver).
+// Stand-in for the Unity engine (UnityEngine): joints. They hold their settings and connect nothing (no solver),
+// but a FixedJoint holds its two bodies at the pose they had to each other when connected (a kinematic one leads).
 using System;
 namespace UnityEngine
 {
@@ -28,7 +29,32 @@ namespace UnityEngine
         public Vector3 currentTorque => Vector3.zero;
     }
 
-    public class FixedJoint : Joint { }
+    public class FixedJoint : Joint
+    {
+        Rigidbody held;
+        Vector3 relPos;
+        Quaternion relRot;
+
+        // After each physics step: the two bodies share one velocity (by mass), the connected one keeps its place.
+        internal void Hold()
+        {
+            Rigidbody a = GetComponent<Rigidbody>(), b = connectedBody;
+            if (a == null || b == null || a == b) { held = null; return; }
+            Quaternion inv = Quaternion.Inverse(a.rotation);
+            if (held != b) { held = b; relPos = inv * (b.position - a.position); relRot = inv * b.rotation; return; }
+            if (b.isKinematic)
+            {
+                a.velocity = b.velocity;
+                a.rotation = b.rotation * Quaternion.Inverse(relRot);
+                a.position = b.position - a.rotation * relPos;
+                return;
+            }
+            a.velocity = b.velocity = (a.velocity * a.mass + b.velocity * b.mass) / (a.mass + b.mass);
+            b.angularVelocity = a.angularVelocity;
+            b.rotation = a.rotation * relRot;
+            b.position = a.position + a.rotation * relPos;
+        }
+    }
 
     public class ConfigurableJoint : Joint
     {

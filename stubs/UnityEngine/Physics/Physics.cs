@@ -51,6 +51,14 @@ namespace UnityEngine
             else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
         }
         public static bool GetIgnoreCollision(Collider collider1, Collider collider2) => ignored.Contains((collider1, collider2));
+        // The layer collision matrix (the project's physics settings): pairs of layers that never touch.
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers.Add((layer1, layer2)); ignoredLayers.Add((layer2, layer1)); }
+            else { ignoredLayers.Remove((layer1, layer2)); ignoredLayers.Remove((layer2, layer1)); }
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains((layer1, layer2));
 
         static List<Collider> Live()
         {
@@ -137,6 +145,7 @@ namespace UnityEngine
         public static void HostStep(float dt)
         {
             foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody))) ((Rigidbody)o).Step(dt);
+            foreach (Object o in Object.FindObjectsOfType(typeof(FixedJoint))) ((FixedJoint)o).Hold();
             ignored.RemoveWhere(p => p.Item1 == null || p.Item2 == null);
 
             // Bodies joined by a joint without enableCollision do not collide with each other.
@@ -164,7 +173,7 @@ namespace UnityEngine
                     if (A.rb == null && B.rb == null || A.rb == B.rb) continue;
                     bool trigger = A.c.isTrigger || B.c.isTrigger;
                     if (!trigger && (A.rb == null || A.rb.isKinematic) && (B.rb == null || B.rb.isKinematic)) continue;
-                    if (ignored.Contains((A.c, B.c)) || A.rb != null && B.rb != null && joined.Contains((A.rb, B.rb))) continue;
+                    if (ignored.Contains((A.c, B.c)) || ignoredLayers.Contains((A.c.gameObject.layer, B.c.gameObject.layer)) || A.rb != null && B.rb != null && joined.Contains((A.rb, B.rb))) continue;
                     if (!Overlap(A.c, A.b, B.c, B.b)) continue;
                     var key = A.c.GetInstanceID() < B.c.GetInstanceID() ? (A.c, B.c) : (B.c, A.c);
                     now[key] = trigger;
@@ -222,6 +231,7 @@ namespace UnityEngine
         public static void HostReset()
         {
             ignored.Clear();
+            ignoredLayers.Clear();
             touching = new Dictionary<(Collider, Collider), bool>();
             gravity = Vector3.zero;
             queriesHitTriggers = true;

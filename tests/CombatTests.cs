@@ -1,0 +1,49 @@
+using System.Linq;
+using HeadlessPlayer;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests : PlayerTest
+{
+    static HitPoints[] Enemies() => Object.FindObjectsOfType<HitPoints>().Where(h => h.GetComponent<ModuleCore>().Faction == 3).ToArray();
+
+    // The fighter's cannon turret, switched to automatic beside the enemy ships, fires at them until a module goes.
+    [Fact]
+    public void AHitLowersTheTargetsHitPointsAndAKillDestroysIt()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Fighter Button.OnSubmit null",
+            "frames 2", "call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 30");
+        TurretController cannon = ShipSwitcher.Global.ActiveShipCore.TurretControllers.First(t => t.ConnectedWeaponJoint.AttachedWeapon is Cannon);
+        Storage ammo = ShipSwitcher.Global.ActiveShipCore.Storages.First(s => s.ContentID == 17);
+        Vector3 turret = Camera.main.WorldToScreenPoint(cannon.transform.position);
+        int before = Enemies().Length;
+        Run(System.FormattableString.Invariant($"mouse {turret.x} {turret.y}"), "frames 1", "click 0", "call \"Auto fire\" FunctionHotkey.CallFunction", "frames 120");
+
+        Assert.NotNull(cannon.turret.Target);
+        Assert.True(ammo.ContentVolume < 20);
+        Assert.Contains(Enemies(), h => h.CurHP < h.MaxHP);
+
+        Run("frames 120");
+        Assert.True(Enemies().Length < before);
+        Assert.NotEmpty(Object.FindObjectsOfType<Debris>());
+    }
+
+    // A weapon attached at an NPC shipyard kept the prefab's neutral faction instead of the turret's.
+    [Fact]
+    public void AWeaponAttachedAtAShipyardJoinsTheShipAndCostsItsPrice()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Fighter Button.OnSubmit null", "frames 2");
+        Object.FindObjectsOfType<NpcCore>()[0].transform.root.GetComponent<ShipCore>().shipIcon.Press();
+        WeaponJoint empty = ShipSwitcher.Global.ActiveShipCore.GetComponentsInChildren<WeaponJoint>().First(j => j.AttachedWeapon == null);
+        Vector3 turret = Camera.main.WorldToScreenPoint(empty.transform.position);
+        float credits = GameManager.Global.Credits, price = SpawnWindow.Global.Objects.First(m => m.name == "Laser").Price;
+        Run("frames 1", "call NpcDialogCore NpcDialogCore.OpenShipyard", "frames 1", "call Laser ModuleBuildButton.OnPointerClick",
+            System.FormattableString.Invariant($"mouse {turret.x} {turret.y}"), "frames 1", "click 0");
+
+        Assert.IsType<Laser>(empty.AttachedWeapon);
+        Assert.Equal(GameManager.Global.MyFactionID, empty.AttachedWeapon.GetComponent<ModuleCore>().Faction);
+        Assert.Equal(credits - price, GameManager.Global.Credits);
+    }
+}

@@ -1,0 +1,60 @@
+using System.Linq;
+using HeadlessPlayer;
+using UnityEngine;
+using Xunit;
+
+public class TradeTests : PlayerTest
+{
+    // A new world, the trader ship from the respawn panel, docked at a station that the player selects.
+    static ShipCore DockedTrader()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Trader Button.OnSubmit null", "frames 2",
+            "call \"Ship of faction 1000/Docking Port\" DockingPort.ConnectToDockingPort \"Docking Port\"", "frames 1");
+        return ShipSwitcher.Global.ActiveShipCore;
+    }
+
+    static float Carried(ShipCore ship, int resource) => ship.Storages.Where(s => s.ContentID == resource).Sum(s => s.ContentVolume);
+
+    [Fact]
+    public void APurchaseMovesTheResourceAndTheCredits()
+    {
+        ShipCore ship = DockedTrader();
+        ShipCore station = ship.GetComponentInChildren<DockingPort>().ConnectedTo.moduleCore.PartOf;
+        station.shipIcon.Press();
+        Run("call TradeGlobal TradeGlobal.OpenForSelectedShip", "frames 1");
+        TradeFieldGUI row = TradeGlobal.Global.tradeGUI.RootBuy.GetChild(0).GetComponent<TradeFieldGUI>();
+        TradeManager.BuyOrder order = row.ConnectedTradeManager.BuyOrders[0];
+        float stock = order.CurrentCapacity, price = row.ConnectedTradeManager.GetPriceOf(order.ItemID, false);
+        row.Buy();
+        Run("frames 1", "call AmountSlider Slider.set_value 10", "frames 1", "call ResourceTransferPanel ResourceTransferPanel.Transfer", "frames 1");
+
+        Assert.Equal(10, Carried(ship, order.ItemID));
+        Assert.Equal(stock - 10, order.CurrentCapacity);
+        Assert.Equal(500 - price * 10, GameManager.Global.Credits, 3);
+        Assert.Equal(Mathf.Round(GameManager.Global.Credits) + " $", GameGUI.Global.PlayerMoneyText.text);
+    }
+
+    // SimpleTrader sent the new balance to SetCredits, which adds it, and re-sent the ejected content.
+    [Fact]
+    public void TheSimpleTraderChangesTheCreditsByThePriceAndItsSaleEmptiesTheStorage()
+    {
+        ShipCore ship = DockedTrader();
+        Run("call simpleTradePanel SimpleTrader.BuyFood 1 \"Ship of faction 1000/Parts Storage/Storage\"");
+        Assert.Equal(480, GameManager.Global.Credits);
+        Assert.Equal(480, PlayersDatabase.Global.FindPlayerByFaction(1000).Money);
+        Assert.Equal(new[] { 12 }, ship.transform.Find("Parts Storage/Storage").GetComponent<PartsStorage>().PartIDs);
+
+        Storage food = ship.Storages.First(s => s.ContentID == 19);
+        float value = food.ContentVolume * 6;
+        int errors = 0;
+        Application.LogCallback count = (m, stack, type) => errors += type == LogType.Exception ? 1 : 0;
+        Application.logMessageReceived += count;
+        GameGUI.Global.simpleTradePanel.simpleTrader.Sell(food);
+        Application.logMessageReceived -= count;
+        Assert.Equal(0, errors);
+        Assert.Equal(-1, food.ContentID);
+        Assert.Equal(0, food.ContentVolume);
+        Assert.Equal(480 + value, GameManager.Global.Credits, 3);
+    }
+}
