@@ -41,6 +41,7 @@ namespace HeadlessPlayer
         static partial void SetupDocking();
         static partial void SetupStation();
         static partial void SetupOrbits();
+        static partial void SetupJoints();
 
         // The main menu's windows, each opened by GUIMenu.OpenMenu; the options serve both menus.
         static readonly System.Type[] MenuScreens = { typeof(CreateWorldGUI), typeof(SelectWorldWindow), typeof(ServerListGUI), typeof(Bookmarks), typeof(SteamGlobal) };
@@ -145,6 +146,7 @@ namespace HeadlessPlayer
             SetupDocking();
             SetupStation();
             SetupOrbits();
+            SetupJoints();
         }
     }
 }
