@@ -70,6 +70,11 @@ namespace HeadlessPlayer
 
         // The scene holds the resource list as generated in the editor (nothing generates it at start),
         // with the English names; WorldCreator.Start resolves the areas' names through it.
-        static partial void SetupWorld() => Get<ResourcesList>().Generate();
+        // Its colours (one hue per material) tint the mining label, the asteroid's sector arcs and its panel.
+        static partial void SetupWorld()
+        {
+            Get<ResourcesList>().Colors = Enumerable.Range(0, 17).Select(i => Color.HSVToRGB(i / 17f, 0.7f, 1)).ToArray();
+            Get<ResourcesList>().Generate();
+        }
     }
 }

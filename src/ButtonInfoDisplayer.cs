@@ -73,9 +73,7 @@ public class ButtonInfoDisplayer : MonoBehaviour {
             }
         }
 
-        // This overwrites the delay result above, so visibility depends only on whether any field
-        // has content.
-        Trigger = Name2 || Hotkey2 || Description2;
+        Trigger = Trigger && (Name2 || Hotkey2 || Description2);
 
         if (Trigger)
         {

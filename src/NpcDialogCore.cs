@@ -171,9 +171,9 @@ public class NpcDialogCore : MonoBehaviour {
 
 				SelectedNpcCore = SelectionManager.Selected.root.GetComponentInChildren<NpcCore>();
 				bool DeathstarUndock = ShipSwitcher.Global.ActiveComModule.DockingState == ComDockingState.Undocked;
-				// The dock button needs an NpcCore and an active command module that is not
+				// The dock button needs an NpcCore and an active command module that is
 				// Undocked.
-				if(SelectedNpcCore != null && !DeathstarUndock)
+				if(SelectedNpcCore != null && DeathstarUndock)
 				{
 					ButtonDock.SetActive(true);
 				}

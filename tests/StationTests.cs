@@ -53,4 +53,59 @@ public class StationTests : PlayerTest
         Assert.False(Scene.Get<PlayerRespawner>().RespawnLabel.gameObject.activeSelf);
         Assert.Equal(2, ShipSwitcher.Global.AllCrewMembers.Count);
     }
+
+    static void MouseOn(ModuleCore m)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(m.transform.position);
+        Commands.Run(System.FormattableString.Invariant($"mouse {p.x} {p.y}"));
+        Commands.Frames(1);
+    }
+
+    // The builder by a station selects it by its icon: the buttons its parts allow, its missions, the quest marker. A repair
+    // is refused without the credits, else the clicked module is healed for half the price of its lost hit points; then sold.
+    [Fact]
+    public void TheStationDialogRepairsAndSellsModules()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Builder Button.OnSubmit null", "frames 2");
+        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        QuestsHolder quests = Object.FindObjectOfType<QuestsHolder>();
+        ShipCore station = quests.GetComponent<ModuleCore>().PartOf;
+        Transform arm = station.GetComponentInChildren<EngineeringBay>().ArmBase;
+        Rigidbody stationBody = station.GetComponent<Rigidbody>();
+        ship.transform.position = arm.position + (arm.position - stationBody.worldCenterOfMass).normalized * 8;
+        ship.GetComponent<Rigidbody>().velocity = stationBody.velocity;
+        station.shipIcon.Press();
+        Run("frames 2");
+        NpcDialogCore dialog = NpcDialogCore.Global;
+        GameObject[] buttons = { dialog.ButtonDock, dialog.ButtonTrade, dialog.ButtonMissions, dialog.ButtonShipyard, dialog.ButtonRepair, dialog.ButtonSell };
+        Assert.All(buttons, b => Assert.True(b.activeSelf));
+        Assert.True(station.shipIcon.QuestIndicator.activeSelf);
+        Assert.Equal(quests.AvailableQuests.Count, dialog.questsPanel.CreatedLines.Count);
+        Assert.StartsWith(ResourcesList.Global.GetName(quests.AvailableQuests[0].ResourceID) + " x", dialog.questsPanel.CreatedLines[0].text);
+
+        ModuleCore port = ship.GetComponentInChildren<DockingPort>().GetComponent<ModuleCore>();
+        port.hitPoints.TakingDamage(60, true, 0);
+        PlayersDatabase.Global.ModifyCreditsForFaction(GameManager.Global.MyFactionID, -498);
+        Run("call NpcDialogCore NpcDialogCore.BeginRepairPhase");
+        MouseOn(port);
+        Assert.Contains("Repair (3 $)", OnHoverInfoDisplayer.Global.Label.text);
+        Run("click 0");
+        Assert.Contains(NotificationManager.Global.Shown, n => n.Text == "Not enough credits");
+        Assert.Equal(40, port.hitPoints.CurHP);
+        PlayersDatabase.Global.ModifyCreditsForFaction(GameManager.Global.MyFactionID, 498);
+        Run("click 0");
+        Assert.Equal(100, port.hitPoints.CurHP);
+        Assert.Equal(497, GameManager.Global.Credits);
+
+        Run("click 1");
+        station.shipIcon.Press();
+        Run("frames 1", "call NpcDialogCore NpcDialogCore.BeginSellModuleMode");
+        MouseOn(port);
+        Assert.Contains("Sell (10 $)", OnHoverInfoDisplayer.Global.Label.text);
+        Run("click 0");
+        Assert.True(port == null);
+        Assert.Equal(507, GameManager.Global.Credits);
+        Assert.NotNull(ship.GetComponentInChildren<CommandModule>());
+    }
 }
