@@ -50,8 +50,6 @@ namespace HeadlessPlayer
             // preview meets modules, not the AI's and radars' search spheres.
             for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("ModuleJoint"), layer);
             Physics.IgnoreLayerCollision(LayerMask.NameToLayer("ModulePreview"), LayerMask.NameToLayer("TargetFinder"));
-            // The camera, turned 180 on its holder (GameManager.ActivateGameGUI), looks down with +z up on the screen.
-            Get<GameManager>().CameraHolder.localEulerAngles = new Vector3(270, 180, 0);
 
             // The builder: the command module with a docking port ahead, an engineering bay fed from a container of
             // iron, a charged battery, food for the crew.

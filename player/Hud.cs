@@ -21,6 +21,9 @@ namespace HeadlessPlayer
             cam.CameraHolderB.SetParent(cam.CameraHolderBase, false);
             cam.CameraHolderA.SetParent(cam.CameraHolderB, false);
             gm.CameraHolder.SetParent(cam.CameraHolderA, false);
+            // The rig starts as ResetPan leaves it: the camera, turned 180 on its holder (GameManager.ActivateGameGUI),
+            // looks down with +z up on the screen.
+            cam.TargetRotation = cam.CurrentRotation = new Vector3(-90, 180, 0);
             SelectionManager sel = Get<SelectionManager>();
             sel.ActivatorHoverGUI.Target.AddComponent<ScreenFollow>();
             sel.ActivatorSelectedGUI.Target.AddComponent<ScreenFollow>();
