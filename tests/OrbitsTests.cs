@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using HeadlessPlayer;
 using UnityEngine;
 using Xunit;
@@ -56,7 +57,15 @@ public class OrbitsTests : PlayerTest
         Assert.False(warp.Charging);
         Assert.Contains(LocalizationCore.GetTextByID(410) + " Rock", Notification);
 
+        // The planets move; the polar grid turns at the orbital rate of its middle radius.
+        Planet planet = orbit.CenterPlanet;
+        Vector3 planetAt = planet.transform.position;
+        Run("call GameGUI GameGUI.SwitchRadialGridForNearestPlanet", "frames 1");
+        PolarGrid grid = planet.PolarGrids[0];
+        Quaternion turned = grid.transform.rotation;
         Run("call RadiusSlider Slider.set_value 8", "frames 50");
+        Assert.Equal(360 / Utility.GetOrbitalPeriod((grid.InnerRadius + grid.OuterRadius) / 2, planet.Mass), Quaternion.Angle(turned, grid.transform.rotation), 1);
+        Assert.True(Vector3.Distance(planetAt, planet.transform.position) > 10);
         Assert.InRange(orbit.Eccentricity, 0, 0.005f);
         Run("call Jump FunctionHotkey.CallFunction", "frames 25");
         Assert.True(warp.Charging);
@@ -74,8 +83,9 @@ public class OrbitsTests : PlayerTest
         Assert.Contains("recharging", Notification);
     }
 
+    // The owner's radar switch reached only other peers (Radar.cs:240).
     [Fact]
-    public void TheOwnersRadarSwitchHidesWhatItShowed()
+    public void TheOwnersRadarSwitchHidesTheForeignShipsItShowed()
     {
         var exceptions = new List<string>();
         Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
@@ -83,15 +93,18 @@ public class OrbitsTests : PlayerTest
         try
         {
             ShipCore ship = Surveyor();
+            Run("call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 60");
             Radar radar = ship.GetComponentInChildren<Radar>();
-            Assert.Contains(radar.TrackedObjects, v => v.GetComponent<AsteroidMineral>() != null);
-            Assert.NotEmpty(Object.FindObjectsOfType<ObjectIcon>());
+            ShipCore[] enemies = Object.FindObjectsOfType<ShipCore>().Where(s => s.ConsistOfModules[0].Faction == 3).ToArray();
+            Assert.Equal(2, enemies.Length);
+            Assert.All(enemies, e => Assert.True(e.isVisible && e.ConsistOfModules.All(m => m.GetIsVisible())));
+            Assert.All(enemies, e => Assert.Contains(Object.FindObjectsOfType<ObjectIcon>(), i => i.ConnectedTo.gameObject == e.gameObject));
 
             Click(radar.moduleCore.transform);
             Run("call \"Radar on/off\" FunctionHotkey.CallFunction", "frames 2");
             Assert.False(radar.Active);
             Assert.Empty(radar.TrackedObjects);
-            Assert.Empty(Object.FindObjectsOfType<VisibleOnRadar>());
+            Assert.All(enemies, e => Assert.False(e.ConsistOfModules.Any(m => m.GetIsVisible())));
             Assert.Empty(Object.FindObjectsOfType<ObjectIcon>());
             Assert.DoesNotContain(exceptions, e => e.Contains("VisibleOnRadar"));
         }
