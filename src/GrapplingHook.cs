@@ -18,8 +18,7 @@ public class GrapplingHook : MonoBehaviour
         {
             SoftJointLimit _linearLimit = DeployedHook.configurableJoint.linearLimit;
 
-            // Shortening has no lower bound here, unlike the MaxLength cap on lengthening.
-            _linearLimit.limit -= Time.deltaTime;
+            _linearLimit.limit = Mathf.Max(0, _linearLimit.limit - Time.deltaTime);
 
             DeployedHook.configurableJoint.linearLimit = _linearLimit;
         }

@@ -182,6 +182,7 @@ public class Hinge : MonoBehaviour
         newRotorPart.transform.parent = NewShipRoot.transform;
         // Устанавливаем ID (Due to LoadRigidbodies ()  - That wasn't loaded and indicated only on server)
         newRotorPart.GetComponent<ObjectID> ().ID = IDForRotorPart;
+        newRotorPart.SetFaction(moduleCore.Faction);
 
         ConnectedHingeTip = newRotorPart.GetComponent<HingeTip>();
         ConnectedHingeTip.BelongsTo = this;

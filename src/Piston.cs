@@ -158,6 +158,7 @@ public class Piston : MonoBehaviour {
 		BuiltSecondPart.transform.parent = Root.transform;
 
 		BuiltSecondPart.gameObject.GetComponent<ObjectID> ().ID = IDForPistonPart;
+		BuiltSecondPart.SetFaction(moduleCore.Faction);
 
         ConnectedPistonTip = BuiltSecondPart.GetComponent<PistonTip>();
         ConnectedPistonTip.BelongsTo = this;

@@ -15,6 +15,7 @@ namespace UnityEngine
         // One frame: 0.02 s unscaled, scaled by Time.timeScale.
         public static void Frame()
         {
+            Engine.EndOfFrame(); // what a host call between frames left, as the end of the frame of Unity's UI event
             Time.Advance();
             Input.HostBeginFrame();
             Engine.RunStarts();

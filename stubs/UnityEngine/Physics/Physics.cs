@@ -146,6 +146,7 @@ namespace UnityEngine
         {
             foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody))) ((Rigidbody)o).Step(dt);
             foreach (Object o in Object.FindObjectsOfType(typeof(FixedJoint))) ((FixedJoint)o).Hold();
+            foreach (Object o in Object.FindObjectsOfType(typeof(ConfigurableJoint))) ((ConfigurableJoint)o).Hold(dt);
             ignored.RemoveWhere(p => p.Item1 == null || p.Item2 == null);
 
             // Bodies joined by a joint without enableCollision do not collide with each other.
