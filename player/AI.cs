@@ -29,6 +29,8 @@ namespace HeadlessPlayer
             waypoint.meshRendererDirector = Part("Director", marker.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
             waypoint.PosDragableObject = Part("Position", marker.transform, typeof(DragableObject)).GetComponent<DragableObject>();
             waypoint.DirDragableObject = Part("Direction", marker.transform, typeof(DragableObject)).GetComponent<DragableObject>();
+            // The starter ship is light (inertia at ShipCore's floor of 15): a softer wheel lets the autopilot's turns settle.
+            foreach (ReactionWheel wheel in Get<PlayerRespawner>().ShipsPrefabs[0].GetComponentsInChildren<ReactionWheel>(true)) wheel.MaxForce = 20;
         }
     }
 }

@@ -62,6 +62,7 @@ public class CoreAI : MonoBehaviour, ISaveLoad
         Destroy(movementAI);
         Destroy(rotatorAI);
         Destroy(movementAnalyzer);
+        Destroy(waypointsSystem);
         engineController.MovementVector = Vector3.zero;
         engineController.ControlledByAI = false;
     }
