@@ -186,12 +186,14 @@ public partial class CommandModule : MonoBehaviour
 		DockingToPortID = PortIndex;
 
 		DockingState = 0;
+		PositionInQueue = -1;
 	}
 
 	[RPC]
 	public void SetPositionInQueue (int NewPosition)
 	{
 		PositionInQueue = NewPosition;
+		DockingState = 0;
 	}
 
 	[RPC]

@@ -238,6 +238,7 @@ public class ModuleCore : MonoBehaviour
 	{
 		PreviewMode = true;
 		isBlueprint = true;
+		Built = false; // the parts wait for Built, as for a frame, but the preview shows no frame
 		Rigidbody RB = GetComponent<Rigidbody>();
 		if (RB != null) RB.isKinematic = true;
 		foreach (Collider C in GetComponentsInChildren<Collider>())
