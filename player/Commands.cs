@@ -73,12 +73,14 @@ namespace HeadlessPlayer
             return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         }
 
-        // A scene object by name: active ones first, then inactive ones; or by its path, "Root/Child".
-        public static GameObject Find(string name)
+        // A scene object by name (with a component of the type named, if given): active ones first, then inactive
+        // ones; or by its path, "Root/Child".
+        public static GameObject Find(string name, string typeName = null)
         {
             GameObject found = null;
             foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
-                if (go.name == name && go.transform.root != Scene.PrefabHolder.transform && (found == null || (go.activeInHierarchy && !found.activeInHierarchy))) found = go;
+                if (go.name == name && go.transform.root != Scene.PrefabHolder.transform && (found == null || (go.activeInHierarchy && !found.activeInHierarchy))
+                    && (typeName == null || go.GetComponents<Component>().Any(x => x.GetType().Name == typeName))) found = go;
             // Else the entry that shows it: the holder of an active Text with that text (a list entry, a button).
             if (found == null) found = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(x => x.text == name && x.transform.parent != null)?.transform.parent.gameObject;
             if (found == null && name.Contains('/')) found = GameObject.Find(name);
@@ -88,9 +90,9 @@ namespace HeadlessPlayer
 
         static void Call(List<string> t)
         {
-            GameObject go = Find(t[1]);
             int dot = t[2].LastIndexOf('.');
             string typeName = t[2].Substring(0, dot), method = t[2].Substring(dot + 1);
+            GameObject go = Find(t[1], typeName);
             Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == typeName);
             if (c == null) throw new ArgumentException(t[1] + " has no " + typeName);
             string[] args = t.Skip(3).ToArray();
