@@ -2,7 +2,6 @@
 // module info panel, the reputation that unlocks the larger modules, the engineering bay's task lines and its
 // controller (hover a module, Ctrl + right button), the camera looking down at the ship (its cursor places
 // modules), and a builder ship on the respawn panel.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,7 +23,6 @@ namespace HeadlessPlayer
         static partial void SetupBuild()
         {
             SpawnWindow spawn = Get<SpawnWindow>();
-            ModuleCore Named(string name) => spawn.Objects.First(m => m.name == name);
             spawn.RootGUI.AddComponent<RectTransform>();
             ModuleBuildCategory category = UiObject("Modules", spawn.RootGUI.transform, true).AddComponent<ModuleBuildCategory>();
             category.Name = UiObject("Name", category.transform, true).AddComponent<Text>();
@@ -58,17 +56,11 @@ namespace HeadlessPlayer
             Place(ship, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
             Place(ship, Named("Docking Port"), 0, 2);
             ModuleCore iron = Place(ship, Named("Cargo Container"), 0, 0);
-            iron.GetComponent<Storage>().ContentID = 5;
-            iron.GetComponent<Storage>().ContentVolume = 15;
+            Filled(iron, 5, 15);
             Place(ship, Named("Engineering Bay"), 0, -1).GetComponent<Connector>().AutoAttachTo = iron.gameObject;
-            Storage battery = Place(ship, Named("Battery"), 1, 0, 90).GetComponent<Storage>();
-            battery.ContentID = 18;
-            battery.ContentVolume = 100;
-            Storage food = Place(ship, Named("Cargo Container"), 1, 1).GetComponent<Storage>();
-            food.ContentID = 19;
-            food.ContentVolume = 10;
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
+            Filled(Place(ship, Named("Battery"), 1, 0, 90), 18, 100);
+            Filled(Place(ship, Named("Cargo Container"), 1, 1), 19, 10);
+            OfferOnRespawn(ship);
         }
     }
 }

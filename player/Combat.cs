@@ -50,7 +50,7 @@ namespace HeadlessPlayer
             TurretController turret = Of<TurretController>("Turret");
             turret.turret.TurnRate = 90;
             turret.turret.FiringArcInDeg = 180;
-            Hotkeys(turret, ("SwitchManualControl", 574, null), ("SwitchAutoMode", 575, null));
+            Hotkeys(turret, Act("SwitchManualControl", null, nameID: 574), Act("SwitchAutoMode", null, nameID: 575));
             foreach (string weapon in new[] { "Cannon", "Laser", "Rocket Launcher" }) Of<BoxCollider>(weapon).size = new Vector3(0.3f, 0.3f, 0.3f);
 
             // The shield: a small charge that a battery keeps up, its switch, and the circle that shows its size.
@@ -62,7 +62,7 @@ namespace HeadlessPlayer
             shield.DeactivationEffectPrefab.AddComponent<ParticleSystem>();
             shield.forcefield.shield.AddComponent<MeshFilter>();
             shield.forcefield.shield.AddComponent<MeshRenderer>();
-            Hotkeys(shield, ("Switch", -1, "Shield charge"));
+            Hotkeys(shield, Act("Switch", "Shield charge"));
             LineRenderer circle = Part("Circle", PrefabHolder.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
             circle.materials = new[] { Blank() };
             Get<IngameGizmosCore>().Circle = circle.transform;
@@ -86,36 +86,25 @@ namespace HeadlessPlayer
             wreck.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
             Get<HitPointsCore>().DebrisPrefab = wreck.GetComponent<Debris>();
 
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(Fighter(modules).gameObject).ToArray();
-        }
-
-        static void Hotkeys(Component on, params (string function, int nameID, string name)[] actions)
-        {
-            HotkeyController keys = on.gameObject.AddComponent<HotkeyController>();
-            keys.Actions = actions.Select(a => new HotkeyController.Action { Function = a.function, NameID = a.nameID, Name = a.name, Hotkey = new KeyCombination() }).ToArray();
+            OfferOnRespawn(Fighter());
         }
 
         // The cannon's turret at the nose, the rocket launcher's and the empty one at the sides of the command module;
         // they turn all round. The weapons sit on the turrets' joints, armed to their range.
-        static ShipCore Fighter(ModuleCore[] modules)
+        static ShipCore Fighter()
         {
-            ModuleCore Prefab(string name) => modules.First(m => m.name == name);
             ShipCore ship = ShipRoot("Fighter");
             ship.AttachAllOnStart = true;
-            Place(ship, Prefab("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
-            ModuleCore ammo = Place(ship, Prefab("Cargo Container"), 0, 0);
-            ammo.GetComponent<Storage>().ContentID = 17;
-            ammo.GetComponent<Storage>().ContentVolume = 20;
-            ModuleCore battery = Place(ship, Prefab("Battery"), -1, 0);
-            battery.GetComponent<Storage>().ContentID = 18;
-            battery.GetComponent<Storage>().ContentVolume = 100;
-            Place(ship, Prefab("Shield Generator"), 1, 0);
-            Place(ship, Prefab("Solar Panel"), -1, -1, 270);
-            Place(ship, Prefab("Radar"), 0, -1);
-            Armed(ship, Prefab("Turret"), Prefab("Cannon"), 0, 2, ammo);
-            Armed(ship, Prefab("Turret"), Prefab("Rocket Launcher"), 1, 1, ammo);
-            Place(ship, Prefab("Turret"), -1, 1);
+            Place(ship, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
+            ModuleCore ammo = Place(ship, Named("Cargo Container"), 0, 0);
+            Filled(ammo, 17, 20);
+            Filled(Place(ship, Named("Battery"), -1, 0), 18, 100);
+            Place(ship, Named("Shield Generator"), 1, 0);
+            Place(ship, Named("Solar Panel"), -1, -1, 270);
+            Place(ship, Named("Radar"), 0, -1);
+            Armed(ship, Named("Turret"), Named("Cannon"), 0, 2, ammo);
+            Armed(ship, Named("Turret"), Named("Rocket Launcher"), 1, 1, ammo);
+            Place(ship, Named("Turret"), -1, 1);
             return ship;
         }
 

@@ -1,6 +1,5 @@
 // Joints: the rigger among the respawn ships, with a hinge, a piston and a grappling hook round the command module,
 // each driven by module hotkeys (the hook's rope by its own U and J); the hook's rope and the piston's one segment.
-using System.Linq;
 using UnityEngine;
 
 namespace HeadlessPlayer
@@ -9,17 +8,16 @@ namespace HeadlessPlayer
     {
         static partial void SetupJoints()
         {
-            ModuleCore[] modules = Get<SpawnWindow>().Objects;
-            ModuleCore Prefab(string name) => modules.First(m => m.name == name);
-            ModuleCore hinge = Prefab("Hinge"), piston = Prefab("Piston"), hook = Prefab("Grappling Hook");
-            Keys(hinge, ("RotateLeft", KeyCode.O), ("RotateRight", KeyCode.P));
-            Keys(piston, ("Extend", KeyCode.I), ("Retract", KeyCode.M));
-            Keys(hook, ("Fire", KeyCode.Y));
+            ModuleCore hinge = Named("Hinge"), piston = Named("Piston"), hook = Named("Grappling Hook");
+            // Hinge and piston act while their key is held, the hook once a press.
+            Hotkeys(hinge, Act("RotateLeft", "RotateLeft", KeyCode.O, repeating: true), Act("RotateRight", "RotateRight", KeyCode.P, repeating: true));
+            Hotkeys(piston, Act("Extend", "Extend", KeyCode.I, repeating: true), Act("Retract", "Retract", KeyCode.M, repeating: true));
+            Hotkeys(hook, Act("Fire", "Fire", KeyCode.Y));
             // The rotor sits on the hinge and turns round its centre, and the piston's tip starts a quarter ahead of it, as
             // both are placed again on load. The bases join the ship by their back, the rotor and the tip take what is built
             // on them at their front.
             hinge.GetComponent<Hinge>().BaseAxisOffsetZ = hinge.GetComponent<Hinge>().AxisOffsetZ = piston.GetComponent<Piston>().AxisOffsetZ = 0;
-            foreach (ModuleCore m in new[] { hinge, piston, Prefab("Hinge Rotor"), Prefab("Piston Tip") })
+            foreach (ModuleCore m in new[] { hinge, piston, Named("Hinge Rotor"), Named("Piston Tip") })
                 foreach (ModuleJointCreator j in m.GetComponentsInChildren<ModuleJointCreator>(true))
                     if (Mathf.Abs(j.transform.localPosition.z - (m == hinge || m == piston ? -0.5f : 0.5f)) > 0.1f) Object.DestroyImmediate(j.gameObject);
             PistonAnimator animator = piston.GetComponent<Piston>().pistonAnimator;
@@ -35,26 +33,15 @@ namespace HeadlessPlayer
             // backwards, the hinge and the piston at the other side.
             ShipCore ship = ShipRoot("Rigger");
             ship.AttachAllOnStart = true;
-            Place(ship, Prefab("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
-            ModuleCore tank = Place(ship, Prefab("Fuel Tank"), 0, 0);
-            tank.GetComponent<Storage>().ContentID = 11;
-            tank.GetComponent<Storage>().ContentVolume = 100;
-            Place(ship, Prefab("Engine"), 0, -1, 180).GetComponent<Connector>().AutoAttachTo = tank.gameObject;
-            Storage battery = Place(ship, Prefab("Battery"), 0, 2).GetComponent<Storage>();
-            battery.ContentID = 18;
-            battery.ContentVolume = 100;
+            Place(ship, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
+            ModuleCore tank = Place(ship, Named("Fuel Tank"), 0, 0);
+            Filled(tank, 11, 100);
+            Place(ship, Named("Engine"), 0, -1, 180).GetComponent<Connector>().AutoAttachTo = tank.gameObject;
+            Filled(Place(ship, Named("Battery"), 0, 2), 18, 100);
             Place(ship, hook, -1, 0, 180);
             Place(ship, hinge, 1, 0, 90);
             Place(ship, piston, 1, 1, 90);
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
-        }
-
-        // Module hotkeys that act while their key is held, or once per press (Fire).
-        static void Keys(ModuleCore module, params (string function, KeyCode key)[] actions)
-        {
-            module.gameObject.AddComponent<HotkeyController>().Actions = actions.Select(a => new HotkeyController.Action
-                { Function = a.function, Name = a.function, Hotkey = new KeyCombination { keyCode = a.key }, Repeating = a.function != "Fire" }).ToArray();
+            OfferOnRespawn(ship);
         }
     }
 }

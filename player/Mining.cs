@@ -2,7 +2,6 @@
 // module hotkey; ore and gas cargo, a cargo gate, a radar that shows asteroids, a generator fed with uranium),
 // the planet layer that gas collectors see, the ring of sector arcs on the selected asteroid with the
 // hovered sector's panel, and the shards of a mined-out asteroid: debris that carries ice.
-using System.Linq;
 using UnityEngine;
 
 namespace HeadlessPlayer
@@ -12,38 +11,29 @@ namespace HeadlessPlayer
         static partial void SetupMining()
         {
             Get<GameManager>().GasCollectorLayerMask = LayerMask.GetMask("Planet");
-            ModuleCore[] modules = Get<SpawnWindow>().Objects;
-            ModuleCore Prefab(string name) => modules.First(m => m.name == name);
-            Hotkey(Prefab("Mining Laser"), "Laser on/off", KeyCode.L);
-            Hotkey(Prefab("Planet Extractor"), "Extractor on/off", KeyCode.K);
-            Prefab("Mining Laser").GetComponent<MiningLaser>().MiningRate = 20;
+            Hotkeys(Named("Mining Laser"), Act("SwitchActive", "Laser on/off", KeyCode.L));
+            Hotkeys(Named("Planet Extractor"), Act("SwitchActive", "Extractor on/off", KeyCode.K));
+            Named("Mining Laser").GetComponent<MiningLaser>().MiningRate = 20;
 
             // Cargo, fuel and the engine on the middle line, so a full hold or tank does not turn the ship while it thrusts.
             ShipCore ship = ShipRoot("Miner");
             ship.AttachAllOnStart = true;
-            Place(ship, Prefab("Cargo Gate"), 0, 2);
-            Place(ship, Prefab("Planet Extractor"), -1, 1);
-            ModuleCore command = Place(ship, Prefab("Command Module"), 0, 1);
+            Place(ship, Named("Cargo Gate"), 0, 2);
+            Place(ship, Named("Planet Extractor"), -1, 1);
+            ModuleCore command = Place(ship, Named("Command Module"), 0, 1);
             command.GetComponent<CommandModule>().Active = true;
             command.GetComponent<EngineController>().PreferReactionWheel = true;
-            Place(ship, Prefab("Mining Laser"), 1, 1);
-            Place(ship, Prefab("Radar"), -1, 0);
-            Storage fuel = Place(ship, Prefab("Fuel Tank"), 0, 0).GetComponent<Storage>();
-            fuel.ContentID = 11;
-            fuel.ContentVolume = 10;
-            Storage battery = Place(ship, Prefab("Battery"), 1, 0).GetComponent<Storage>();
-            battery.ContentID = 18;
-            battery.ContentVolume = 100;
-            Place(ship, Prefab("Fuel Tank"), -1, -1);
-            Place(ship, Prefab("Cargo Container"), 0, -1);
-            Place(ship, Prefab("Reaction Wheel"), 1, -1, 90);
-            Storage uranium = Place(ship, Prefab("Cargo Container"), 0, -2).GetComponent<Storage>();
-            uranium.ContentID = 16;
-            uranium.ContentVolume = 10;
-            Place(ship, Prefab("Generator"), -1, -2).GetComponent<Connector>().AutoAttachTo = uranium.gameObject;
-            Place(ship, Prefab("Engine"), 0, -3, 180).GetComponent<Connector>().AutoAttachTo = fuel.gameObject;
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
+            Place(ship, Named("Mining Laser"), 1, 1);
+            Place(ship, Named("Radar"), -1, 0);
+            Storage fuel = Filled(Place(ship, Named("Fuel Tank"), 0, 0), 11, 10);
+            Filled(Place(ship, Named("Battery"), 1, 0), 18, 100);
+            Place(ship, Named("Fuel Tank"), -1, -1);
+            Place(ship, Named("Cargo Container"), 0, -1);
+            Place(ship, Named("Reaction Wheel"), 1, -1, 90);
+            Storage uranium = Filled(Place(ship, Named("Cargo Container"), 0, -2), 16, 10);
+            Place(ship, Named("Generator"), -1, -2).GetComponent<Connector>().AutoAttachTo = uranium.gameObject;
+            Place(ship, Named("Engine"), 0, -3, 180).GetComponent<Connector>().AutoAttachTo = fuel.gameObject;
+            OfferOnRespawn(ship);
 
             AsteroidUI ring = Get<AsteroidUI>();
             ring.SectorArcs = new AsteroidSectorUI[8];
@@ -62,12 +52,6 @@ namespace HeadlessPlayer
                     shard.transform.localPosition = Quaternion.Euler(0, 120 * i, 0) * Vector3.forward;
                     shard.GetComponent<Debris>().Content = new Debris.ContentResource { ID = 13, Amount = 10 };
                 }
-        }
-
-        static void Hotkey(ModuleCore module, string name, KeyCode key)
-        {
-            module.gameObject.AddComponent<HotkeyController>().Actions = new[] { new HotkeyController.Action
-                { Function = "SwitchActive", Name = name, Hotkey = new KeyCombination { keyCode = key } } };
         }
     }
 }

@@ -1,6 +1,7 @@
 // The ships' prefabs: the ship root, one module prefab for each module class that a job uses (the build
 // menu's SpawnWindow.Objects), and the starter ship of PlayerRespawner.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -148,6 +149,32 @@ namespace HeadlessPlayer
             Object.DestroyImmediate(m.GetComponent<Rigidbody>());
             return m;
         }
+
+        // A module prefab of the build list by name.
+        static ModuleCore Named(string name) => Get<SpawnWindow>().Objects.First(m => m.name == name);
+
+        // A placed storage filled with its content.
+        static Storage Filled(ModuleCore m, int contentID, float volume)
+        {
+            Storage s = m.GetComponent<Storage>();
+            s.ContentID = contentID;
+            s.ContentVolume = volume;
+            return s;
+        }
+
+        // A ship prefab offered on the respawn panel after the others.
+        static void OfferOnRespawn(ShipCore ship)
+        {
+            PlayerRespawner respawner = Get<PlayerRespawner>();
+            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
+        }
+
+        // Module hotkeys as a prefab holds them: the function each calls, its name (or text ID) and its key, none for a
+        // panel button only.
+        static void Hotkeys(Component on, params HotkeyController.Action[] actions) => on.gameObject.AddComponent<HotkeyController>().Actions = actions;
+
+        static HotkeyController.Action Act(string function, string name, KeyCode key = KeyCode.None, int nameID = -1, bool repeating = false) =>
+            new HotkeyController.Action { Function = function, Name = name, NameID = nameID, Hotkey = new KeyCombination { keyCode = key }, Repeating = repeating };
 
         // A part that comes with its own Rigidbody (projectiles, rockets, hooks).
         static GameObject Body(string name, params System.Type[] components)
@@ -367,14 +394,11 @@ namespace HeadlessPlayer
             starter.AttachAllOnStart = true;
             Place(starter, command, 0, 1).GetComponent<CommandModule>().Active = true;
             ModuleCore tank = Place(starter, fuel.moduleCore, 0, 0);
-            tank.GetComponent<Storage>().ContentID = 11;
-            tank.GetComponent<Storage>().ContentVolume = 100;
+            Filled(tank, 11, 100);
             Place(starter, engine, 0, -1, 180).GetComponent<Connector>().AutoAttachTo = tank.gameObject;
             Place(starter, solar, 1, 0, 90);
             Place(starter, wheel, -1, 0, 270);
-            ModuleCore cell = Place(starter, battery.moduleCore, 0, 2);
-            cell.GetComponent<Storage>().ContentID = 18;
-            cell.GetComponent<Storage>().ContentVolume = 100;
+            Filled(Place(starter, battery.moduleCore, 0, 2), 18, 100);
             Get<PlayerRespawner>().ShipsPrefabs = new[] { starter.gameObject };
         }
 

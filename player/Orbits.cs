@@ -2,7 +2,6 @@
 // function buttons and radius panel; the planner's drag handles for the warp target; the radar's range and
 // on/off button; the camera's view angle; and a surveyor ship on the respawn panel: the starter ship's
 // command module, fuel tank and engine with a charged battery, a solar panel, a radar and a warp drive.
-using System.Linq;
 using UnityEngine;
 
 namespace HeadlessPlayer
@@ -12,10 +11,6 @@ namespace HeadlessPlayer
         static partial void SetupOrbits()
         {
             Get<GameGUI>().PolarGridPrefab.CirclePrefab = WorldCircle("PolarCircle").GetComponent<CircleRenderer>();
-            ModuleCore[] modules = Get<SpawnWindow>().Objects;
-            ModuleCore Named(string name) => modules.First(m => m.name == name);
-            void Buttons(GameObject on, params string[] functionThenName) => on.AddComponent<HotkeyController>().Actions = Enumerable.Range(0, functionThenName.Length / 2)
-                .Select(i => new HotkeyController.Action { Function = functionThenName[2 * i], Name = functionThenName[2 * i + 1], Hotkey = new KeyCombination() }).ToArray();
 
             WarpDrive warp = Named("Warp Drive").GetComponent<WarpDrive>();
             warp.ChargeTime = 1;
@@ -27,14 +22,14 @@ namespace HeadlessPlayer
             warp.circleRaycaster.Segments = 32;
             warp.circleRaycaster.layerMask = LayerMask.GetMask("Default", "Ship");
             warp.circleRaycaster.gameObject.SetActive(false);
-            Buttons(warp.gameObject, "BeginSetTarget", "Set target", "BeginCharging", "Jump", "AbortJump", "Abort jump");
+            Hotkeys(warp, Act("BeginSetTarget", "Set target"), Act("BeginCharging", "Jump"), Act("AbortJump", "Abort jump"));
             WarpDriveCP panel = UiObject("WarpDriveCP", Get<GameManager>().CanvasGameUI.transform, true).AddComponent<WarpDriveCP>();
             Fill(panel, panel.transform, panel.transform, 1);
             panel.RadiusSlider.minValue = warp.MinRadius;
             panel.RadiusSlider.maxValue = warp.MaxRadius;
             Radar radar = Named("Radar").GetComponentInChildren<Radar>(true);
             radar.TrackingRadius = 300;
-            Buttons(radar.gameObject, "SwitchActive", "Radar on/off");
+            Hotkeys(radar, Act("SwitchActive", "Radar on/off"));
 
             // The warp target's planner: drag handles on the UI layer (touching no body) for the arrival point
             // (moving the whole planner) and the arrival velocity; a click on them keeps the warp drive selected.
@@ -53,18 +48,13 @@ namespace HeadlessPlayer
             ShipCore surveyor = ShipRoot("Surveyor");
             surveyor.AttachAllOnStart = true;
             Place(surveyor, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
-            Storage fuel = Place(surveyor, Named("Fuel Tank"), 0, 0).GetComponent<Storage>();
-            fuel.ContentID = 11;
-            fuel.ContentVolume = 100;
+            Storage fuel = Filled(Place(surveyor, Named("Fuel Tank"), 0, 0), 11, 100);
             Place(surveyor, Named("Engine"), 0, -1, 180).GetComponent<Connector>().AutoAttachTo = fuel.gameObject;
-            Storage battery = Place(surveyor, Named("Battery"), 1, 0).GetComponent<Storage>();
-            battery.ContentID = 18;
-            battery.ContentVolume = 100;
+            Filled(Place(surveyor, Named("Battery"), 1, 0), 18, 100);
             Place(surveyor, Named("Solar Panel"), -1, 0, 270);
             Place(surveyor, Named("Radar"), 1, 1);
             Place(surveyor, warp.GetComponent<ModuleCore>(), -1, 1);
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(surveyor.gameObject).ToArray();
+            OfferOnRespawn(surveyor);
         }
     }
 }

@@ -29,8 +29,6 @@ namespace HeadlessPlayer
         static partial void SetupResources()
         {
             GameManager gm = Get<GameManager>();
-            ModuleCore[] modules = Get<SpawnWindow>().Objects;
-            ModuleCore Named(string name) => modules.First(m => m.name == name);
 
             // Cables: a connector's icon is hit on the Connector layer and draws its cable as a Bezier curve.
             ConnectorCore cables = Get<ConnectorCore>();
@@ -95,7 +93,7 @@ namespace HeadlessPlayer
             solar.RotationAxis = Vector3.right;
             solar.AngleSmoothFactor = 0.3f;
             foreach (MonoBehaviour c in array.GetComponentsInChildren<MonoBehaviour>(true)) Art(c);
-            modules = Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
+            Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
 
             // The facility draws more than the generator gives; the electrolyzer is on (nothing switches it).
             Named("Production Facility").GetComponent<PowerConsumer>().Consumption = 20;
@@ -110,13 +108,7 @@ namespace HeadlessPlayer
                 m.name = name;
                 return m;
             }
-            Storage Stock(string prefab, string name, float x, float z, int id, float amount)
-            {
-                Storage s = Add(prefab, name, x, z).GetComponent<Storage>();
-                s.ContentID = id;
-                s.ContentVolume = amount;
-                return s;
-            }
+            Storage Stock(string prefab, string name, float x, float z, int id, float amount) => Filled(Add(prefab, name, x, z), id, amount);
             PartsStorage stock = Add("Parts Storage", "Parts A", -2, 1).GetComponentInChildren<PartsStorage>(true);
             stock.PartIDs.Add(0);
             stock.PartCounts.Add(150);
@@ -138,8 +130,7 @@ namespace HeadlessPlayer
             electrolyzer.HydrogenConnector.AutoAttachTo = hydrogen.gameObject;
             electrolyzer.OxygenConnector.AutoAttachTo = oxygen.gameObject;
             Stock("Cargo Container", "Food Store", 0, -2, 19, 90);
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
+            OfferOnRespawn(ship);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace HeadlessPlayer
 
             var engines = Get<SpawnWindow>().Objects.Concat(Get<PlayerRespawner>().ShipsPrefabs.SelectMany(p => p.GetComponentsInChildren<ModuleCore>(true)));
             foreach (Engine e in engines.Select(m => m.GetComponent<Engine>()).Where(e => e != null))
-                e.gameObject.AddComponent<HotkeyController>().Actions = new[] { new HotkeyController.Action { Function = "Switch", Name = "Engine on/off", Hotkey = new KeyCombination() } };
+                Hotkeys(e, Act("Switch", "Engine on/off"));
             HotkeyControllerCP panel = UiObject("HotkeysPanel", Get<GameManager>().CanvasGameUI.transform, true).AddComponent<HotkeyControllerCP>();
             Fill(panel, panel.transform, panel.transform, 0);
         }

@@ -1,7 +1,6 @@
 // Trading: station cargo that holds the 200-2000 units TradeManager stocks, the trade window's rows
 // (hovered for trade routes), the simple trader on its panel, and a trader ship on the respawn panel: an
 // empty container, one of food to sell, a parts storage, a crew module with free slots and a docking port.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,8 +10,6 @@ namespace HeadlessPlayer
     {
         static partial void SetupTrade()
         {
-            ModuleCore[] modules = Get<SpawnWindow>().Objects;
-            ModuleCore Named(string name) => modules.First(m => m.name == name);
             Named("Cargo Container").GetComponent<Storage>().MaxVolume = Named("Fuel Tank").GetComponent<Storage>().MaxVolume = 2000;
 
             // The window's rows in a grid of 64 px cells from (600, 600), each a raycast target.
@@ -31,13 +28,10 @@ namespace HeadlessPlayer
             Place(ship, Named("Command Module"), 0, 1).GetComponent<CommandModule>().Active = true;
             Place(ship, Named("Docking Port"), 0, 2);
             Place(ship, Named("Cargo Container"), 0, 0);
-            Storage food = Place(ship, Named("Cargo Container"), 0, -1).GetComponent<Storage>();
-            food.ContentID = 19;
-            food.ContentVolume = 200;
+            Filled(Place(ship, Named("Cargo Container"), 0, -1), 19, 200);
             Place(ship, Named("Parts Storage"), 1, 0);
             Place(ship, Named("Crew Module"), -1, 0);
-            PlayerRespawner respawner = Get<PlayerRespawner>();
-            respawner.ShipsPrefabs = respawner.ShipsPrefabs.Append(ship.gameObject).ToArray();
+            OfferOnRespawn(ship);
         }
     }
 }
