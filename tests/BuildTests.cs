@@ -7,12 +7,7 @@ using Xunit;
 public class BuildTests : PlayerTest
 {
     // A new world and the builder ship from the respawn panel: command module, docking port, 15 iron, bay, battery.
-    static ShipCore NewBuilder()
-    {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Builder Button.OnSubmit null", "frames 2");
-        return ShipSwitcher.Global.ActiveShipCore;
-    }
+    static ShipCore NewBuilder() => NewWorldWith("Builder");
 
     // The cursor where the game's placement point (SelectionManager.CursorPos) falls on ship-local (x, z).
     static string CursorOn(ShipCore ship, float x, float z)

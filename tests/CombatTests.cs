@@ -11,9 +11,8 @@ public class CombatTests : PlayerTest
     [Fact]
     public void AHitLowersTheTargetsHitPointsAndAKillDestroysIt()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Fighter Button.OnSubmit null",
-            "frames 2", "call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 30");
+        NewWorldWith("Fighter");
+        Run("call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 30");
         TurretController cannon = ShipSwitcher.Global.ActiveShipCore.TurretControllers.First(t => t.ConnectedWeaponJoint.AttachedWeapon is Cannon);
         Storage ammo = ShipSwitcher.Global.ActiveShipCore.Storages.First(s => s.ContentID == 17);
         Vector3 turret = Camera.main.WorldToScreenPoint(cannon.transform.position);
@@ -33,8 +32,7 @@ public class CombatTests : PlayerTest
     [Fact]
     public void AWeaponAttachedAtAShipyardJoinsTheShipAndCostsItsPrice()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Fighter Button.OnSubmit null", "frames 2");
+        NewWorldWith("Fighter");
         Object.FindObjectsOfType<NpcCore>()[0].transform.root.GetComponent<ShipCore>().shipIcon.Press();
         WeaponJoint empty = ShipSwitcher.Global.ActiveShipCore.GetComponentsInChildren<WeaponJoint>().First(j => j.AttachedWeapon == null);
         Vector3 turret = Camera.main.WorldToScreenPoint(empty.transform.position);

@@ -10,9 +10,7 @@ public class DockingTests : PlayerTest
     [Fact]
     public void AStationPortReservedOnRequestDocksTheShipUntilAutoConnectGoesOff()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Builder Button.OnSubmit null", "frames 2");
-        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        ShipCore ship = NewWorldWith("Builder");
         CommandModule com = ShipSwitcher.Global.ActiveComModule;
         DockingPort port = ship.GetComponentInChildren<DockingPort>();
         DockingHubAI hub = Object.FindObjectOfType<DockingHubAI>();
@@ -40,9 +38,11 @@ public class DockingTests : PlayerTest
         Assert.Equal(-1, com.DockingState);
     }
 
-    static void NewWorld(string ship) => Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-        "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call " + ship + " Button.OnSubmit null", "frames 2",
-        "call \"Ship of faction 1000/Docking Port\" DockingPort.ConnectToDockingPort \"Docking Port\"", "frames 1");
+    static void NewWorld(string ship)
+    {
+        NewWorldWith(ship);
+        Run("call \"Ship of faction 1000/Docking Port\" DockingPort.ConnectToDockingPort \"Docking Port\"", "frames 1");
+    }
 
     static string Cursor(Vector3 at)
     {

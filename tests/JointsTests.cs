@@ -10,8 +10,8 @@ public class JointsTests : PlayerTest
     [Fact]
     public void HookHingeAndPistonFollowTheirKeysAndKeepTheirPartsOverALoad()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
-            "frames 5", "call Rigger Button.OnSubmit null", "frames 2", "hold U", "hold J", "frames 3", "release U", "release J");
+        NewWorldWith("Rigger");
+        Run("hold U", "hold J", "frames 3", "release U", "release J");
         GrapplingHook launcher = Object.FindObjectOfType<GrapplingHook>();
         Rigidbody ship = launcher.transform.root.GetComponent<Rigidbody>();
         Assert.Null(launcher.DeployedHook);

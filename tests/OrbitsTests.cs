@@ -8,9 +8,7 @@ public class OrbitsTests : PlayerTest
 {
     static ShipCore Surveyor()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Surveyor Button.OnSubmit null", "frames 5");
-        return ShipSwitcher.Global.ActiveShipCore;
+        return NewWorldWith("Surveyor", 5);
     }
 
     static void Click(Transform t)

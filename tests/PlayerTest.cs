@@ -28,6 +28,14 @@ public abstract class PlayerTest : IDisposable
 
     protected static void Run(params string[] lines) { foreach (string l in lines) Commands.Run(l); }
 
+    // A new single-player world, and the ship that the respawn panel's button of that name gives.
+    protected static ShipCore NewWorldWith(string ship, int frames = 2)
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
+            "frames 5", "call " + ship + " Button.OnSubmit null", "frames " + frames);
+        return ShipSwitcher.Global.ActiveShipCore;
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

@@ -18,8 +18,7 @@ public class ResourcesTests : PlayerTest
     static void Drag(string from, string to) =>
         Run(Mouse(from), "frames 2", "hold Mouse0", "frames 2", to == null ? "mouse 1260 20" : Mouse(to), "frames 2", "release Mouse0", "frames 2");
 
-    static void Workshop() => Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-        "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Workshop Button.OnSubmit null", "frames 5");
+    static void Workshop() => NewWorldWith("Workshop", 5);
 
     [Fact]
     public void ACableDraggedToTheUraniumRunsTheGeneratorWhoseSurplusChargesTheBattery()

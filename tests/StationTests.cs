@@ -16,10 +16,8 @@ public class StationTests : PlayerTest
     [Fact]
     public void CrewEatsIsRenamedAndMovesBetweenSlots()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Trader Button.OnSubmit null", "frames 2",
-            "call GameGUI GameGUI.SetShowCrew true", "frames 2");
-        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        ShipCore ship = NewWorldWith("Trader");
+        Run("call GameGUI GameGUI.SetShowCrew true", "frames 2");
         Storage food = ship.Storages.First(s => s.ContentID == 19);
         CrewModule command = ship.GetComponentInChildren<CommandModule>().GetComponent<CrewModule>();
         CrewModule cabin = ship.GetComponentsInChildren<CrewModule>().First(c => c != command);
@@ -66,9 +64,7 @@ public class StationTests : PlayerTest
     [Fact]
     public void TheStationDialogRepairsAndSellsModules()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Builder Button.OnSubmit null", "frames 2");
-        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        ShipCore ship = NewWorldWith("Builder");
         QuestsHolder quests = Object.FindObjectOfType<QuestsHolder>();
         ShipCore station = quests.GetComponent<ModuleCore>().PartOf;
         Transform arm = station.GetComponentInChildren<EngineeringBay>().ArmBase;

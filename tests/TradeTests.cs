@@ -8,10 +8,9 @@ public class TradeTests : PlayerTest
     // A new world, the trader ship from the respawn panel, docked at a station that the player selects.
     static ShipCore DockedTrader()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call Trader Button.OnSubmit null", "frames 2",
-            "call \"Ship of faction 1000/Docking Port\" DockingPort.ConnectToDockingPort \"Docking Port\"", "frames 1");
-        return ShipSwitcher.Global.ActiveShipCore;
+        ShipCore ship = NewWorldWith("Trader");
+        Run("call \"Ship of faction 1000/Docking Port\" DockingPort.ConnectToDockingPort \"Docking Port\"", "frames 1");
+        return ship;
     }
 
     static float Carried(ShipCore ship, int resource) => ship.Storages.Where(s => s.ContentID == resource).Sum(s => s.ContentVolume);
