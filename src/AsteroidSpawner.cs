@@ -21,16 +21,9 @@ public class AsteroidSpawner : MonoBehaviour
             float Distance = Random.Range(MinRadius, MaxRadius);
             Vector3 Pos = new Vector3(Mathf.Sin(Angle), 0, Mathf.Cos(Angle)) * Distance;
 
-            int PrefabID = AsteroidSpawnerOrbital.PickPrefab(AsteroidsPrefabs, SpawnSmallAsteroids);
-            AsteroidMineral Prefab = AsteroidsPrefabs[PrefabID].GetComponent<AsteroidMineral>();
-            AsteroidMineral NewAsteroid = Instantiate(Prefab, Pos, Quaternion.Euler(0, Random.Range(0, 360f), 0)) as AsteroidMineral;
+            AsteroidMineral NewAsteroid = AsteroidSpawnerOrbital.Place(AsteroidsPrefabs, Pos, SpawnSmallAsteroids, 1);
             NewAsteroid.name = "Asteroid (Static)";
-            NewAsteroid.PrefabID = PrefabID;
-            NewAsteroid.Small = SpawnSmallAsteroids;
             NewAsteroid.Static = true;
-            NewAsteroid.Radius = Prefab.Radius * Random.Range(0.7f, 1.3f);
-            if (NewAsteroid.MeshAndCollider != null)
-                NewAsteroid.MeshAndCollider.eulerAngles = new Vector3(Random.Range(0, 360f), Random.Range(0, 360f), Random.Range(0, 360f));
             NewAsteroid.Generate();
             NetworkUtility.AssignIdArray(NetworkUtility.AllocateIdForObject(NewAsteroid.gameObject), NewAsteroid.gameObject);
             Result[i] = NewAsteroid;

@@ -45,17 +45,10 @@ public class AsteroidSpawnerOrbital : MonoBehaviour
 
     AsteroidMineral Create(Vector3 Pos, bool Small)
     {
-        int PrefabID = PickPrefab(AsteroidPrefabs, Small);
-        AsteroidMineral Prefab = AsteroidPrefabs[PrefabID].GetComponent<AsteroidMineral>();
-        AsteroidMineral NewAsteroid = Instantiate(Prefab, Pos, Quaternion.Euler(0, Random.Range(0, 360f), 0)) as AsteroidMineral;
+        AsteroidMineral NewAsteroid = Place(AsteroidPrefabs, Pos, Small, ScaleMultiplier);
         NewAsteroid.name = "Asteroid";
-        NewAsteroid.PrefabID = PrefabID;
-        NewAsteroid.Small = Small;
         NewAsteroid.Static = false;
         NewAsteroid.ResourceAreaType = AreaType;
-        NewAsteroid.Radius = Prefab.Radius * ScaleMultiplier * Random.Range(0.7f, 1.3f);
-        if (NewAsteroid.MeshAndCollider != null)
-            NewAsteroid.MeshAndCollider.eulerAngles = new Vector3(Random.Range(0, 360f), Random.Range(0, 360f), Random.Range(0, 360f));
         NewAsteroid.Generate();
         NetworkUtility.AssignIdArray(NetworkUtility.AllocateIdForObject(NewAsteroid.gameObject), NewAsteroid.gameObject);
 
@@ -68,6 +61,22 @@ public class AsteroidSpawnerOrbital : MonoBehaviour
             Orbit.SetOrbitRadius(new Vector2(Offset.x, Offset.z).magnitude);
             Orbit.Start();
         }
+        return NewAsteroid;
+    }
+
+    /// <summary>
+    /// A copy of a random prefab of the size class at Pos, turned at random, its radius scaled and varied; not yet generated.
+    /// </summary>
+    public static AsteroidMineral Place(GameObject[] Prefabs, Vector3 Pos, bool Small, float Scale)
+    {
+        int PrefabID = PickPrefab(Prefabs, Small);
+        AsteroidMineral Prefab = Prefabs[PrefabID].GetComponent<AsteroidMineral>();
+        AsteroidMineral NewAsteroid = Instantiate(Prefab, Pos, Quaternion.Euler(0, Random.Range(0, 360f), 0)) as AsteroidMineral;
+        NewAsteroid.PrefabID = PrefabID;
+        NewAsteroid.Small = Small;
+        NewAsteroid.Radius = Prefab.Radius * Scale * Random.Range(0.7f, 1.3f);
+        if (NewAsteroid.MeshAndCollider != null)
+            NewAsteroid.MeshAndCollider.eulerAngles = new Vector3(Random.Range(0, 360f), Random.Range(0, 360f), Random.Range(0, 360f));
         return NewAsteroid;
     }
 
