@@ -36,6 +36,7 @@ namespace HeadlessPlayer
             ModuleInfoPanel info = Get<ModuleInfoPanel>();
             info.ResourceName = new[] { UiObject("ResourceName", info.Root, true).AddComponent<Text>() };
             info.ResourceAmount = new[] { UiObject("ResourceAmount", info.Root, true).AddComponent<Text>() };
+            info.RequiredLevelValue.transform.SetParent(info.RequiredLevelRoot.transform, false);
 
             BuildTaskRenderer tasks = Named("Engineering Bay").GetComponent<EngineeringBay>().RendererPrefab;
             tasks.LinePrefab = Part("TaskLine", PrefabHolder.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();

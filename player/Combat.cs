@@ -44,13 +44,15 @@ namespace HeadlessPlayer
             Laser laser = Of<Laser>("Laser");
             laser.MaxDistance = 100;
             laser.Damage = 20;
+            Hotkeys(laser, Act("SwitchActive", "Laser on/off"));
 
-            // Turrets turn all round; their panel's buttons switch manual and automatic fire. A weapon's collider is
-            // smaller than its turret's, so a click on a turret selects the turret.
+            // Turrets turn all round; their panel's buttons switch manual and automatic fire, debris and rocket targets and the
+            // range shown. A weapon's collider is smaller than its turret's, so a click on a turret selects the turret.
             TurretController turret = Of<TurretController>("Turret");
             turret.turret.TurnRate = 90;
             turret.turret.FiringArcInDeg = 180;
-            Hotkeys(turret, Act("SwitchManualControl", null, nameID: 574), Act("SwitchAutoMode", null, nameID: 575));
+            Hotkeys(turret, Act("SwitchManualControl", null, nameID: 574), Act("SwitchAutoMode", null, nameID: 575), Act("SwitchFireDebris", null, nameID: 576),
+                Act("SwitchTargetRockets", null, nameID: 577), Act("SwitchRangeRenderer", null, nameID: 573));
             foreach (string weapon in new[] { "Cannon", "Laser", "Rocket Launcher" }) Of<BoxCollider>(weapon).size = new Vector3(0.3f, 0.3f, 0.3f);
 
             // The shield: a small charge that a battery keeps up, its switch, and the circle that shows its size.

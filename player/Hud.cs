@@ -1,5 +1,5 @@
 // The HUD's scene parts: the in-game menu's labels, the selection markers, the selected module's control
-// panel, the help window's tips, and the tutorial: its button in the main menu, its stages and triggers.
+// panel, the overlay toggles, the help window's tips, and the tutorial: its button in the main menu, its stages and triggers.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,6 +35,10 @@ namespace HeadlessPlayer
             gui.ColorBlue = Color.blue; gui.ColorGreen = Color.green; gui.ColorYellow = Color.yellow; gui.ColorRed = Color.red; gui.ColorGrey = Color.grey;
             gui.CanvasRoot = gm.CanvasGameUI.transform;
             gui.ShipIconsRoot.SetParent(gui.CanvasRoot, false);
+            gui.Inventory.onValueChanged.AddListener(gui.SetShowStorages);
+            gui.Crew.onValueChanged.AddListener(gui.SetShowCrew);
+            gui.Connectors.onValueChanged.AddListener(gui.SetShowConnectors);
+            gui.Joints.onValueChanged.AddListener(gui.SetShowJoints);
             gui.HelpWindow.SetActive(false);
             TipsWindow tips = HudPart<TipsWindow>("TipsWindow", gui.HelpWindow.transform, true);
             tips.Tips = new GameObject[3];

@@ -11,6 +11,7 @@ namespace HeadlessPlayer
     {
         static readonly List<ModuleCore> ModulePrefabs = new List<ModuleCore>();
         static readonly Texture2D BlankIcon = new Texture2D(256, 256); // the build menu's icon (ModuleBuildButton)
+        const int FirstModuleNameID = 236; // the modules' names in the localization texts, in build-menu order
 
         static GameObject Part(string name, Transform parent, params System.Type[] components)
         {
@@ -69,6 +70,7 @@ namespace HeadlessPlayer
                     else if (f.FieldType == typeof(PowerConsumer) || f.FieldType == typeof(PowerSource)) f.SetValue(c, go.GetComponent(f.FieldType));
             }
             m.PrefabID = ModulePrefabs.Count;
+            m.NameTextID = FirstModuleNameID + m.PrefabID;
             ModulePrefabs.Add(m);
             return m;
         }
@@ -304,7 +306,7 @@ namespace HeadlessPlayer
             Get<ShieldGenerator>(shield).ShieldCollider = field.GetComponent<SphereCollider>();
             Get<ShieldGenerator>(shield).forcefield = field.GetComponent<Forcefield_Mobile>();
 
-            Module("Docking Port", typeof(AudioSource), typeof(DockingPort));
+            ModuleCore port = Module("Docking Port", typeof(AudioSource), typeof(DockingPort));
 
             ModuleCore bay = Module("Engineering Bay", typeof(PowerConsumer), typeof(EngineeringBay));
             EngineeringBay eb = Get<EngineeringBay>(bay);
@@ -386,6 +388,8 @@ namespace HeadlessPlayer
             foreach (ModuleCore m in ModulePrefabs)
                 foreach (MonoBehaviour c in m.GetComponentsInChildren<MonoBehaviour>(true)) Art(c);
             Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
+            Hotkeys(Get<ReactionWheel>(wheel), Act("Switch", "Reaction wheel on/off"));
+            Hotkeys(Get<DockingPort>(port), Act("SwitchAutoDocking", "Auto connect"));
 
             // The starter ship: its command module ahead and in control, the fuel tank with fuel, the engine
             // behind it pushing forward and fed from the tank, a solar panel and a reaction wheel at the sides,

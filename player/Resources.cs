@@ -21,7 +21,7 @@ namespace HeadlessPlayer
 
         static T Panel<T>(string name) where T : MonoBehaviour
         {
-            T p = UiObject(name, Get<GameManager>().CanvasGameUI.transform, true).AddComponent<T>();
+            T p = UiObject(name, Get<GameManager>().CanvasGameUI.GetComponentInChildren<ControlPanelController>(true).Root.transform, true).AddComponent<T>();
             Fill(p, p.transform, p.transform, 1);
             return p;
         }
@@ -55,8 +55,10 @@ namespace HeadlessPlayer
             content.TextureA = ResUi<Image>("TextureA", content.transform, 20, false);
             content.TextureB = ResUi<Image>("TextureB", content.transform, 20, false);
             Get<StorageIconCore>().CanvasUI = gm.CanvasGameUI.transform;
+            Get<ResourceTransferPanel>().Root.SetActive(false); // closed until a drop or a trade opens it
 
-            // The control panels of the selected module.
+            // The control panels of the selected module; one lists its hotkeys.
+            Panel<HotkeyControllerCP>("HotkeysPanel");
             Panel<StoragePanel>("StoragePanel");
             PowerGeneratorCP generator = Panel<PowerGeneratorCP>("PowerGeneratorCP");
             generator.ActiveToggle = UiObject("GeneratorToggle", generator.Root.transform, true).AddComponent<Toggle>();
@@ -93,6 +95,7 @@ namespace HeadlessPlayer
             solar.RotationAxis = Vector3.right;
             solar.AngleSmoothFactor = 0.3f;
             foreach (MonoBehaviour c in array.GetComponentsInChildren<MonoBehaviour>(true)) Art(c);
+            Hotkeys(solar, Act("SwitchDirection", "Switch direction"));
             Get<SpawnWindow>().Objects = ModulePrefabs.ToArray();
 
             // The facility draws more than the generator gives; the electrolyzer is on (nothing switches it).

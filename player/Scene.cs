@@ -48,13 +48,13 @@ namespace HeadlessPlayer
         }
 
         // A null field that names a GameObject or a component gets a blank placeholder named after it, as a
-        // child (UI ones under the canvas or menu screen that shows them, UiParent); one that names a prefab gets it under the holder; one that names a singleton's type gets the
-        // singleton. Fields that the game sets while it runs (the selection, the active ship...) stay empty.
+        // child (UI ones under the canvas or menu screen that shows them, UiParent, or under the component's Root that shows and hides them); one that names a prefab gets it
+        // under the holder; one that names a singleton's type gets the singleton. Fields that the game sets while it runs (the selection, the active ship...) stay empty.
         static readonly System.Text.RegularExpressions.Regex Runtime = new System.Text.RegularExpressions.Regex(
             "^(Selected|Hovered|Grabbed|Dragged|DragFrom|Active|Connected|Preview|ChangeFor|ChangeKeyFor|From$|To$|ShipToSave|engineeringBay|RepairBy|SellBy|ConstructionBy|DebugDetected|Target|crewMember$)|Instance$");
         static void Fill(object holder, Transform at, Transform uiAt, int depth)
         {
-            foreach (FieldInfo f in holder.GetType().GetFields(Fields))
+            foreach (FieldInfo f in holder.GetType().GetFields(Fields).OrderBy(x => x.Name != "Root"))
             {
                 if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                 object value = f.GetValue(holder);
@@ -69,6 +69,7 @@ namespace HeadlessPlayer
                 var go = new GameObject(f.Name);
                 bool ui = t == typeof(GameObject) || t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI" || game;
                 go.transform.SetParent(prefab ? PrefabHolder.transform : ui ? uiAt : at, false);
+                if (f.Name == "Root") uiAt = go.transform;
                 if (t == typeof(GameObject)) { f.SetValue(holder, go); continue; }
                 if (t == typeof(PointLineRenderer)) go.AddComponent<LineRenderer>();
                 Component made = t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);

@@ -1,7 +1,7 @@
 // The options screen as the scene wired it: each toggle calls the game's setter, and the values the scene's
 // controls held (language, a menu and a game music track played by the music volume's player, arc connectors
 // on, auto-save slider at 5 min, no hotkey being rebound). The engine
-// carries a module hotkey (switch on/off) and the selected module's panel lists its hotkeys.
+// carries a module hotkey (switch on/off).
 using System.Linq;
 using UnityEngine;
 
@@ -31,8 +31,6 @@ namespace HeadlessPlayer
             var engines = Get<SpawnWindow>().Objects.Concat(Get<PlayerRespawner>().ShipsPrefabs.SelectMany(p => p.GetComponentsInChildren<ModuleCore>(true)));
             foreach (Engine e in engines.Select(m => m.GetComponent<Engine>()).Where(e => e != null))
                 Hotkeys(e, Act("Switch", "Engine on/off"));
-            HotkeyControllerCP panel = UiObject("HotkeysPanel", Get<GameManager>().CanvasGameUI.transform, true).AddComponent<HotkeyControllerCP>();
-            Fill(panel, panel.transform, panel.transform, 0);
         }
     }
 }

@@ -42,4 +42,16 @@ public class MultiplayerTests : PlayerTest
         Assert.EndsWith("Player </color></b>bhib 1 / 2", line);
         Assert.Equal(line, File.ReadAllText("Saves/ChatLog.txt"));
     }
+
+    // The chat's field stayed focused beside its hidden input label, so the keys stayed blocked after a message.
+    [Fact]
+    public void AfterAChatMessageTheNextIsSentAndTheKeysWorkAgain()
+    {
+        NewWorldWith("Builder");
+        Run("key Return", "type ChatInputField one", "key Return", "key Return", "type ChatInputField two", "key Return", "key B");
+        string log = Scene.Get<Chat>().ChatLogLabel.text;
+        Assert.Contains("</b>one\n", log);
+        Assert.EndsWith("</b>two", log);
+        Assert.True(SpawnWindow.Global.RootGUI.activeInHierarchy);
+    }
 }
