@@ -185,7 +185,7 @@ public class EngineeringBay : MonoBehaviour
                     powerConsumer.PowerLevel = 1f;
 
                     float RealBuildRate = BuildRate * powerConsumer.Satisfaction;
-                    ExtractResources(Tasks[0], -RealBuildRate * Time.deltaTime);
+                    ExtractResources(Tasks[0], -Mathf.Min(RealBuildRate * Time.deltaTime, Tasks[0].CurBuildPoints));
                     #region IK
                     if (IKComponent != null)
                     {

@@ -50,7 +50,7 @@ public class PauseController : MonoBehaviour {
         }
         else
         {
-            Time.timeScale = 1;
+            Time.timeScale = Time.fixedDeltaTime / 0.02f; // the factor that TimeControl.SetTimeScale set with the physics step
         }
 
         AudioListener.pause = GamePaused;

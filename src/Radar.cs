@@ -61,7 +61,7 @@ public class Radar : MonoBehaviour
                 // overshoots.
                 TimeToNextPowerCheck += 2f;
 
-                if (powerConsumer.Satisfaction > 0.1f) // power is enough
+                if (Active && powerConsumer.Satisfaction > 0.1f) // switched on and power is enough
                 {
                     // Range scales with supply, e.g. TrackingRadius 1000 at Satisfaction 0.5 gives
                     // 500.
@@ -244,6 +244,7 @@ public class Radar : MonoBehaviour
     public void SetActiveRPC(bool NewState)
     {
         Active = NewState;
+        TimeToNextPowerCheck = 0; // the next Update checks power with the new state
 
         ClearTrackedList();
     }

@@ -31,7 +31,7 @@ public class SaveLoadCore : MonoBehaviour
 		{
 			AutoSaveTimer += Time.deltaTime;
 			// autosave timer
-			if (AutoSaveTimer >= GameSettings.Global.AutoSaveInterval)
+			if (GameSettings.Global.AutoSaveInterval > 0 && AutoSaveTimer >= GameSettings.Global.AutoSaveInterval)
 			{
 				AutoSaveTimer = 0f;
 				Debug.Log("Auto save");

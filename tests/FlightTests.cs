@@ -22,4 +22,17 @@ public class FlightTests : PlayerTest
         Assert.InRange(100 - tank.ContentVolume, 0.3f, 1f);
         Assert.True(ship.CurrentPowerCapacity < 100);
     }
+
+    [Fact]
+    public void AfterAPauseTimeRunsAtTheLabelledFactor()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5",
+            "key RightBracket", "key Pause", "key Pause", "frames 1");
+        TimeControl time = Object.FindObjectOfType<TimeControl>();
+        Assert.Equal(2, time.TimeSlowDownFactor);
+        Run("key Pause", "key RightBracket", "frames 1");
+        Assert.Equal("x4", time.MultiplierText.text);
+        Assert.Equal(4, time.TimeSlowDownFactor);
+        Assert.Equal(0.08f, Time.fixedDeltaTime);
+    }
 }
