@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 /// <summary>
-/// Missile weapon. The shot is decided locally, the server assigns a network view ID, and every
-/// peer spawns the rocket.
+/// Missile weapon. The shot is decided locally, the server assigns a network view ID
+/// and an object ID, and every peer spawns the rocket.
 /// </summary>
 public class RocketLauncher : Weapon
 {
@@ -142,8 +142,8 @@ public class RocketLauncher : Weapon
             TargetID = Target.GetComponent<ObjectID>().ID;
         }
 
-        // The server allocates the view ID and sends FireAnswer to all peers, itself included.
-        // Each peer spawns its own rocket under that shared NetworkViewID.
+        // The server allocates the view ID and the object ID and sends FireAnswer to all peers,
+        // itself included. Each peer spawns its own rocket under that shared NetworkViewID.
         if (Network.isServer == true)
         {
             FireRequest(TargetID);
@@ -158,11 +158,11 @@ public class RocketLauncher : Weapon
     public void FireRequest(int TargetID)
     {
         NetworkViewID NewNetworkViewID = Network.AllocateViewID();
-        GetComponent<NetworkView>().RPC("FireAnswer", RPCMode.All, TargetID, NewNetworkViewID);        
+        GetComponent<NetworkView>().RPC("FireAnswer", RPCMode.All, TargetID, NewNetworkViewID, IdAllocator.Global.Allocate());        
     }
 
     [RPC]
-    public void FireAnswer(int TargetID, NetworkViewID NewRocketID)
+    public void FireAnswer(int TargetID, NetworkViewID NewRocketID, int NewRocketObjectID)
     {
         //Target
         if (TargetID != -1)
@@ -215,5 +215,6 @@ public class RocketLauncher : Weapon
         audioSource.Play();
 
         NewRocket.GetComponent<NetworkView>().viewID = NewRocketID;
+        NewRocket.GetComponent<ObjectID>().ID = NewRocketObjectID;
     }
 }

@@ -28,6 +28,22 @@ public class CombatTests : PlayerTest
         Assert.NotEmpty(Object.FindObjectsOfType<Debris>());
     }
 
+    // A launched rocket kept ObjectID -1: an enemy turret on auto that took it as its target threw in SetTarget.
+    [Fact]
+    public void AnEnemyTurretOnAutoTakesALaunchedRocketAsItsTarget()
+    {
+        NewWorldWith("Fighter");
+        Run("call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 30");
+        TurretController enemy = Object.FindObjectsOfType<TurretController>().First(t => t.moduleCore.Faction == 3);
+        ShipSwitcher.Global.ActiveShipCore.transform.position = enemy.transform.position - new Vector3(120, 0, 0);
+        Run("frames 2");
+        Scene.Get<SelectionManager>().SelectObject(enemy.moduleCore.transform);
+        Run("call \"Rocket Launcher\" RocketLauncher.Fire");
+        for (int i = 0; i < 200 && enemy.turret.Target == null; i++) Run("frames 1");
+
+        Assert.NotNull(enemy.turret.Target.GetComponent<Rocket>());
+    }
+
     // A weapon attached at an NPC shipyard kept the prefab's neutral faction instead of the turret's.
     [Fact]
     public void AWeaponAttachedAtAShipyardJoinsTheShipAndCostsItsPrice()
