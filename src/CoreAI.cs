@@ -239,6 +239,7 @@ public class CoreAI : MonoBehaviour, ISaveLoad
             }
         }
         rotatorAI.AngularAcceleration = movementAnalyzer.MaxAngularAcceleration;
+        movementAI.Target = rotatorAI.Target = waypointsSystem.Waypoints.Count > 0 ? null : Target;
         if (waypointsSystem.Waypoints.Count > 0)
         {
             movementAI.TargetPosition = waypointsSystem.Waypoints[0].waypointObject.transform.position;
@@ -251,8 +252,8 @@ public class CoreAI : MonoBehaviour, ISaveLoad
         }
         else
         {
-            movementAI.Active = false;
-            engineController.ControlledByAI = false;
+            movementAI.Active = Target != null;
+            engineController.ControlledByAI = Target != null;
         }
         if (Network.isServer)
         {

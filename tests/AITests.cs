@@ -91,4 +91,22 @@ public class AITests : PlayerTest
         Assert.Equal(0.2f, spawned.GetComponent<HitPoints>().Quality);
         Assert.Equal(1f, ShipSaver.Global.SpawnedShipLevel);
     }
+
+    // The approach set CoreAI.Target, which nothing read, and the ship stayed. Put 60 m beside a station and moving
+    // with it, the ship flies to the selected station and stops at MovementAI's distance from its centre of mass.
+    [Fact]
+    public void TheApproachFliesTheShipToTheSelectedStationAndStopsThere()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
+            "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5");
+        CommandModule station = Object.FindObjectsOfType<CoreAI>().First(c => c.isStation).commandModule;
+        Rigidbody ship = ShipSwitcher.Global.ActiveShipCore.GetComponent<Rigidbody>(), target = station.transform.root.GetComponent<Rigidbody>();
+        ship.transform.position = target.worldCenterOfMass + new Vector3(60, 0, 0);
+        ship.velocity = target.velocity;
+        Scene.Get<SelectionManager>().SelectObject(station.transform);
+        Run("call TestAI TestAI.AutoApproachToSelectedObject", "key RightBracket", "frames 1750");
+
+        Assert.InRange(Vector3.Distance(ship.worldCenterOfMass, target.worldCenterOfMass), 1.5f, 2.5f);
+        Assert.InRange((ship.velocity - target.velocity).magnitude, 0, 0.05f);
+    }
 }
