@@ -250,6 +250,12 @@ public class GameGUI : MonoBehaviour
             }
         }
 
+        // The simple trader works on the selected module: its parts storage, storage or crew module.
+        Transform Selected = SelectionManager.Selected;
+        simpleTradePanel.SelectedPartsStorage = Selected ? Selected.GetComponentInChildren<PartsStorage>() : null;
+        simpleTradePanel.SelectedStorage = Selected ? Selected.GetComponentInChildren<Storage>() : null;
+        simpleTradePanel.SelectedCrewModule = Selected ? Selected.GetComponentInChildren<CrewModule>() : null;
+
         // The button is switched only when the wanted state changes, not on every frame.
         if (NeedToDisplayCaptureButtonPrev != NeedToDisplayCaptureRadius)
         {

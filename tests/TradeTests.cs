@@ -34,22 +34,26 @@ public class TradeTests : PlayerTest
         Assert.Equal(Mathf.Round(GameManager.Global.Credits) + " $", GameGUI.Global.PlayerMoneyText.text);
     }
 
-    // SimpleTrader sent the new balance to SetCredits, which adds it, and re-sent the ejected content.
+    // SimpleTrader sent the new balance to SetCredits, which adds it, and re-sent the ejected content; its panel was
+    // handed no selection.
     [Fact]
-    public void TheSimpleTraderChangesTheCreditsByThePriceAndItsSaleEmptiesTheStorage()
+    public void TheSimpleTradePanelBuysIntoTheSelectedPartsStorageAndSellsTheSelectedStorage()
     {
         ShipCore ship = DockedTrader();
-        Run("call simpleTradePanel SimpleTrader.BuyFood 1 \"Ship of faction 1000/Parts Storage/Storage\"");
+        Scene.Get<SelectionManager>().SelectObject(ship.transform.Find("Parts Storage"));
+        Run("frames 1", "call simpleTradePanel SimpleTradePanel.BuyFood");
         Assert.Equal(480, GameManager.Global.Credits);
         Assert.Equal(480, PlayersDatabase.Global.FindPlayerByFaction(1000).Money);
         Assert.Equal(new[] { 12 }, ship.transform.Find("Parts Storage/Storage").GetComponent<PartsStorage>().PartIDs);
 
         Storage food = ship.Storages.First(s => s.ContentID == 19);
+        Scene.Get<SelectionManager>().SelectObject(food.transform);
+        Run("frames 1");
         float value = food.ContentVolume * 6;
         int errors = 0;
         Application.LogCallback count = (m, stack, type) => errors += type == LogType.Exception ? 1 : 0;
         Application.logMessageReceived += count;
-        GameGUI.Global.simpleTradePanel.simpleTrader.Sell(food);
+        Run("call simpleTradePanel SimpleTradePanel.Sell");
         Application.logMessageReceived -= count;
         Assert.Equal(0, errors);
         Assert.Equal(-1, food.ContentID);
