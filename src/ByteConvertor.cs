@@ -53,11 +53,12 @@ public class ByteConvertor : MonoBehaviour
 		return ms.ToArray();
 
     }
-    public static object BytesToObject(byte[] Bytes)
+    public static object BytesToObject(byte[] Bytes, SerializationBinder Binder = null)
     {
         BinaryFormatter bf = new BinaryFormatter();
         MemoryStream ms=new MemoryStream(Bytes);
         bf.SurrogateSelector=BinarySaver.GetSurrogateSelector();
+        bf.Binder = Binder;
         return bf.Deserialize(ms);
 
     }

@@ -135,7 +135,7 @@ public class CrewCore : MonoBehaviour
     [RPC]
     public void RequestForNewCrewMemberRPC(int ModuleID, int InSlot, int ForFaction)
     {
-        CrewModule crewModule = NetworkUtility.FindObjectWithID(ModuleID).GetComponent<CrewModule>();
+        CrewModule crewModule = NetworkUtility.FindObjectWithID(ModuleID)?.GetComponent<CrewModule>();
         if (crewModule == null || crewModule.Slots == null || InSlot < 0 || InSlot >= crewModule.Slots.Length)
         {
             Debug.LogWarning("CREW: Invalid module or slot in crew member request. ModuleID: " + ModuleID + " Slot: " + InSlot);
@@ -156,7 +156,7 @@ public class CrewCore : MonoBehaviour
         Debug.Log("CREW: New crew member created by server. Slot: " + slotID + " ObjectID: " + objectID + " NetworkViewID: " + networkViewID);
 
         // Find module core
-        CrewModule crewModule = NetworkUtility.FindObjectWithID(moduleID).GetComponent<CrewModule>();
+        CrewModule crewModule = NetworkUtility.FindObjectWithID(moduleID)?.GetComponent<CrewModule>();
         if (crewModule == null || crewModule.Slots == null || slotID < 0 || slotID >= crewModule.Slots.Length)
         {
             Debug.LogWarning("CREW: Invalid module or slot for new crew member. ModuleID: " + moduleID + " Slot: " + slotID);

@@ -392,11 +392,17 @@ public class GameManager : MonoBehaviour
 
     //Server RPC
     [RPC]
-    void RequestForWorld(NetworkPlayer ConnectedPlayer, string UserName, string SteamID)
+    void RequestForWorld(NetworkPlayer ConnectedPlayer, string UserName, string SteamID, NetworkMessageInfo Info)
     {
         if (!Network.isServer)
         {
             DebugCore.DebugLogErrorOnlyForServer();
+            return;
+        }
+
+        //A client requests the world only for itself
+        if (ConnectedPlayer != Info.sender)
+        {
             return;
         }
 

@@ -160,6 +160,8 @@ public class PlayerRespawner : MonoBehaviour
             }
         }
         Debug.LogWarning("There is no free space for new ship!", SpawnBeacon.gameObject);
+        //The requester stops waiting, so it can choose a ship again
+        TakeShip(ForFaction);
     }
 
     [RPC]

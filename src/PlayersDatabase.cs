@@ -97,11 +97,18 @@ public class PlayersDatabase : MonoBehaviour
   }
   
   [RPC]
-  public void SetCredits(int FactionID, float ModifyValue)
+  public void SetCredits(int FactionID, float ModifyValue, NetworkMessageInfo Info = default(NetworkMessageInfo))
   {
     if(!Network.isServer)
     {
       DebugCore.DebugLogErrorOnlyForServer();
+      return;
+    }
+    
+    // A connected client may change only the credits of its own faction
+    int SenderIndex = NetworkPlayerList.Global.Players.IndexOf(Info.sender);
+    if(System.Array.IndexOf(Network.connections, Info.sender) != -1 && (SenderIndex == -1 || NetworkPlayerList.Global.PlayerFactionID[SenderIndex] != FactionID))
+    {
       return;
     }
     

@@ -181,11 +181,14 @@ public class SaveLoadCore : MonoBehaviour
 		{
 			GameSettings.Global.SetSandboxModeToggle((bool)FileData[4]);
 		}
-		GameSettings.Global.StarMass = (float)FileData[5];
-		GameSettings.Global.PlanetMass = (float)FileData[6];
-		GameSettings.Global.EngineThrust = (float)FileData[7];
-		GameSettings.Global.FuelConcumption = (float)FileData[8];
-		GameSettings.Global.ReactionWheelTorque = (float)FileData[9];
+		if (FileData.Length >= 10)
+		{
+			GameSettings.Global.StarMass = (float)FileData[5];
+			GameSettings.Global.PlanetMass = (float)FileData[6];
+			GameSettings.Global.EngineThrust = (float)FileData[7];
+			GameSettings.Global.FuelConcumption = (float)FileData[8];
+			GameSettings.Global.ReactionWheelTorque = (float)FileData[9];
+		}
 		if (FileData.Length >= 11)
 		{
 			GameManager.Global.PublicServer = (bool)FileData[10];

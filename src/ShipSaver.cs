@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;//List
 using System.IO;//Save to file
+using System.Runtime.Serialization;
 using Steamworks;
 using UnityEngine.UI;
 
@@ -36,6 +37,20 @@ public class ShipSaver : MonoBehaviour
 
 	public float SpawnedShipLevel=1;
 	public bool SpawnedShipShieldUp;
+
+	// Ship bytes from the Workshop or the network are read as the ship format only: arrays of plain values and these types
+	sealed class ShipDataBinder : SerializationBinder
+	{
+		static readonly System.Type[] ShipTypes={typeof(List<int>),typeof(HotkeyController.Action),typeof(KeyCombination),typeof(KeyCode),typeof(DockingHubAI.DockingTask),typeof(List<DockingHubAI.DockingTask>)};
+
+		public override System.Type BindToType(string assemblyName,string typeName)
+		{
+			System.Type Found=System.Type.GetType(typeName+", "+assemblyName);
+			if(System.Array.IndexOf(ShipTypes,Found)==-1)
+				throw new SerializationException("Unexpected type in ship data: "+typeName);
+			return Found;
+		}
+	}
 
 	void Awake()
 	{
@@ -74,7 +89,7 @@ public class ShipSaver : MonoBehaviour
 	{
 		Debug.Log(FileName+" Loading "+ShipName+" FileSize "+DataInByte.Length);
 
-		object ObjectToSave=ByteConvertor.BytesToObject(DataInByte);
+		object ObjectToSave=ByteConvertor.BytesToObject(DataInByte,new ShipDataBinder());
 
 		BinarySaver.Save(ObjectToSave,"./Saves/Ships/"+FileName);
 
@@ -276,7 +291,7 @@ public class ShipSaver : MonoBehaviour
             return null;
         }
 		
-		object ShipData=ByteConvertor.BytesToObject(ShipDataInByte);
+		object ShipData=ByteConvertor.BytesToObject(ShipDataInByte,new ShipDataBinder());
 		GameObject[] Ships=LoadShip((object[])ShipData,false,NewFaction);
 		if(Ships==null) return null;
 				
@@ -301,16 +316,20 @@ public class ShipSaver : MonoBehaviour
 
 			
 		int RootID=0;
+		List<int> AllPartsIDs=new List<int>();//the IDs of all connected parts, one after another, for the clients
 		foreach(GameObject oneShip in Ships)
 		{
 			int[] AllocatedIDArray=NetworkUtility.AllocateIdForObject(oneShip);			
-			byte[] AllocatedIDArrayByte=ByteConvertor.IntArrayToBytes(AllocatedIDArray);
+			AllPartsIDs.AddRange(AllocatedIDArray);
 			RootID=AllocatedIDArray[0];
 			NetworkUtility.AssignIdArray(AllocatedIDArray,oneShip);			
-			
+		}
 
-			GetComponent<NetworkView>().RPC("ServerAnswerPlaceSavedShipInPos",RPCMode.Others,ShipDataInByte,Position,AllocatedIDArrayByte,NewFaction,SpawnedShipLevel);
-			GameManager.Global.ReallocateSpecificObject(AllocatedIDArray[0]);
+		byte[] AllocatedIDArrayByte=ByteConvertor.IntArrayToBytes(AllPartsIDs.ToArray());
+		GetComponent<NetworkView>().RPC("ServerAnswerPlaceSavedShipInPos",RPCMode.Others,ShipDataInByte,Position,AllocatedIDArrayByte,NewFaction,SpawnedShipLevel);
+		foreach(GameObject oneShip in Ships)
+		{
+			GameManager.Global.ReallocateSpecificObject(oneShip);
 		}
 		
 		
@@ -324,7 +343,7 @@ public class ShipSaver : MonoBehaviour
 		Debug.Log( "Server told me to load a ship from data, because someone going to load a ship from file");
 		
 
-		object ShipData=ByteConvertor.BytesToObject(ShipDataInByte);
+		object ShipData=ByteConvertor.BytesToObject(ShipDataInByte,new ShipDataBinder());
 		GameObject[] Ships=LoadShip((object[])ShipData,false,NewFaction);
 		if(Ships==null) return;
 
@@ -342,7 +361,14 @@ public class ShipSaver : MonoBehaviour
 		}
 
 		int[] AllocatedIDArray=ByteConvertor.BytesToIntArray(ByteIdArray);			
-		NetworkUtility.AssignIdArray(AllocatedIDArray,Ships[0]);
+		int Offset=0;
+		foreach(GameObject npc in Ships)
+		{
+			int[] PartIDArray=new int[npc.GetComponentsInChildren<ObjectID>().Length];
+			System.Array.Copy(AllocatedIDArray,Offset,PartIDArray,0,PartIDArray.Length);
+			NetworkUtility.AssignIdArray(PartIDArray,npc);
+			Offset+=PartIDArray.Length;
+		}
 						
 	}
 	

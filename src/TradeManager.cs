@@ -398,6 +398,7 @@ public class TradeManager : MonoBehaviour
         }
 
         CommandModule FromShip=NetworkUtility.FindObjectWithID(FromShipID).GetComponent<CommandModule>();
+        Amount=Mathf.Min(Amount, FromShip.cargoManager.TotalAmountOfResourceID(ResourceID), this.commandModule.cargoManager.HowMuchFreeSpaceForResourceID(ResourceID));
 
         float DealPrice=GetPriceOf(ResourceID, true) * Amount;
         float ReputationChange=DealPrice/50;
@@ -451,7 +452,13 @@ public class TradeManager : MonoBehaviour
             return;
         }
 
+        if (IndexOfBuyOrderWithItemID(ResourceID) == -1)
+        {
+            return;
+        }
+
         CommandModule ToShip=NetworkUtility.FindObjectWithID(ToShipID).GetComponent<CommandModule>();
+        Amount=Mathf.Min(Amount, GetOrderWithResourceID(ResourceID).CurrentCapacity, ToShip.cargoManager.HowMuchFreeSpaceForResourceID(ResourceID));
 
         float DealPrice=GetPriceOf(ResourceID, false) * Amount;
         int FromFaction=ToShip.GetComponent<ModuleCore>().Faction;

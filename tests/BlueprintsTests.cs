@@ -25,4 +25,18 @@ public class BlueprintsTests : PlayerTest
         Assert.InRange(Vector3.Distance(placed.transform.position, SelectionManager.CursorPos), 0, 1);
         Assert.False(ShipSaver.Global.LoadPhase);
     }
+
+    // A client gave the server's ids to the first connected part only; the others kept the ids of the file.
+    [Fact]
+    public void AClientGivesEveryPartOfAPlacedShipTheServersIds()
+    {
+        ShipCore ship = NewWorldWith("Rigger", 5);
+        Assert.Equal(3, ship.ConnectedParts.Length);
+        byte[] data = ByteConvertor.ObjectToBytes(ShipSaver.Global.SaveShip(ship.transform));
+        int[] ids = Enumerable.Range(5000, ship.ConnectedParts.Sum(p => p.GetComponentsInChildren<ObjectID>().Length)).ToArray();
+        ShipSaver.Global.ServerAnswerPlaceSavedShipInPos(data, new Vector3(500, 0, 500), ByteConvertor.IntArrayToBytes(ids), 3, 1);
+
+        IEnumerable<GameObject> placed = ShipSaver.Global.LoadedShipCoress.Skip(ShipSaver.Global.LoadedShipCoress.Count - 3);
+        Assert.Equal(ids, placed.SelectMany(p => p.GetComponentsInChildren<ObjectID>()).Select(o => o.ID));
+    }
 }

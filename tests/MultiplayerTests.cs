@@ -54,4 +54,16 @@ public class MultiplayerTests : PlayerTest
         Assert.EndsWith("</b>two", log);
         Assert.True(SpawnWindow.Global.RootGUI.activeInHierarchy);
     }
+
+    // The server took the player handle of a world request as given and registered another player under it.
+    [Fact]
+    public void AWorldRequestNamingAnotherPlayerIsRefused()
+    {
+        NetworkPlayer other = Network.player;
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer false", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5");
+        Assert.NotEqual(Network.player, other);
+        Scene.Get<GameManager>().GetComponent<NetworkView>().RPC("RequestForWorld", RPCMode.Server, other, "Guest", "76561197960265730");
+        Assert.Single(NetworkPlayerList.Global.Players);
+        Assert.Single(PlayersDatabase.Global.Players);
+    }
 }

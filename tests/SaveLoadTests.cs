@@ -48,4 +48,21 @@ public class SaveLoadTests : PlayerTest
         for (int i = 0; i < 200 && (GameManager.Global == before || !GameManager.Global.GameStarted); i++) Commands.Frames(1);
         Assert.Equal(saved, World());
     }
+
+    // A header shorter than ten entries, as older saves have, threw after the world was cleared.
+    [Fact]
+    public void ASaveWithAnOlderShortHeaderLoads()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
+            "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5",
+            "key Escape", "call GameGUI GameGUI.OpenSaveMenuFromIngameMenu", "type InputFieldSaveFileName Old", "call SelectWorldWindow SelectWorldWindow.Save");
+        List<string> saved = World();
+        object[] data = FileBrowser.LoadFile("Saves/Old.world");
+        data[0] = ((object[])data[0]).Take(5).ToArray();
+        BinarySaver.Save(data, "Saves/Old.world");
+        GameManager before = GameManager.Global;
+        Run("frames 1", "call GameGUI GameGUI.OpenLoadMenuFromIngameMenu", "frames 1", "call Old SaveFileIcon.Click", "call SelectWorldWindow SelectWorldWindow.Load");
+        for (int i = 0; i < 200 && (GameManager.Global == before || !GameManager.Global.GameStarted); i++) Commands.Frames(1);
+        Assert.Equal(saved, World());
+    }
 }

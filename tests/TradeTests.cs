@@ -60,4 +60,30 @@ public class TradeTests : PlayerTest
         Assert.Equal(0, food.ContentVolume);
         Assert.Equal(480 + value, GameManager.Global.Credits, 3);
     }
+
+    // The server paid for what a request asked, not for what moved: a sale of more than the ship carries, a purchase of
+    // more than the ship holds; a purchase of what the station has no order for threw in the transfer.
+    [Fact]
+    public void ASaleOrPurchaseIsPaidForWhatMovesAndOnlyOrderedResourcesAreSold()
+    {
+        ShipCore ship = DockedTrader();
+        CommandModule mine = ship.CommandModules[0];
+        TradeManager station = ship.GetComponentInChildren<DockingPort>().ConnectedTo.moduleCore.PartOf.GetComponentInChildren<TradeManager>();
+        float sold = Carried(ship, 19);
+        station.BuyContentFrom(mine, 19, 1000);
+        Run("frames 1");
+        Assert.Equal(0, Carried(ship, 19));
+        Assert.Equal(500 + station.GetPriceOf(19, true) * sold, GameManager.Global.Credits, 3);
+
+        station.SellContentTo(mine, 3, 5);
+        Assert.Equal(500 + station.GetPriceOf(19, true) * sold, GameManager.Global.Credits, 3);
+
+        PlayersDatabase.Global.ModifyCreditsForFaction(GameManager.Global.MyFactionID, 1000000);
+        float credits = GameManager.Global.Credits;
+        int item = station.BuyOrders[0].ItemID;
+        station.SellContentTo(mine, item, 10000);
+        Run("frames 1");
+        Assert.InRange(Carried(ship, item), 1, 2000);
+        Assert.Equal(credits - station.GetPriceOf(item, false) * Carried(ship, item), GameManager.Global.Credits, 1);
+    }
 }
