@@ -37,6 +37,7 @@ public class Asteroid2 : MonoBehaviour
   public void CheckIntegrity()
   {
     TotalCount = 0;
+    int[,] Content = (int[,])ContentArray.Clone();
     
     for(int i = 0; i < 32; i++)
     { 
@@ -61,6 +62,7 @@ public class Asteroid2 : MonoBehaviour
       }
     }
     
+    ContentArray = Content;
   }
   
   void StartForCheck(int x, int y)

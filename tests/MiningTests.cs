@@ -62,4 +62,23 @@ public class MiningTests : PlayerTest
         int sector = rock.GetSector(SelectionManager.CursorHit.point);
         Assert.Contains(ResourcesList.Global.AllResources[rock.Id[sector]].Name + "</color></size>\n" + Mathf.RoundToInt(rock.Amount[sector]) + " ", OnHoverInfoDisplayer.Global.Label.text);
     }
+
+    // A block asteroid drawn from a map of two pieces (white pixels are full blocks) keeps every block through an
+    // integrity check, and mining a block takes from what it holds.
+    [Fact]
+    public void ABlockAsteroidKeepsItsContentThroughAnIntegrityCheck()
+    {
+        Texture2D map = new Texture2D(32, 32);
+        map.SetPixel(3, 4, Color.white); map.SetPixel(3, 5, Color.white); map.SetPixel(20, 20, Color.white);
+        Asteroid2 rock = new GameObject("Block Asteroid").AddComponent<Asteroid2>();
+        rock.Map = map;
+        rock.BlockPrefab = new GameObject("Block").transform;
+        Run("frames 1");
+        rock.CheckIntegrity();
+        rock.GatherCell(3, 5, 400);
+        Assert.Equal(1000, rock.ContentArray[3, 4]);
+        Assert.Equal(600, rock.ContentArray[3, 5]);
+        Assert.Equal(1000, rock.ContentArray[20, 20]);
+        Assert.Equal(0.6f, rock.RenderBlocks[3, 5].localScale.x, 3);
+    }
 }

@@ -52,4 +52,13 @@ public class WorldTests : PlayerTest
         AssertRealResources(rocks);
         Assert.NotEmpty(Object.FindObjectsOfType<QuestsHolder>());
     }
+
+    // The resources asked for an area type hold that area's own: area 0 (inner planets) gives its carbon, iron, cobalt, copper.
+    [Fact]
+    public void TheResourcesOfAnAreaTypeIncludeThatAreasOwn()
+    {
+        CreateWorld();
+        Assert.Equal(WorldCreator.Global.Areas[0].ResourcesID, WorldCreator.Global.GetResourcesForAreaType(0));
+        Assert.Subset(WorldCreator.Global.GetResourcesForAreaType(1).ToHashSet(), WorldCreator.Global.Areas[1].ResourcesID.ToHashSet());
+    }
 }

@@ -131,9 +131,9 @@ public class WorldCreator : MonoBehaviour {
 
 	public int[] GetResourcesForAreaType(int AreaIndex){
 		List<int> Result = new List<int> ();
-		// Collects the resources of every area below AreaIndex. The area at AreaIndex itself is
-		// not included, and 0 returns an empty array.
-		for (int i = 0; i < AreaIndex; i++) {
+		// Collects the resources of every area up to AreaIndex, the area at AreaIndex included, so
+		// 0 returns the resources of area 0.
+		for (int i = 0; i <= AreaIndex; i++) {
 			ResourceArea R = Areas [i];
 			foreach (var I in R.ResourcesID) {
 				Result.Add (I);
