@@ -278,6 +278,7 @@ public class Planet : MonoBehaviour {
 
         if (Stream.isReading)
         {
+            CurrentRotation = Rot;
             GetComponent<Rigidbody>().MoveRotation(Quaternion.Euler(0, Rot, 0));
             if (GameManager.Global.OrbitalMechanics)
                 orbitOnRails.Phase = Phase;
@@ -354,6 +355,7 @@ public class Planet : MonoBehaviour {
     [RPC]
     public void ApplyRotation(float newRotation)
     {
+        CurrentRotation = newRotation;
         GetComponent<Rigidbody>().MoveRotation(Quaternion.Euler(0, newRotation, 0));
     }
 
@@ -405,7 +407,7 @@ public class Planet : MonoBehaviour {
 
         if (LoadData[10] != null)
         {
-            OrbitOnRails NewOrbit = gameObject.AddComponent<OrbitOnRails>();
+            OrbitOnRails NewOrbit = orbitOnRails = gameObject.AddComponent<OrbitOnRails>();
             NewOrbit.CenterPlanet = StarSystem.Global.Planets[0];
             NewOrbit.Phase = (float)LoadData[10];
             // The orbit is set up in full and started by hand so it is ready before

@@ -228,7 +228,7 @@ public class WorldCreator : MonoBehaviour {
 				NewPlanet.Density = 0.004f;//Plutons density
 				NewPlanet.RotationVelocity = 0;
 
-				OrbitOnRails Orbit = NewPlanet.gameObject.AddComponent<OrbitOnRails> ();
+				OrbitOnRails Orbit = NewPlanet.orbitOnRails = NewPlanet.gameObject.AddComponent<OrbitOnRails> ();
 				Orbit.CenterPlanet = StarSystemClass.Planets [0];
 				Orbit.Phase = Random.Range (0, 2 * Mathf.PI);
 				Orbit.SetOrbitRadius (CurrentRadiusDevorce);//Or used LoadedOrbitRadius and Velocity
