@@ -17,7 +17,7 @@ public class AngularAccelerometer : MonoBehaviour {
 	void Check()
 	{
 		Debug.Log ("Wa?");
-		AngularAccelerationRad = PreviousAngularVelocity - GetComponent<Rigidbody> ().angularVelocity;
+		AngularAccelerationRad = GetComponent<Rigidbody> ().angularVelocity - PreviousAngularVelocity;
 		AngularAccelerationDeg = AngularAccelerationRad * Mathf.Rad2Deg;
 		PreviousAngularVelocity = GetComponent<Rigidbody> ().angularVelocity;
 

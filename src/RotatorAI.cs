@@ -68,7 +68,7 @@ public class RotatorAI : MonoBehaviour {
 			//Precision mode
 			float AngVel = transform.root.GetComponent<Rigidbody>().angularVelocity.y * Mathf.Rad2Deg;
 			if (AngVel > 0.001f || AngVel < -0.001f) {
-				MoveFactor = AngVel / 20f;
+				MoveFactor = Mathf.Clamp(AngVel / 20f, -1f, 1f);
 			}
 		}
 	}

@@ -25,8 +25,8 @@ public class TestAI : MonoBehaviour {
 	}
 
 	public void CleatMovementTargetForShip(Transform Ship) {
-		// Looks only on the given object itself, not on its children.
-		CoreAI coreAI = Ship.gameObject.GetComponent<CoreAI>();
+		// Looks on the engine controller of the ship, where SetMovementTargetForShip puts the autopilot.
+		CoreAI coreAI = Ship.root.GetComponentInChildren<EngineController>().gameObject.GetComponent<CoreAI>();
 		if (coreAI != null) {
 			coreAI.Remove();
 		}

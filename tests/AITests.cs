@@ -109,4 +109,17 @@ public class AITests : PlayerTest
         Assert.InRange(Vector3.Distance(ship.worldCenterOfMass, target.worldCenterOfMass), 1.5f, 2.5f);
         Assert.InRange((ship.velocity - target.velocity).magnitude, 0, 0.05f);
     }
+
+    // The autopilot set on a ship named by its root, toward a station, is cleared through the same root.
+    [Fact]
+    public void TheAutopilotSetThroughTheShipsRootIsClearedThroughIt()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
+            "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5",
+            "call TestAI TestAI.SetMovementTargetForShip \"Docking Port\" \"Ship of faction 1000\"", "frames 1");
+        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        Assert.NotNull(ship.GetComponentInChildren<CoreAI>());
+        Run("call TestAI TestAI.CleatMovementTargetForShip \"Ship of faction 1000\"", "frames 1");
+        Assert.Null(ship.GetComponentInChildren<CoreAI>());
+    }
 }

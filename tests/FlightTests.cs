@@ -35,4 +35,16 @@ public class FlightTests : PlayerTest
         Assert.Equal(4, time.TimeSlowDownFactor);
         Assert.Equal(0.08f, Time.fixedDeltaTime);
     }
+
+    // Held D spins the ship up: the accelerometer on it measures the spin's change with the spin's own sign.
+    [Fact]
+    public void TheAccelerometerMeasuresASpinUpWithTheSpinsSign()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
+            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5");
+        AngularAccelerometer meter = ShipSwitcher.Global.ActiveShipCore.gameObject.AddComponent<AngularAccelerometer>();
+        Run("hold D", "frames 60", "release D");
+        Assert.NotEqual(0f, meter.CurrentAngularVelocity.y);
+        Assert.Equal(Mathf.Sign(meter.CurrentAngularVelocity.y), Mathf.Sign(meter.AngularAccelerationDeg.y));
+    }
 }
