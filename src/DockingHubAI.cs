@@ -210,9 +210,12 @@ public class DockingHubAI : MonoBehaviour, ISaveLoad {
 				return; //no need to search further.
 			}
 		}
-		QueueForDocking.Add (ComModule);
-		// Position sent is the queue length after adding.
-		ComModule.GetComponent<NetworkView> ().RPC ("SetPositionInQueue", RPCMode.All, QueueForDocking.Count);
+		// Only the server keeps the queue and serves it in Update; a client's copy of the tasks goes stale.
+		if (Network.isServer) {
+			QueueForDocking.Add (ComModule);
+			// Position sent is the queue length after adding.
+			ComModule.GetComponent<NetworkView> ().RPC ("SetPositionInQueue", RPCMode.All, QueueForDocking.Count);
+		}
 
 	}
 
