@@ -45,7 +45,7 @@ public partial class CommandModule : MonoBehaviour
 	public CommandModule CapturingCommandModule;
 	public Transform CaptureRadiusCircle;
 	public CapturingStationGUI capturingStationGUI;
-	Vector2 PrevUserInSectorPos;
+	Vector2 PrevUserInSectorPos = new Vector2 (float.NaN, float.NaN); // no sector yet, so the first one is activated
 
 	public int DockingToPortID = -1;
 	[Header ("Docking")]
