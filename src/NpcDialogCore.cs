@@ -41,7 +41,7 @@ public class NpcDialogCore : MonoBehaviour {
 			{
 				if(SelectionManager.HoverModuleCore.hitPoints.CurHP != SelectionManager.HoverModuleCore.hitPoints.MaxHP)
 				{
-					float price = SelectedEngineeringBay.GetPriceForRepair(SelectionManager.HoverModuleCore);
+					float price = RepairBy.GetPriceForRepair(SelectionManager.HoverModuleCore);
 
 					// The price is shown on hover; the bay only gets a repair request after a left
 					// click, the range check and the credits check all pass.
@@ -61,7 +61,7 @@ public class NpcDialogCore : MonoBehaviour {
 							bool CanCharge = GameManager.Global.Credits >= price;
 							if(CanCharge)
 							{
-								SelectedEngineeringBay.AskToRepair(SelectionManager.HoverModuleCore);
+								RepairBy.AskToRepair(SelectionManager.HoverModuleCore);
 							}
 							else
 							{
@@ -170,7 +170,7 @@ public class NpcDialogCore : MonoBehaviour {
 				}
 
 				SelectedNpcCore = SelectionManager.Selected.root.GetComponentInChildren<NpcCore>();
-				bool DeathstarUndock = ShipSwitcher.Global.ActiveComModule.DockingState == ComDockingState.Undocked;
+				bool DeathstarUndock = ShipSwitcher.Global.ActiveComModule != null && ShipSwitcher.Global.ActiveComModule.DockingState == ComDockingState.Undocked;
 				// The dock button needs an NpcCore and an active command module that is
 				// Undocked.
 				if(SelectedNpcCore != null && DeathstarUndock)

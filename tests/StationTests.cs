@@ -104,4 +104,36 @@ public class StationTests : PlayerTest
         Assert.Equal(507, GameManager.Global.Credits);
         Assert.NotNull(ship.GetComponentInChildren<CommandModule>());
     }
+
+    // With no ship yet, selecting a station stopped at the missing command module and left its buttons hidden.
+    [Fact]
+    public void WithNoShipAStationShowsItsButtonsButNotDock()
+    {
+        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5");
+        Object.FindObjectOfType<QuestsHolder>().GetComponent<ModuleCore>().PartOf.shipIcon.Press();
+        Run("frames 2");
+        Assert.True(NpcDialogCore.Global.ButtonTrade.activeSelf && NpcDialogCore.Global.ButtonRepair.activeSelf);
+        Assert.False(NpcDialogCore.Global.ButtonDock.activeSelf);
+    }
+
+    // A repair begun at one station went through the bay of whatever station was selected next, out of its range.
+    [Fact]
+    public void ARepairStaysWithTheBayItBeganAtWhenAnotherStationIsSelected()
+    {
+        ShipCore ship = NewWorldWith("Builder");
+        ShipCore station = Object.FindObjectOfType<QuestsHolder>().GetComponent<ModuleCore>().PartOf;
+        Transform arm = station.GetComponentInChildren<EngineeringBay>().ArmBase;
+        Rigidbody stationBody = station.GetComponent<Rigidbody>();
+        ship.transform.position = arm.position + (arm.position - stationBody.worldCenterOfMass).normalized * 8;
+        ship.GetComponent<Rigidbody>().velocity = stationBody.velocity;
+        station.shipIcon.Press();
+        Run("frames 2", "call NpcDialogCore NpcDialogCore.BeginRepairPhase");
+        Object.FindObjectsOfType<EngineeringBay>().Select(b => b.moduleCore.PartOf).First(s => s != station && s.ConsistOfModules[0].Faction == 2).shipIcon.Press();
+        ModuleCore port = ship.GetComponentInChildren<DockingPort>().GetComponent<ModuleCore>();
+        port.hitPoints.TakingDamage(60, true, 0);
+        MouseOn(port);
+        Run("click 0");
+        Assert.Equal(100, port.hitPoints.CurHP);
+        Assert.Equal(497, GameManager.Global.Credits);
+    }
 }
