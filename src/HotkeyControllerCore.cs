@@ -42,8 +42,9 @@ public class HotkeyControllerCore : MonoBehaviour {
 				OnHoverInfoDisplayer.Global.Text = FH.ConnectedTo.Actions[FH.Index].Description;
 				OnHoverInfoDisplayer.Global.SetText("<b><i>" + LocalizationCore.GetTextByID(169) + "</i></b>");
 
-				// Holding the right mouse button over a hotkey button starts a rebind for it.
-				if(Input.GetMouseButton(1))
+				// Holding the right mouse button over a hotkey button starts a rebind for it, from the
+				// frame after the press, which OnGUI reads as a cancel.
+				if(Input.GetMouseButton(1) && !Input.GetMouseButtonDown(1))
 				{
 					FH.ChangeHotkey();
 				}

@@ -109,7 +109,9 @@ public class InputEditor : MonoBehaviour
 		if (ChangingID >= 0)
 		{
 			PressEnyKey.SetActive(true);
-			if (Input.anyKeyDown)
+			// Only a pass that carries the pressed key counts: layout and repaint passes and mouse
+			// clicks have no keyCode.
+			if (Input.anyKeyDown && Event.current.keyCode != KeyCode.None)
 			{
 				// Escape cancels the rebind and leaves the old key; either way the prompt closes
 				// and ChangingID returns to -1.

@@ -27,9 +27,9 @@ public class KeyCombination{
 	/// </summary>
 	private bool GetState(int State){
 		bool ret = true;
-		if(Ctrl == true && Input.GetKey(KeyCode.LeftControl) == false){ret = false;}
-		if(Shift == true && Input.GetKey(KeyCode.LeftShift) == false){ret = false;}
-		if(Alt == true && Input.GetKey(KeyCode.LeftAlt) == false){ret = false;}
+		if(Ctrl == true && Input.GetKey(KeyCode.LeftControl) == false && Input.GetKey(KeyCode.RightControl) == false){ret = false;}
+		if(Shift == true && Input.GetKey(KeyCode.LeftShift) == false && Input.GetKey(KeyCode.RightShift) == false){ret = false;}
+		if(Alt == true && Input.GetKey(KeyCode.LeftAlt) == false && Input.GetKey(KeyCode.RightAlt) == false){ret = false;}
 		if(State == 0 && Input.GetKeyDown(keyCode) == false)
 		{ret = false;}
 		if(State == 1 && Input.GetKey(keyCode) == false)

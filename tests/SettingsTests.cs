@@ -23,4 +23,12 @@ public class SettingsTests : PlayerTest
         Assert.Equal(new[] { KeyCode.W, KeyCode.K }, new[] { input.Hotkeys[0], input.Hotkeys[6] });
         Assert.Equal("Build Menu: <color=#71B2D8>K</color>", input.Buttons[6].GetComponent<InputEditorButtons>().ButtonsText.text);
     }
+
+    // A rebind took the keyCode of the first GUI pass, and a mouse click's pass has none.
+    [Fact]
+    public void AClickWhileAHotkeyWaitsForItsKeyKeepsItWaiting()
+    {
+        Run("call MainMenu MainMenu.OpenOptions", "call InputEditor InputEditor.RequestToEditHotkey 6", "click 0", "key K");
+        Assert.Equal(KeyCode.K, Scene.Get<InputEditor>().Hotkeys[6]);
+    }
 }
