@@ -97,9 +97,13 @@ public class ResourceTransferPanel : MonoBehaviour
 		}
 		// Global displayer
 		AmountValue.text = TransferAmount.ToString();
-		// These run in every mode after either branch, so the texts end as 0 and the slider max.
-		AmountA.text = "0";
-		AmountB.text = AmountSlider.maxValue.ToString();
+		// In trade mode the texts show 0 and the slider max; storage mode keeps the remaining and
+		// resulting amounts set above.
+		if(ConnectedTradeManager != null)
+		{
+			AmountA.text = "0";
+			AmountB.text = AmountSlider.maxValue.ToString();
+		}
 		// Toggle window
 		if(PrevDisplayWindow != DisplayWindow)
 		{

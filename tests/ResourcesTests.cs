@@ -73,4 +73,20 @@ public class ResourcesTests : PlayerTest
         Assert.Equal(35, array.TargetAngle);
         Assert.Equal(array.transform.forward, array.DirectionVector);
     }
+
+    // A drop with Shift held opens the transfer panel; its texts were overwritten with 0 and the slider's maximum.
+    [Fact]
+    public void AShiftDropShowsWhatStaysAndWhatTheTargetWillHold()
+    {
+        Workshop();
+        Run("call GameGUI GameGUI.SetShowStorages true", "frames 2");
+        Storage from = At<Storage>("Uranium"), to = At<Storage>("Ammo");
+        Vector3 a = Camera.main.WorldToScreenPoint(from.transform.position), b = Camera.main.WorldToScreenPoint(to.transform.position);
+        Run($"mouse {(int)a.x} {(int)a.y}", "frames 1", "hold Mouse0", "frames 1", $"mouse {(int)b.x} {(int)b.y}", "frames 1", "hold LeftShift", "frames 1",
+            "release Mouse0", "frames 1", "release LeftShift", "call AmountSlider Slider.set_value 10", "frames 1");
+        ResourceTransferPanel panel = Scene.Get<ResourceTransferPanel>();
+        Assert.Same(from, panel.From);
+        Assert.Equal("40", panel.AmountA.text);
+        Assert.Equal("10", panel.AmountB.text);
+    }
 }
