@@ -122,7 +122,7 @@ public class Bookmarks : MonoBehaviour {
 
 	public void AddToFavourites() {
 		Transform fav = Instantiate(ServerPrefab) as Transform;
-		fav.SetParent(MainHost);
+		fav.SetParent(MainHost, false);
 		fav.GetComponent<Toggle>().group = MainToggle;
 		
 		FavoriteServerIcon fsi = fav.GetComponent<FavoriteServerIcon>();

@@ -229,10 +229,10 @@ public class GameGUI : MonoBehaviour
 
         if (SelectionManager.SelectedModuleCore != null)
         {
+            // A selected core with no PartOf has no command module.
+            SelectedCommandModule = null;
             if (SelectionManager.SelectedModuleCore.PartOf != null)
             {
-                // When the selected core has no PartOf, SelectedCommandModule keeps its value from
-                // earlier frames.
                 SelectedCommandModule = SelectionManager.SelectedModuleCore.
                     PartOf.GetMainCommandModule();
             }

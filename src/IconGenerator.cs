@@ -58,7 +58,7 @@ public class IconGenerator : MonoBehaviour
         
         RenderTexture.active = null;
         RenderCamera.targetTexture = null;
-        rt.Release();
+        RenderTexture.ReleaseTemporary(rt);
 
         Scene.SetActive(false);
         DirLight.SetActive(true);

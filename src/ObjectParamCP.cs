@@ -22,11 +22,12 @@ public class ObjectParamCP : ControlPanel {
 		if (ConnectedTo != null)
 		{
 			ModuleCore connectedModule = (ModuleCore)ConnectedTo;
-			// Ship-level fields are reset to "--" first so they stay blank when the module is not
-			// part of a ship.
+			// Ship-level fields are reset to "--" and the command module cleared first, so they stay
+			// blank when the module is not part of a ship.
 			ShipName.text = "--";
 			TotalMass.text = "--";
 			MomentOfInertia.text = "--";
+			commandModule = null;
 			
 			if (connectedModule.PartOf != null)
 			{

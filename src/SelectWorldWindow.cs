@@ -134,6 +134,7 @@ public class SelectWorldWindow : MonoBehaviour
 			FileBrowser.DeleteFile(SelectedFile);
 			// Selection is cleared before rebuilding so no icon refers to the deleted file.
 			SelectedFile = string.Empty;
+			UpdateButtonsVisiblity();
 		
 			Regenerate();
 		}

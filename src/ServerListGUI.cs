@@ -83,12 +83,13 @@ public class ServerListGUI : MonoBehaviour
 
         string FullName = NewlyAddedServer.GetServerName();
         // The server name carries the player count after '#'. "Alpha#5" gives name "Alpha" and 5
-        // players. Without exactly one '#', CurrentPlayers keeps the prefab value and the name is
-        // the text before the first '#'.
+        // players. Without exactly one '#' followed by a number, CurrentPlayers keeps the prefab
+        // value and the name is the text before the first '#'.
         string[] SplittedString = FullName.Split(new char[] { '#' });
-        if (SplittedString.Length == 2)
+        int Players;
+        if (SplittedString.Length == 2 && int.TryParse(SplittedString[1], out Players))
         {
-            Item.CurrentPlayers = int.Parse(SplittedString[1]);
+            Item.CurrentPlayers = Players;
         }
         Item.Name = SplittedString[0];
         Item.MaxPlayers = NewlyAddedServer.m_nMaxPlayers;

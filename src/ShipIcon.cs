@@ -68,7 +68,7 @@ public class ShipIcon : MonoBehaviour {
             QuestIndicator.SetActive(DisplayQuestIndicator);
 
         //Update name
-        if(ConnectedShipCore.CommandModules.Length != 0)
+        if(ConnectedShipCore.CommandModules != null && ConnectedShipCore.CommandModules.Length != 0 && ConnectedShipCore.CommandModules[0] != null)
             NameLabel.text = ConnectedShipCore.CommandModules[0].Name;
         else
             NameLabel.text = "No name";

@@ -259,12 +259,15 @@ public class ShipSwitcher : MonoBehaviour
     /// </summary>
     public void Next()
     {
+        if (AllCommandModules.Count == 0)
+            return;
+
         int NextIndex = CurrentShipIndex + 1;
 
         Debug.Log("Switch to next ship " + CurrentShipIndex + " -> " + NextIndex);
 
         // Wraps past the end back to 0; for example, with 3 ships index 2 goes to 0. An empty list
-        // still gives index 0 and throws in SwitchTo.
+        // switches nothing.
         if (NextIndex > AllCommandModules.Count - 1)
             NextIndex = 0;
 
@@ -277,9 +280,12 @@ public class ShipSwitcher : MonoBehaviour
     /// </summary>
     public void Previous()
     {
+        if (AllCommandModules.Count == 0)
+            return;
+
         int PrevIndex = CurrentShipIndex - 1;
-        // Wraps below 0 to the last entry; with 3 ships index 0 goes to 2. An empty list gives -1
-        // and throws.
+        // Wraps below 0 to the last entry; with 3 ships index 0 goes to 2. An empty list switches
+        // nothing.
         if (PrevIndex < 0)
             PrevIndex = AllCommandModules.Count - 1;
 

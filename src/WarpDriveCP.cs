@@ -24,6 +24,9 @@ public class WarpDriveCP : ControlPanel
         if (ConnectedTo != null)
         {
             warpDrive = (WarpDrive)ConnectedTo;
+            // The range comes first, so a new drive's radius is not clamped to the previous drive's.
+            RadiusSlider.minValue = warpDrive.MinRadius;
+            RadiusSlider.maxValue = warpDrive.MaxRadius;
             // Loads the slider from the drive only when the connection changes, so the user's
             // slider value isn't overwritten each frame.
             if (warpDrivePrev != warpDrive) 
@@ -31,8 +34,6 @@ public class WarpDriveCP : ControlPanel
                 warpDrivePrev = warpDrive;
                 RadiusSlider.value = warpDrive.Radius;
             }
-            RadiusSlider.minValue = warpDrive.MinRadius;
-            RadiusSlider.maxValue = warpDrive.MaxRadius;
             // The radius is locked while charging: the slider mirrors the drive instead of setting
             // it.
             if (warpDrive.Charging == false)
