@@ -19,7 +19,7 @@ public class BuildRay : MonoBehaviour
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             bool _hit = Physics.Raycast(ray, out hit);
 
-            if (_hit)
+            if (_hit && hit.collider.transform.parent != null)
             {
                 ModuleCore MC = hit.collider.transform.parent.GetComponent<ModuleCore>();
                 Debug.Log(MC);
@@ -58,7 +58,7 @@ public class BuildRay : MonoBehaviour
     {
         if (BuildEffectInstance != null)
         {
-            Destroy(BuildEffectInstance);
+            Destroy(BuildEffectInstance.gameObject);
         }
     }
 }

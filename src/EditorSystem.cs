@@ -281,6 +281,7 @@ public class EditorSystem : MonoBehaviour
 		if (MirrorMode)
 		{
 			PreviewObjectMirror = CreatePreviewFor(ModuleID);
+			triggerBoundsCheck = PreviewObject.GetComponent<TriggerBoundsCheck>();
 		}
 
 		// Показывать коннекторы
@@ -434,6 +435,15 @@ public class EditorSystem : MonoBehaviour
 		Destroy(PreviewObject.gameObject);
 		PreviewObject = null;
 
+		if (PreviewObjectMirror != null)
+		{
+			PreviewObject = PreviewObjectMirror;
+			PreviewObjectMirror = null;
+			triggerBoundsCheck = PreviewObject.GetComponent<TriggerBoundsCheck>();
+			ConfirmPreviewPlacement();
+			return;
+		}
+
 		Ship.GetComponent<ShipCore>().SetShowJoints(false);
 	}
 
@@ -471,7 +481,7 @@ public class EditorSystem : MonoBehaviour
 		{
 
 			GetComponent<NetworkView>().RPC("MakeModuleUnbuilded", RPCMode.All, IdPack[0]);
-			this.GiveOrderToBuilders(IdPack[0]);
+			this.GiveOrderToBuilders(IdPack[0], 1, NetworkUtility.FindObjectWithID(ToShipID).transform, ForFaction);
 		}
 
 		ObjectID ThisIDtest = NetworkUtility.FindObjectWithID(IdPack[0]);
@@ -538,16 +548,16 @@ public class EditorSystem : MonoBehaviour
 	{
 		if (Network.isServer)
 		{
-			RequestToBuildModuleInOpenSpace(Pos, Rotation, PrefabID, GameManager.Global.MyFactionID);
+			RequestToBuildModuleInOpenSpace(Pos, Rotation, PrefabID, GameManager.Global.MyFactionID, Ship.GetComponent<ObjectID>().ID, ConstructionByNPCShipyard != null);
 		}
 		else
 		{
-			GetComponent<NetworkView>().RPC("RequestToBuildModuleInOpenSpace", RPCMode.Server, Pos, Rotation, PrefabID, GameManager.Global.MyFactionID);
+			GetComponent<NetworkView>().RPC("RequestToBuildModuleInOpenSpace", RPCMode.Server, Pos, Rotation, PrefabID, GameManager.Global.MyFactionID, Ship.GetComponent<ObjectID>().ID, ConstructionByNPCShipyard != null);
 		}
 	}
 
 	[RPC]
-	public void RequestToBuildModuleInOpenSpace(Vector3 Pos, float Rotation, int PrefabID, int ForFaction)
+	public void RequestToBuildModuleInOpenSpace(Vector3 Pos, float Rotation, int PrefabID, int ForFaction, int BuilderShipID, bool FromShipyard)
 	{
 		int IDForRoot = IdAllocator.Global.Allocate();
 		int IDForDockingport = IdAllocator.Global.Allocate();
@@ -555,10 +565,10 @@ public class EditorSystem : MonoBehaviour
 		GameManager.Global.ReallocateSpecificObject(IDForRoot);
 		
 
-		if (GameManager.Global.SandboxMode == false && ConstructionByNPCShipyard == null) // Выделять модули для постройки только в survival
+		if (GameManager.Global.SandboxMode == false && FromShipyard == false) // Выделять модули для постройки только в survival
 		{
 			GetComponent<NetworkView>().RPC("MakeModuleUnbuilded", RPCMode.All, IDForDockingport);
-			this.GiveOrderToBuilders(IDForDockingport);
+			this.GiveOrderToBuilders(IDForDockingport, 1, NetworkUtility.FindObjectWithID(BuilderShipID).transform, ForFaction);
 		}
 	}
 
@@ -590,15 +600,15 @@ public class EditorSystem : MonoBehaviour
 	private void GiveOrderToBuilders(ModuleCore TargetModule, int OrderType = 1)
 	{
 		int ID = TargetModule.GetComponent<ObjectID>().ID;
-		this.GiveOrderToBuilders(ID, OrderType);
+		this.GiveOrderToBuilders(ID, OrderType, Ship, GameManager.Global.MyFactionID);
 	}
 
-	private void GiveOrderToBuilders(int ID, int OrderType = 1)
+	private void GiveOrderToBuilders(int ID, int OrderType, Transform OnShip, int ForFaction)
 	{
-		EngineeringBay[] ExistedEngBays = Ship.root.GetComponentsInChildren<EngineeringBay>();
+		EngineeringBay[] ExistedEngBays = OnShip.root.GetComponentsInChildren<EngineeringBay>();
 		foreach (var leader in ExistedEngBays)
 		{
-			if (leader.moduleCore.isMine)
+			if (leader.moduleCore.Faction == ForFaction)
 			{
 				leader.GetComponent<NetworkView>().RPC("AddTask", RPCMode.All, ID, OrderType);
 			}

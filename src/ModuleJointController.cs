@@ -43,7 +43,7 @@ public class ModuleJointController : MonoBehaviour
                 if (SelectionManager.HoverModuleCore.Joints[i].RenderObject != null)
                 {
                     Vector3 JointWorldPoint = SelectionManager.HoverModuleCore.Joints[i].GetWorldPos();
-                    float Dist = Vector3.Distance(Input.mousePosition, Camera.main.WorldToScreenPoint(JointWorldPoint));
+                    float Dist = Vector2.Distance(Input.mousePosition, Camera.main.WorldToScreenPoint(JointWorldPoint));
 
                     // Screen-space distance in pixels. Joints more than 80 px from the cursor are
                     // ignored.

@@ -5,7 +5,9 @@ public class ShipyardArea : MonoBehaviour
     public ShipCore ShipInArea;
     void OnTriggerEnter(Collider collider)
     {
-        ShipInArea = collider.transform.root.GetComponent<ShipCore>();
+        ShipCore Ship = collider.transform.root.GetComponent<ShipCore>();
+        if (Ship != null)
+            ShipInArea = Ship;
     }
 
     void OnTriggerExit(Collider collider)
