@@ -78,6 +78,101 @@ public class BuildTests : PlayerTest
         Assert.Contains(bay, command.PartOf.ConsistOfModules);
     }
 
+    // With mirror mode the placement was checked for room on the mirror's side (here the battery's place).
+    // The ship is stopped, so that the previews, placed each frame, stay where they are put relative to it.
+    [Fact]
+    public void InMirrorModeAModuleIsPlacedWhereItsOwnSideIsFree()
+    {
+        ShipCore ship = NewBuilder();
+        ship.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Run("call EditorSystem EditorSystem.SetMirrorMode true", "key B", "call Connector ModuleBuildButton.OnPointerClick", CursorOn(ship, -1, 0), "frames 3", "click 0");
+        Assert.NotNull(Part(ship, "Connector"));
+    }
+
+    // With mirror mode the mirrored module was never built, and its ghost stayed.
+    [Fact]
+    public void InMirrorModeBothSidesAreBuilt()
+    {
+        ShipCore ship = NewBuilder();
+        ship.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Run("call EditorSystem EditorSystem.SetMirrorMode true", "key B", "call Connector ModuleBuildButton.OnPointerClick", CursorOn(ship, -1, -1), "frames 3", "click 0");
+        Vector3[] built = ship.GetComponentsInChildren<ModuleCore>().Where(m => m.name == "Connector").Select(m => ship.transform.InverseTransformPoint(m.transform.position)).ToArray();
+        Assert.Equal(2, built.Length);
+        Assert.Contains(built, at => Vector3.Distance(at, new Vector3(1, 0, -1)) < 0.1f);
+        Assert.True(EditorSystem.Global.PreviewObject == null && EditorSystem.Global.PreviewObjectMirror == null);
+    }
+
+    // The joint under the cursor was picked by its distance in pixels plus its depth, so from afar no joint was.
+    [Fact]
+    public void FromAfarTheBaysJointIsPickedAndDetached()
+    {
+        ShipCore ship = NewBuilder();
+        ModuleCore bay = Part(ship, "Engineering Bay"), command = Part(ship, "Command Module");
+        Run("call GameGUI GameGUI.SetShowJoints true", "call CameraController CameraController.SetZoomImmediately 0.01", "frames 5");
+        Run(PointAt(bay, 0, 0.18f), "frames 1", "click 0", "frames 1");
+        Assert.NotSame(bay.transform.root, command.transform.root);
+    }
+
+    // The server gave a client's build orders to the bays of its own active ship (here none: it threw), and judged a
+    // client's open-space build at a shipyard by its own shipyard, closed here, so the module waited for bays.
+    [Fact]
+    public void AClientsBuildsAreOrderedToItsShipsBaysAndAShipyardsAreBuiltAtOnce()
+    {
+        ShipCore ship = NewBuilder();
+        ModuleCore iron = ship.Storages.First(s => s.ContentID == 5).moduleCore;
+        EngineeringBay bay = ship.GetComponentInChildren<EngineeringBay>();
+        int shipID = ship.GetComponent<ObjectID>().ID, connector = SpawnWindow.Global.Objects.First(m => m.name == "Connector").PrefabID;
+        ShipSwitcher.Global.SwitchTo((CommandModule)null);
+        Run("frames 1");
+        NetworkView editor = EditorSystem.Global.GetComponent<NetworkView>();
+        editor.RPC("RequestBuild", RPCMode.Server, shipID, connector, 0, iron.GetComponent<ObjectID>().ID, iron.Joints.FindIndex(j => j.ConnectedTo == null), false, GameManager.Global.MyFactionID);
+        Assert.Equal(new[] { Part(ship, "Connector") }, bay.Tasks);
+
+        ModuleCore[] before = UnityEngine.Object.FindObjectsOfType<ModuleCore>();
+        editor.RPC("RequestToBuildModuleInOpenSpace", RPCMode.Server, ship.transform.TransformPoint(new Vector3(-4, 0, 0)), 0f, connector, GameManager.Global.MyFactionID, shipID, true);
+        Assert.True(UnityEngine.Object.FindObjectsOfType<ModuleCore>().Except(before).Single().Built);
+        Assert.Single(bay.Tasks);
+    }
+
+    // A collider of no ship entering the shipyard's area made the area forget the ship in it.
+    [Fact]
+    public void TheShipyardAreaKeepsItsShipWhenARockComesIn()
+    {
+        ShipCore ship = NewBuilder();
+        ship.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        GameObject area = new GameObject("Shipyard Area");
+        area.transform.position = ship.transform.position;
+        area.AddComponent<SphereCollider>().radius = 3;
+        area.GetComponent<SphereCollider>().isTrigger = true;
+        ShipyardArea yard = area.AddComponent<ShipyardArea>();
+        Run("frames 2");
+        Assert.Same(ship, yard.ShipInArea);
+
+        GameObject rock = new GameObject("Rock");
+        rock.transform.position = ship.transform.TransformPoint(new Vector3(-2, 0, 0));
+        rock.AddComponent<SphereCollider>().radius = 0.5f;
+        rock.AddComponent<Rigidbody>();
+        Run("frames 2");
+        Assert.Same(ship, yard.ShipInArea);
+    }
+
+    // The build ray took the parent of any collider it hit; one without a parent (a rock) threw every frame.
+    [Fact]
+    public void TheBuildRayOverARockThrowsNothing()
+    {
+        ShipCore ship = NewBuilder();
+        GameObject rock = new GameObject("Rock");
+        rock.transform.position = ship.transform.TransformPoint(new Vector3(-4, 0, 0));
+        rock.AddComponent<SphereCollider>().radius = 2;
+        new GameObject("Build Ray").AddComponent<BuildRay>().Active = true;
+        int errors = 0;
+        Application.LogCallback count = (m, stack, type) => errors += type == LogType.Exception ? 1 : 0;
+        Application.logMessageReceived += count;
+        Run(PointAt(rock.transform, 0, 0), "frames 2");
+        Application.logMessageReceived -= count;
+        Assert.Equal(0, errors);
+    }
+
     // In sandbox mode a module above the reputation is unlocked, built at once and free.
     [Fact]
     public void InSandboxModeALockedModuleIsBuiltAtOnceForNothing()
