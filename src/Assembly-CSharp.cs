@@ -757,6 +757,7 @@ public class WeaponAttacher : MonoBehaviour {
     public void AttachWeaponToTurret(int WeaponID, int TurretID, byte[] ByteIdArray)
     {
         WeaponJoint Joint = NetworkUtility.FindObjectWithID(TurretID).GetComponentInChildren<WeaponJoint>();  
+        if (Joint.AttachedWeapon != null) return; // an earlier request has armed this joint
         Transform obj = Instantiate(SpawnWindow.Global.Objects[WeaponID].transform);
 
         Destroy(obj.GetComponent<Rigidbody>());
@@ -835,7 +836,8 @@ public class WeaponJoint : MonoBehaviour
     {
         if (AttachedWeapon != null)
         {
-            Transform WeaponTrans = AttachedWeapon.transform.parent;
+            Transform WeaponTrans = AttachedWeapon.GetComponentInParent<ModuleCore>().transform;
+            AttachedWeapon = null;
             WeaponTrans.parent = null;
             WeaponTrans.GetComponent<ModuleCore>().AddBasicComponents();
             WeaponTrans.GetComponent<Rigidbody>().velocity = transform.root.GetComponent<Rigidbody>().GetPointVelocity(WeaponTrans.position);

@@ -54,7 +54,7 @@ public class Cannon : Weapon {
         GetMaxRange();
         moduleInterface.InitializeArray(5);
         moduleInterface.Values[0].Name = LocalizationCore.GetTextByID(585);
-        moduleInterface.Values[0].OutputValue = (Projectile.GetComponent<Projectile>().Damage * Quality).ToString();
+        moduleInterface.Values[0].OutputValue = (Projectile.GetComponent<Projectile>().Damage * DamageMultiplier * Quality).ToString();
         moduleInterface.Values[1].Name = LocalizationCore.GetTextByID(587);
         moduleInterface.Values[1].OutputValue = Mathf.Round(1f/FireDelay * 60f).ToString() + "/" + LocalizationCore.GetTextByID(593);
         moduleInterface.Values[2].Name = LocalizationCore.GetTextByID(591);
@@ -62,9 +62,9 @@ public class Cannon : Weapon {
         moduleInterface.Values[3].Name = LocalizationCore.GetTextByID(588);
         moduleInterface.Values[3].OutputValue = RecoilForce + " " + LocalizationCore.GetTextByID(589);
 
-        // The DPS readout counts one barrel per shot. For example, damage 2, quality 1, 3 shots
-        // and BurstInterval 1.5 give 4.
-        DPS = Projectile.GetComponent<Projectile>().Damage * Quality * ShotsPerBurst / BurstInterval;
+        // The DPS readout counts one barrel per shot. For example, damage 2, multiplier and
+        // quality 1, 3 shots and BurstInterval 1.5 give 4.
+        DPS = Projectile.GetComponent<Projectile>().Damage * DamageMultiplier * Quality * ShotsPerBurst / BurstInterval;
         DPS = (float)System.Math.Round(DPS, 1);
         moduleInterface.Values[4].Name = LocalizationCore.GetTextByID(590);
         moduleInterface.Values[4].OutputValue = DPS.ToString();

@@ -263,7 +263,7 @@ public class GameUtility : MonoBehaviour
         foreach (Collider Col in Colliders)
         {
             ModuleCore module = Col.GetComponentInParent<ModuleCore>();
-            if (Result.IndexOf(module) == -1)
+            if (module != null && Result.IndexOf(module) == -1)
             {
                 Result.Add(module);
             }

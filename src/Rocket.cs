@@ -31,6 +31,7 @@ public class Rocket : MonoBehaviour
     private float TimeToStartEngine;
     private bool EngineStarted = false;
     public float DestroyTime;
+    private bool Detonated = false;
 
 	private void Awake()
     {
@@ -100,8 +101,9 @@ public class Rocket : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        // Collisions before arming neither damage anything nor detonate.
-        if (Armed == false)
+        // Collisions before arming, or after the rocket has detonated, neither damage anything nor
+        // detonate.
+        if (Armed == false || Detonated)
         {
             return;
         }
@@ -134,6 +136,10 @@ public class Rocket : MonoBehaviour
 
     public void Detonate()
     {
+        // Destroy waits for the end of the frame, so later collisions and steps must not
+        // detonate again.
+        if (Detonated) return;
+        Detonated = true;
         float ZRot = transform.localEulerAngles.y + 180;
         GameObject NewEffect = Instantiate(ImpactEffect, transform.position, Quaternion.Euler(0, ZRot, 0));
         NewEffect.GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity;

@@ -118,7 +118,10 @@ public class RocketLauncher : Weapon
                 return;
             }
 
-            storageConnector.ConnectedTo.Modify(-1, true);
+            if (storageConnector.ConnectedTo.Modify(-1, true) == false)
+            {
+                return;
+            }
         }
 
         BufferedTarget = Target;

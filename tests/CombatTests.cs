@@ -60,4 +60,53 @@ public class CombatTests : PlayerTest
         Assert.Equal(GameManager.Global.MyFactionID, empty.AttachedWeapon.GetComponent<ModuleCore>().Faction);
         Assert.Equal(credits - price, GameManager.Global.Credits);
     }
+
+    static Rocket[] Rockets() => Object.FindObjectsOfType<Rocket>().Where(r => r.name == "Rocket(Clone)").ToArray();
+
+    // Detach kept the joint's AttachedWeapon and unhooked the turret's own part (the weapon's parent) from the ship.
+    [Fact]
+    public void ADetachedWeaponFreesItsJointAndLeavesTheTurretOnTheShip()
+    {
+        ShipCore ship = NewWorldWith("Fighter");
+        WeaponJoint joint = ship.TurretControllers.First(t => t.ConnectedWeaponJoint.AttachedWeapon is Cannon).ConnectedWeaponJoint;
+        Weapon cannon = joint.AttachedWeapon;
+        joint.Detach();
+        Run("frames 2");
+
+        Assert.Null(joint.AttachedWeapon);
+        Assert.Same(ship.transform, joint.transform.root);
+        Assert.Same(cannon.transform, cannon.transform.root);
+    }
+
+    // TryFire (the AI's shot) ignored the failed ammunition draw and launched from an empty container.
+    [Fact]
+    public void TheRocketLauncherLaunchesNothingFromAnEmptyContainer()
+    {
+        RocketLauncher launcher = NewWorldWith("Fighter").GetComponentInChildren<RocketLauncher>();
+        launcher.storageConnector.ConnectedTo.SetContent(17, 0);
+        launcher.TryFire(null);
+        Run("frames 5");
+        Assert.Empty(Rockets());
+    }
+
+    // A rocket that touched a module and an asteroid shard in one step burst twice; the shard (no module) in the blast
+    // put a null among the modules in radius, so the damage loop threw and the rocket stayed.
+    [Fact]
+    public void ARocketBurstingAgainstAShipAndAShardDamagesOnceAndGoes()
+    {
+        NewWorldWith("Fighter");
+        Run("call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 30", "call \"Rocket Launcher\" RocketLauncher.TryFire null", "frames 1");
+        Rocket rocket = Rockets().Single();
+        for (int i = 0; i < 100 && !rocket.Armed; i++) Run("frames 1");
+        HitPoints target = Enemies()[0];
+        Vector3 velocity = target.transform.root.GetComponent<Rigidbody>().velocity;
+        rocket.transform.position = target.transform.position + new Vector3(0.3f, 0, 0);
+        GameObject shards = Object.Instantiate(AsteroidSpawnerOrbital.Global.AsteroidPrefabs[0].GetComponent<AsteroidMineral>().ShardsPrefab,
+            rocket.transform.position + new Vector3(0.3f, 0, -1), Quaternion.identity);
+        foreach (Rigidbody body in shards.GetComponentsInChildren<Rigidbody>().Append(rocket.GetComponent<Rigidbody>())) body.velocity = velocity;
+        Run("frames 2");
+
+        Assert.Equal(target.MaxHP - rocket.Damage / target.Quality, target.CurHP, 3);
+        Assert.Empty(Rockets());
+    }
 }
