@@ -80,9 +80,9 @@ public class BezierQubic : MonoBehaviour
             float distanceBetwen = Vector3.Distance(Points[i], Points[i + 1]);
             End += distanceBetwen;
 
-            // Strict comparisons mean a distance that falls exactly on a sample point, zero
-            // included, matches no segment and gives the marker point.
-            if (Range > Start && Range < End)
+            // A distance that falls exactly on a sample point, zero included, belongs to the
+            // segment that starts or ends there.
+            if (Range >= Start && Range <= End)
             {
                 float inner = Range - Start;
                 float factor = inner / distanceBetwen;

@@ -138,6 +138,7 @@ public class Connector : MonoBehaviour {
             //  All conditions are true
             if (CheckMode == false)
             {
+                ClearConnection();
                 ConnectedTo = Storage;
                 ConnectedTo.ConnectedToMe = this;
             }
@@ -151,13 +152,15 @@ public class Connector : MonoBehaviour {
 
     /// <summary>
     /// Both sides of the link are cleared together, so the storage never keeps pointing at a
-    /// connector that has let go of it.
+    /// connector that has let go of it; a storage that another connector linked to since keeps
+    /// pointing at that one.
     /// </summary>
     public void ClearConnection()
     {
         if (ConnectedTo != null)
         {
-            ConnectedTo.ConnectedToMe = null;
+            if (ConnectedTo.ConnectedToMe == this)
+                ConnectedTo.ConnectedToMe = null;
             ConnectedTo = null;        
         }
     }

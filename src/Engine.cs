@@ -140,7 +140,7 @@ public class Engine : MonoBehaviour, ISaveLoad
         }
 
         // Handle resources
-        if (RequiresFuel && CurrentFactor > 0f && FuelConsumption1 > 0f)
+        if (RequiresFuel && CurrentFactor > 0f && (FuelConsumption1 > 0f || FuelConsumption2 > 0f))
         {
 
             bool Check = false;

@@ -89,4 +89,21 @@ public class ResourcesTests : PlayerTest
         Assert.Equal("40", panel.AmountA.text);
         Assert.Equal("10", panel.AmountB.text);
     }
+
+    // A cable dragged on to another storage left the first one pointing at it; its curve had no point at its start.
+    [Fact]
+    public void ACableMovedToAnotherStorageLetsGoOfTheFirstAndItsCurveStartsAtTheConnector()
+    {
+        Workshop();
+        Run("call GameGUI GameGUI.SetShowConnectors true", "frames 2");
+        Connector cable = At<Connector>("Generator");
+        Drag("Generator", "Uranium");
+        Drag("Generator", "Food");
+
+        Assert.Same(At<Storage>("Food"), cable.ConnectedTo);
+        Assert.Same(cable, At<Storage>("Food").ConnectedToMe);
+        Assert.Null(At<Storage>("Uranium").ConnectedToMe);
+        BezierQubic curve = cable.ConnectorRendererInstance.bezierQubic;
+        Assert.Equal(curve.Points[0], curve.GetPoint(0));
+    }
 }
