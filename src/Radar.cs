@@ -94,6 +94,11 @@ public class Radar : MonoBehaviour
                 Powered = true; // NPCs works on ALLWAYS
             }
         }
+        else if (powerConsumer == null)
+        {
+            Powered = false; // switched off or neutral
+            ThisCollider.enabled = false;
+        }
 
         if (powerConsumer != null)
         {
@@ -195,9 +200,9 @@ public class Radar : MonoBehaviour
             {
                 Vector3 ShipCOM = ThisShipCore.GlobalCenterOfMass;
                 float DistanceToCOM = Vector3.Distance(transform.position, ShipCOM);
-                // A ship whose centre of mass is still within TrackingRadius stays visible even
-                // though one of its colliders left the trigger.
-                if (DistanceToCOM < TrackingRadius)
+                // A ship whose centre of mass is still within the trigger's current radius stays
+                // visible even though one of its colliders left the trigger.
+                if (DistanceToCOM < ThisCollider.radius)
                 {
                     if (DebugCore.Global.LogRadar) Debug.Log("Object will not be hided. Distance to CoM: " + DistanceToCOM, ThisShipCore.gameObject);
                     return;

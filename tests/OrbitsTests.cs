@@ -108,4 +108,28 @@ public class OrbitsTests : PlayerTest
         }
         finally { Application.logMessageReceived -= log; }
     }
+
+    // A ship that left the radar's range while low power had shrunk it stayed shown: the exit was measured against the
+    // full radius.
+    [Fact]
+    public void AShipLeavingTheRadarsShrunkenRangeIsHidden()
+    {
+        ShipCore ship = Surveyor();
+        Run("call EnemySpawner EnemySpawner.TestSpawnEnemyShips", "frames 60");
+        Radar radar = ship.GetComponentInChildren<Radar>();
+        ShipCore enemy = Object.FindObjectsOfType<ShipCore>().First(s => s.ConsistOfModules[0].Faction == 3);
+        void Put(float distance)
+        {
+            enemy.transform.position = radar.transform.position + new Vector3(distance, 0, 0);
+            Run("frames 3");
+        }
+        Put(2 * radar.TrackingRadius);
+        while (radar.TimeToNextPowerCheck < 1.5f) Run("frames 1");
+        radar.SetCurrentTrackingRadius(radar.TrackingRadius / 2); // as the power check does at half supply
+        Put(radar.TrackingRadius / 4);
+        Assert.True(enemy.isVisible);
+
+        Put(radar.TrackingRadius * 3 / 4);
+        Assert.False(enemy.isVisible);
+    }
 }
