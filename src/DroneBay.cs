@@ -19,8 +19,10 @@ public class DroneBay : MonoBehaviour {
 	}
 
 	[RPC] public void RequestToCreateDrone() {
-		int FreeID = IdAllocator.Global.Allocate();
-		NetworkViewID NetID = Network.AllocateViewID();
+		// A bay has one drone: a later request (a client's bay starting) sends the IDs of the drone
+		// the server already has, so only a peer without it creates it.
+		int FreeID = AssignedDrone != null ? AssignedDrone.GetComponent<ObjectID>().ID : IdAllocator.Global.Allocate();
+		NetworkViewID NetID = AssignedDrone != null ? AssignedDrone.GetComponent<NetworkView>().viewID : Network.AllocateViewID();
 		
 		// Every peer gets the same object ID and view ID, so the drone is the same networked
 		// object everywhere.
@@ -28,6 +30,7 @@ public class DroneBay : MonoBehaviour {
 	}
 
 	[RPC] public void CreateDrone(int ObjectID, NetworkViewID networkViewID) {
+		if (AssignedDrone != null) return; // this peer has the bay's drone already
 		AssignedDrone = Instantiate(DronePrefab, transform.position, transform.rotation) as Builder;
 		AssignedDrone.transform.parent = transform;
 		AssignedDrone.AssignedBay = transform;

@@ -231,8 +231,9 @@ public class Grabber : MonoBehaviour , ISaveLoad {
 	public object Save () {
 		object[] data = new object[2];
 
-		// Slot 0 holds whether a joint exists, yet Load reads it back into AutoGrab.
-		data [0] = (bool)(FixedJointClass);
+		// Slot 0 is read back into AutoGrab: on while something is held, so the loaded grabber
+		// catches it again, or while AutoGrab is on.
+		data [0] = (bool)(FixedJointClass) || AutoGrab;
 		data [1] = Open;
 
 		return (data);

@@ -53,8 +53,8 @@ public class Hinge : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on every peer so each copy of the joint gets the same velocity target; a joint not yet
-    /// created picks the value up only on the next call.
+    /// Runs on every peer so each copy of the joint gets the same velocity target; a joint rebuilt
+    /// later by UpdatePhysJointWith takes the value when it is made.
     /// </summary>
     [RPC]
     public void SetRealAngularVelocity (float NewValue)
@@ -355,6 +355,7 @@ public class Hinge : MonoBehaviour
 
         ConnectedConfigurableJoint = AddConfigurableJoint(NewParent.gameObject);
         ConnectedConfigurableJoint.connectedBody = transform.root.GetComponent<Rigidbody>();
+        ConnectedConfigurableJoint.targetAngularVelocity = new Vector3(0, RealAngularVelocity, 0);
         // Anchor is the axis point, AxisOffsetZ along this forward, expressed in the second root
         // local space.
         ConnectedConfigurableJoint.anchor = NewParent.InverseTransformPoint (transform.position + transform.forward * AxisOffsetZ);

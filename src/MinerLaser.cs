@@ -47,23 +47,19 @@ public class MinerLaser : MonoBehaviour {
 					ExtractedOre = CurrentAsteroid.Id[MinedSector];
 					ExtractedAmount = CurrentAsteroid.ExtractFromSector(MinedSector, MiningRate * powerConsumer.Satisfaction * Time.deltaTime);
 					
-					// The early returns skip the effect toggle below, so the effects and sound
-					// keep their previous state for this step.
-					if(ExtractedAmount == 0){
-						return;
+					// Nothing extracted or no room in the cargo leaves PlayEffect off, so the toggle
+					// below stops the effects and sound.
+					if(ExtractedAmount != 0){
+						CargoManager cargoManager = transform.root.GetComponentInChildren<CargoManager>();
+						// The first call with true only tests whether the cargo can take the ore; only
+						// a passing test leads to the real add.
+						bool TestResult = cargoManager.ModifyResource(ExtractedOre, ExtractedAmount, true);
+						if(TestResult){
+							cargoManager.ModifyResource(ExtractedOre, ExtractedAmount, false);	
+							
+							PlayEffect = true;
+						}
 					}
-						
-					CargoManager cargoManager = transform.root.GetComponentInChildren<CargoManager>();
-					// The first call with true only tests whether the cargo can take the ore; only
-					// a passing test leads to the real add.
-					bool TestResult = cargoManager.ModifyResource(ExtractedOre, ExtractedAmount, true);
-					if(!TestResult){
-						return;
-					}
-					
-					cargoManager.ModifyResource(ExtractedOre, ExtractedAmount, false);	
-					
-					PlayEffect = true;
 				}
 			}
 		}

@@ -87,6 +87,7 @@ public class TractorBeam : MonoBehaviour
         if (GrabbedObject != null)
         {
             GrabbedObject.AddForce(ForceVector);
+            GlobalGrabPoint = GrabbedObject.transform.root.GetComponent<Rigidbody>().worldCenterOfMass;
 
             float ray = Vector3.Distance(transform.position, GlobalGrabPoint);
             RayEffect.LookAt(GlobalGrabPoint);
