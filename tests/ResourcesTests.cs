@@ -81,8 +81,7 @@ public class ResourcesTests : PlayerTest
         Workshop();
         Run("call GameGUI GameGUI.SetShowStorages true", "frames 2");
         Storage from = At<Storage>("Uranium"), to = At<Storage>("Ammo");
-        Vector3 a = Camera.main.WorldToScreenPoint(from.transform.position), b = Camera.main.WorldToScreenPoint(to.transform.position);
-        Run($"mouse {(int)a.x} {(int)a.y}", "frames 1", "hold Mouse0", "frames 1", $"mouse {(int)b.x} {(int)b.y}", "frames 1", "hold LeftShift", "frames 1",
+        Run(Mouse("Uranium"), "frames 1", "hold Mouse0", "frames 1", Mouse("Ammo"), "frames 1", "hold LeftShift", "frames 1",
             "release Mouse0", "frames 1", "release LeftShift", "call AmountSlider Slider.set_value 10", "frames 1");
         ResourceTransferPanel panel = Scene.Get<ResourceTransferPanel>();
         Assert.Same(from, panel.From);

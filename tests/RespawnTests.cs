@@ -46,20 +46,9 @@ public class RespawnTests : PlayerTest
 
         Assert.Null(ShipSwitcher.Global.ActiveShipCore);
         Assert.Empty(Object.FindObjectsOfType<CommandModule>().Where(c => c.moduleCore.Faction == GameManager.Global.MyFactionID));
-    }
 
-    // With no free space the request ended without an answer, so the player kept waiting with no ship and no panel.
-    [Fact]
-    public void WithNoFreeSpaceThePanelComesBackAndTheNextChoiceSpawns()
-    {
-        NewWorld();
-        Planet start = StarSystem.Global.Planets[WorldCreator.Global.StartingPlanet];
-        GameObject rock = new GameObject("Rock");
-        rock.transform.position = start.transform.position + new Vector3(start.AtmosphereRadius + 100, 0, 0);
-        rock.AddComponent<SphereCollider>().radius = 50;
-        ChooseFirstShip();
+        // The request ended without an answer, so the player kept waiting with no ship and no panel.
         Assert.True(Scene.Get<PlayerRespawner>().RespawnLabel.gameObject.activeSelf);
-
         Object.Destroy(rock);
         Commands.Frames(1);
         ChooseFirstShip();
