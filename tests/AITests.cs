@@ -114,10 +114,8 @@ public class AITests : PlayerTest
     [Fact]
     public void TheAutopilotSetThroughTheShipsRootIsClearedThroughIt()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
-            "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5",
-            "call TestAI TestAI.SetMovementTargetForShip \"Docking Port\" \"Ship of faction 1000\"", "frames 1");
-        ShipCore ship = ShipSwitcher.Global.ActiveShipCore;
+        ShipCore ship = NewWorldWith("Shuttle", 5);
+        Run("call TestAI TestAI.SetMovementTargetForShip \"Docking Port\" \"Ship of faction 1000\"", "frames 1");
         Assert.NotNull(ship.GetComponentInChildren<CoreAI>());
         Run("call TestAI TestAI.CleatMovementTargetForShip \"Ship of faction 1000\"", "frames 1");
         Assert.Null(ship.GetComponentInChildren<CoreAI>());

@@ -40,9 +40,7 @@ public class FlightTests : PlayerTest
     [Fact]
     public void TheAccelerometerMeasuresASpinUpWithTheSpinsSign()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha",
-            "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld", "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5");
-        AngularAccelerometer meter = ShipSwitcher.Global.ActiveShipCore.gameObject.AddComponent<AngularAccelerometer>();
+        AngularAccelerometer meter = NewWorldWith("Shuttle", 5).gameObject.AddComponent<AngularAccelerometer>();
         Run("hold D", "frames 60", "release D");
         Assert.NotEqual(0f, meter.CurrentAngularVelocity.y);
         Assert.Equal(Mathf.Sign(meter.CurrentAngularVelocity.y), Mathf.Sign(meter.AngularAccelerationDeg.y));

@@ -53,9 +53,8 @@ public class SaveLoadTests : PlayerTest
     [Fact]
     public void ASaveWithAnOlderShortHeaderLoads()
     {
-        Run("call GUIMenu GUIMenu.OpenMenuForSingleplayer true", "type WorldName Alpha", "call createNewWorldWindow CreateNewWorldWindow.CreateNewWorld",
-            "frames 5", "call PlayerRespawner PlayerRespawner.Respawn 0", "frames 5",
-            "key Escape", "call GameGUI GameGUI.OpenSaveMenuFromIngameMenu", "type InputFieldSaveFileName Old", "call SelectWorldWindow SelectWorldWindow.Save");
+        NewWorldWith("Shuttle", 5);
+        Run("key Escape", "call GameGUI GameGUI.OpenSaveMenuFromIngameMenu", "type InputFieldSaveFileName Old", "call SelectWorldWindow SelectWorldWindow.Save");
         List<string> saved = World();
         object[] data = FileBrowser.LoadFile("Saves/Old.world");
         data[0] = ((object[])data[0]).Take(5).ToArray();
