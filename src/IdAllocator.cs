@@ -34,11 +34,11 @@ public class IdAllocator : MonoBehaviour {
 		for(int i=0; i<250000; i++){
 			AllObjectID.Add(null);
 		}
-		ObjectID[] foo = FindObjectsOfType<ObjectID>();
-		foreach(ObjectID foo2 in foo){
-			if(foo2.ID > 0)
+		ObjectID[] AllIds = FindObjectsOfType<ObjectID>();
+		foreach(ObjectID Current in AllIds){
+			if(Current.ID > 0)
 			{
-				AllObjectID[foo2.ID] = foo2;
+				AllObjectID[Current.ID] = Current;
 			}
 		}
 	}
@@ -68,10 +68,10 @@ public class IdAllocator : MonoBehaviour {
 	void OnDrawGizmos(){
 		if(DebugSearch){
 			DebugSearch = false;
-			ObjectID[] foo = FindObjectsOfType<ObjectID>();
-			foreach(ObjectID foo2 in foo){
-				if(foo2.ID == DebugShowObjectID){
-					DebugDetectedObjectID = foo2;
+			ObjectID[] AllIds = FindObjectsOfType<ObjectID>();
+			foreach(ObjectID Current in AllIds){
+				if(Current.ID == DebugShowObjectID){
+					DebugDetectedObjectID = Current;
 					Debug.Log("ObjectID found");
 					return;
 				}
