@@ -51,7 +51,7 @@ public class PerformanceTester : MonoBehaviour
         }
     }
 
-    void A()
+    void DestroyAllModuleJoints()
     {
         // The search runs again on every iteration, and Destroy is deferred, so the count stays
         // the same throughout this frame.
@@ -65,7 +65,7 @@ public class PerformanceTester : MonoBehaviour
             TestAI.Global.SetMovementTargetForShip(SelectionManager.Selected, FindObjectsOfType<CommandModule>()[i].transform);
     }
 
-    void B()
+    void DestroyAllConnectorsAndRadars()
     {
         for (int i = 0; i < FindObjectsOfType<Connector>().Length; i++)
             Destroy(FindObjectsOfType<Connector>()[i]);
@@ -77,7 +77,7 @@ public class PerformanceTester : MonoBehaviour
             Destroy(FindObjectsOfType<VisibleOnRadar>()[i]);
     }
 
-    void C()
+    void DestroyAllModuleComponents()
     {
         for (int i = 0; i < FindObjectsOfType<Storage>().Length; i++)
             Destroy(FindObjectsOfType<Storage>()[i]);
@@ -98,8 +98,8 @@ public class PerformanceTester : MonoBehaviour
         {
             // Roots line up along X from 3000, 10 apart; each receives LoopSizeOfSubobjects
             // squared box colliders.
-            Vector3 A = new Vector3(3000,0,0);
-            Vector3 Pos = A + new Vector3(10, 0, 0) * i;
+            Vector3 Origin = new Vector3(3000,0,0);
+            Vector3 Pos = Origin + new Vector3(10, 0, 0) * i;
             Transform New = (Transform)Instantiate(RootPrefab, Pos, Quaternion.identity);
 
             for (int j = 0; j < LoopSizeOfSubobjects; j++)
