@@ -25,10 +25,9 @@ public class ByteConvertor : MonoBehaviour
         MemoryStream ms = new MemoryStream();
 
         bf.Serialize(ms, IntArray);
-        byte[] Bytes = ms.ToArray();
 
 
-        return Bytes;
+        return ms.ToArray();
     }
     public static int[] BytesToIntArray(byte[] Bytes)
     {
@@ -37,9 +36,8 @@ public class ByteConvertor : MonoBehaviour
         bf.Binder = new IntArrayBinder();
         MemoryStream ms = new MemoryStream(Bytes);
 
-        int[] Int = (int[])bf.Deserialize(ms);
         
-        return Int;
+        return (int[])bf.Deserialize(ms);
     }
 
     public static byte[] ObjectToBytes(object objectData)
@@ -48,7 +46,7 @@ public class ByteConvertor : MonoBehaviour
         MemoryStream ms = new MemoryStream();
         bf.SurrogateSelector=BinarySaver.GetSurrogateSelector();
 
-        bf.Serialize(ms, (object)objectData);
+        bf.Serialize(ms, objectData);
         
 		return ms.ToArray();
 

@@ -26,7 +26,7 @@ public class PerformanceTester : MonoBehaviour
                 {
                     // The active ship itself is the clone source, so each copy also carries
                     // whatever state the ship has at that moment.
-                    Transform Obj = (Transform)ShipSwitcher.Global.ActiveShipCore.transform;
+                    Transform Obj = ShipSwitcher.Global.ActiveShipCore.transform;
 
                     // Copies form a 10 by 10 grid spaced 10 apart, starting 10 units off the ship
                     // in X and Z.
