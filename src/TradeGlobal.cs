@@ -36,8 +36,7 @@ public class TradeGlobal : MonoBehaviour
                     if (SellPrice != -1 && SellPrice>BuyPrice)
                     {
                         float Percent=(SellPrice/BuyPrice - 1);
-                        string prev=LocalizedMessage;
-                        LocalizedMessage = prev + "\nCan be sold on " + Name + " for " + SellPrice + " " + LocalizationCore.GetTextByID(581)
+                        LocalizedMessage += "\nCan be sold on " + Name + " for " + SellPrice + " " + LocalizationCore.GetTextByID(581)
                         + " (+" + Mathf.Round(Percent * 100) + "%)";
                     }
 
