@@ -160,22 +160,22 @@ public class TradeManager : MonoBehaviour
             {
                 if (RegionID == 0)
                 {
-                    AmmoStorages[0].TradeOrder = 1;
+                    AmmoStorages[0].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[0].TradeContentID = 0;
                     AmmoStorages[0].ContentID = 0;
                     AmmoStorages[0].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-                    AmmoStorages[1].TradeOrder = 1;
+                    AmmoStorages[1].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[1].TradeContentID = 5;
                     AmmoStorages[1].ContentID = 5;
                     AmmoStorages[1].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-                    AmmoStorages[2].TradeOrder = 1;
+                    AmmoStorages[2].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[2].TradeContentID = 6;
                     AmmoStorages[2].ContentID = 6;
                     AmmoStorages[2].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-                    AmmoStorages[3].TradeOrder = 1;
+                    AmmoStorages[3].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[3].TradeContentID = 8;
                     AmmoStorages[3].ContentID = 8;
                     AmmoStorages[3].Modify(Mathf.Round(Random.Range(200, 2000)), true);
@@ -183,22 +183,22 @@ public class TradeManager : MonoBehaviour
 
                 if (RegionID == 1)
                 {
-                    AmmoStorages[0].TradeOrder = 1;
+                    AmmoStorages[0].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[0].TradeContentID = 1;
                     AmmoStorages[0].ContentID = 1;
                     AmmoStorages[0].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-                    AmmoStorages[1].TradeOrder = 1;
+                    AmmoStorages[1].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[1].TradeContentID = 2;
                     AmmoStorages[1].ContentID = 2;
                     AmmoStorages[1].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-                    AmmoStorages[2].TradeOrder = 1;
+                    AmmoStorages[2].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[2].TradeContentID = 4;
                     AmmoStorages[2].ContentID = 4;
                     AmmoStorages[2].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-                    AmmoStorages[3].TradeOrder = 1;
+                    AmmoStorages[3].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[3].TradeContentID = 9;
                     AmmoStorages[3].ContentID = 9;
                     AmmoStorages[3].Modify(Mathf.Round(Random.Range(200, 2000)), true);
@@ -212,7 +212,7 @@ public class TradeManager : MonoBehaviour
 
                 for (int i = 0; i < 8; i++)
                 {
-                    AmmoStorages[i].TradeOrder = 1;
+                    AmmoStorages[i].TradeOrder = TradeOrders.Buy;
                     AmmoStorages[i].TradeContentID = i;
                     AmmoStorages[i].ContentID = i;
                     float rand = Mathf.Round(Random.Range(200, 2000));
@@ -221,12 +221,12 @@ public class TradeManager : MonoBehaviour
 
             }
 
-            AmmoStorages[9].TradeOrder = 1;
+            AmmoStorages[9].TradeOrder = TradeOrders.Buy;
             AmmoStorages[9].TradeContentID = 20;
             AmmoStorages[9].ContentID = 20;
             AmmoStorages[9].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-            AmmoStorages[10].TradeOrder = 1;
+            AmmoStorages[10].TradeOrder = TradeOrders.Buy;
             AmmoStorages[10].TradeContentID = 19;
             AmmoStorages[10].ContentID = 19;
             AmmoStorages[10].Modify(Mathf.Round(Random.Range(200, 2000)), true);
@@ -236,23 +236,23 @@ public class TradeManager : MonoBehaviour
             {
                 AmmoID = 13;
             }
-            AmmoStorages[11].TradeOrder = 1;//ammoID
+            AmmoStorages[11].TradeOrder = TradeOrders.Buy;//ammoID
             AmmoStorages[11].TradeContentID = AmmoID;
             AmmoStorages[11].ContentID = AmmoID;
             AmmoStorages[11].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
             //cargo storages
-            CargoStorages[0].TradeOrder = 1;
+            CargoStorages[0].TradeOrder = TradeOrders.Buy;
             CargoStorages[0].TradeContentID = 10;
             CargoStorages[0].ContentID = 10;
             CargoStorages[0].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-            CargoStorages[1].TradeOrder = 1;
+            CargoStorages[1].TradeOrder = TradeOrders.Buy;
             CargoStorages[1].TradeContentID = 11;
             CargoStorages[1].ContentID = 11;
             CargoStorages[1].Modify(Mathf.Round(Random.Range(200, 2000)), true);
 
-            CargoStorages[2].TradeOrder = 1;
+            CargoStorages[2].TradeOrder = TradeOrders.Buy;
             CargoStorages[2].TradeContentID = 12;
             CargoStorages[2].ContentID = 12;
             CargoStorages[2].Modify(Mathf.Round(Random.Range(200, 2000)), true);
@@ -270,12 +270,12 @@ public class TradeManager : MonoBehaviour
             if (Storages[i].ContentID == 11)
             {
                 Storages[i].TradeContentID = 11;
-                Storages[i].TradeOrder = 1;
+                Storages[i].TradeOrder = TradeOrders.Buy;
             }
             if (Storages[i].ForContentType == 2)
             {
                 Storages[i].TradeContentID = 18;
-                Storages[i].TradeOrder = 2;
+                Storages[i].TradeOrder = TradeOrders.Sell;
             }
 
         }
