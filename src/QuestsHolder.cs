@@ -20,7 +20,7 @@ public class QuestsHolder : MonoBehaviour
     public void GenerateSomeQuests()
     {
         List<int> Resources = new List<int>();
-        foreach (int ID in ResourcesList.Global.GetIDOfResourcesWithType(1))
+        foreach (int ID in ResourcesList.Global.GetIDOfResourcesWithType(ContentTypes.Solid))
             if (!ResourcesList.Global.AllResources[ID].Indivisible)
                 Resources.Add(ID);
 

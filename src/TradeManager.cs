@@ -150,11 +150,11 @@ public class TradeManager : MonoBehaviour
         }
         else
         {
-            Storage[] AmmoStorages = GetStorages(transform, 1, true);
-            Storage[] CargoStorages = GetStorages(transform, 0, true);
+            Storage[] AmmoStorages = GetStorages(transform, ContentTypes.Solid, true);
+            Storage[] CargoStorages = GetStorages(transform, ContentTypes.PressurisedLiquid, true);
 
-            List<int> Fuels = ResourcesList.Global.GetIDOfResourcesWithType(0);
-            List<int> Ammo = ResourcesList.Global.GetIDOfResourcesWithType(1);
+            List<int> Fuels = ResourcesList.Global.GetIDOfResourcesWithType(ContentTypes.PressurisedLiquid);
+            List<int> Ammo = ResourcesList.Global.GetIDOfResourcesWithType(ContentTypes.Solid);
 
             if (GameManager.Global.OrbitalMechanics)
             {
@@ -272,7 +272,7 @@ public class TradeManager : MonoBehaviour
                 Storages[i].TradeContentID = 11;
                 Storages[i].TradeOrder = TradeOrders.Buy;
             }
-            if (Storages[i].ForContentType == 2)
+            if (Storages[i].ForContentType == ContentTypes.Power)
             {
                 Storages[i].TradeContentID = 18;
                 Storages[i].TradeOrder = TradeOrders.Sell;
