@@ -222,7 +222,7 @@ public class GameManager : MonoBehaviour
 
         foreach(CrewMember iCrewMember in ShipSwitcher.Global.AllCrewMembers)
         {
-            Cheats.Global.SetFaction(iCrewMember.transform.root.gameObject, 0);
+            Cheats.Global.SetFaction(iCrewMember.transform.root.gameObject, ModuleCore.ModuleFaction.Neutral);
             Destroy(iCrewMember.gameObject);
         }
 
