@@ -62,7 +62,7 @@ public class SteamGlobal : MonoBehaviour {
 		{
 			CSteamID friend = SteamFriends.GetFriendByIndex(i, EFriendFlags.k_EFriendFlagAll); // get friend steam id.
 			string friendname = SteamFriends.GetFriendPersonaName(friend);
-			EPersonaState AuraAmiga = SteamFriends.GetFriendPersonaState(friend);
+			EPersonaState friendState = SteamFriends.GetFriendPersonaState(friend);
 			FriendGameInfo_t friendInfo;
 			
 			// Only friends whose running game has this app's ID get a row in the friends menu.
@@ -75,17 +75,17 @@ public class SteamGlobal : MonoBehaviour {
 				newText.GetComponentInChildren<UnityEngine.UI.Text>().text = Text;
 				
 				Texture2D returnTexture;
-				int fi = SteamFriends.GetSmallFriendAvatar(friend);
+				int image = SteamFriends.GetSmallFriendAvatar(friend);
 				uint width = 0;
 				uint height = 0;
-            	bool success = SteamUtils.GetImageSize(fi,out width, out height);
+            	bool success = SteamUtils.GetImageSize(image,out width, out height);
             	if (width > 0 && height > 0)
             	{
                 	// Steam avatars are 4 bytes per pixel (RGBA), so a 32x32 image needs 32*32*4 =
                 	// 4096 bytes; the same length is passed to GetImageRGBA below.
                 	byte[] data = new byte[width * height * 4];
 					
-                	success = SteamUtils.GetImageRGBA(fi,data,(int) (width * height * 4));
+                	success = SteamUtils.GetImageRGBA(image,data,(int) (width * height * 4));
 					
 					if (success) 
 					{
