@@ -323,12 +323,12 @@ public class GameUtility : MonoBehaviour
             Vector3[] Corners = GetBoundsCorners(Mesh.sharedMesh.bounds, Mesh.transform.localScale);
             for (int i = 0; i < 8; i++)
             {
-                Vector3 temp = Mesh.transform.TransformPoint(Corners[i]);
+                Vector3 WorldCorner = Mesh.transform.TransformPoint(Corners[i]);
                 // Corners are converted into OfObject's local space, so the bounds are local, not
                 // world-aligned.
-                Vector3 TEMP2 = OfObject.transform.InverseTransformPoint(temp);
+                Vector3 LocalCorner = OfObject.transform.InverseTransformPoint(WorldCorner);
 
-                Result.Encapsulate(TEMP2);
+                Result.Encapsulate(LocalCorner);
             }
         }
 
