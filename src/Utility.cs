@@ -107,10 +107,10 @@ public static class Utility
 
 	public static string ColorToHex(Color color)
 	{
-		return Byte(color.r) + Byte(color.g) + Byte(color.b);
+		return ChannelToHex(color.r) + ChannelToHex(color.g) + ChannelToHex(color.b);
 	}
 
-	static string Byte(float Channel)
+	static string ChannelToHex(float Channel)
 	{
 		return Mathf.RoundToInt(Mathf.Clamp01(Channel) * 255).ToString("X2");
 	}
