@@ -1,5 +1,5 @@
 // Stand-in for the Amplify Bloom asset (namespace AmplifyBloom): the effect's base class and the demo UI
-// element base (its action enum DemoUIElementAction is in the game, src/AmplifyBloom/WorldCreator.cs). No rendering here.
+// element base (its action enum DemoUIElementAction is in the game, src/WorldCreator.cs). No rendering here.
 using UnityEngine;
 
 namespace AmplifyBloom
