@@ -504,13 +504,13 @@ public class WorldCreator : MonoBehaviour {
 
 				// Station 2 is the mirror of station 1 through the planet's centre. P + (C - P) *
 				// 2 = 2C - P, which puts it on the opposite side of the same orbit.
-				Vector3 FornediumPointPos = GameUtility.GetRandomPosOnCircleAroundPlanet (i, CurrentPlanet.OrbitsAltitudes [2]);
+				Vector3 FirstStationPos = GameUtility.GetRandomPosOnCircleAroundPlanet (i, CurrentPlanet.OrbitsAltitudes [2]);
 
 				if(StationsCount >= 1)
-				CreateNPCStation (FornediumPointPos, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 1, 2);
+				CreateNPCStation (FirstStationPos, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 1, 2);
 
 				if(StationsCount >= 2)
-				CreateNPCStation (FornediumPointPos + (CurrentPlanet.transform.position - FornediumPointPos) * 2, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 2, 2);
+				CreateNPCStation (FirstStationPos + (CurrentPlanet.transform.position - FirstStationPos) * 2, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 2, 2);
 
 				if(StationsCount >= 3)
 				CreateNPCStation (GameUtility.GetRandomPosOnCircleAroundPlanet (i, CurrentPlanet.OrbitsAltitudes [0]), Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 3, 2);
