@@ -199,10 +199,10 @@ public class WorldCreator : MonoBehaviour {
 
 		if (GameManager.Global.OrbitalMechanics) {
 			int PlanetsCount = 5;
-			int StartRadiusDevorce = 500;
+			int OrbitsMargin = 500;
 			// With the default radius 7000 and 5 planets, (7000 - 500 - 500) / 6 = 1000 between
 			// orbits.
-			float DistanceBetweenOrbits = (StarSystemRadius - StartRadiusDevorce - StartRadiusDevorce) / (PlanetsCount + 1);
+			float DistanceBetweenOrbits = (StarSystemRadius - OrbitsMargin - OrbitsMargin) / (PlanetsCount + 1);
 
 			StarSystemClass.Planets = new Planet[PlanetsCount + 1];
 
@@ -210,12 +210,12 @@ public class WorldCreator : MonoBehaviour {
 
 			for (int i = 1; i <= PlanetsCount; i++) {
 
-				float CurrentRadiusDevorce = StartRadiusDevorce + DistanceBetweenOrbits * i;
+				float CurrentOrbitRadius = OrbitsMargin + DistanceBetweenOrbits * i;
 				// Planets 4 and 5 are moved out one extra slot, which leaves a free orbit between
 				// planet 3 and planet 4. With the defaults, orbits land at 1500, 2500, 3500, 5500
 				// and 6500. The main asteroid belt is placed in this gap.
 				if (i > 3)
-					CurrentRadiusDevorce = StartRadiusDevorce + DistanceBetweenOrbits * (i + 1);
+					CurrentOrbitRadius = OrbitsMargin + DistanceBetweenOrbits * (i + 1);
 
 				Planet NewPlanet = Instantiate(PlanetPrefab) as Planet;
 				NewPlanet.Index = i;
@@ -231,7 +231,7 @@ public class WorldCreator : MonoBehaviour {
 				OrbitOnRails Orbit = NewPlanet.orbitOnRails = NewPlanet.gameObject.AddComponent<OrbitOnRails> ();
 				Orbit.CenterPlanet = StarSystemClass.Planets [0];
 				Orbit.Phase = Random.Range (0, 2 * Mathf.PI);
-				Orbit.SetOrbitRadius (CurrentRadiusDevorce);//Or used LoadedOrbitRadius and Velocity
+				Orbit.SetOrbitRadius (CurrentOrbitRadius);//Or used LoadedOrbitRadius and Velocity
 				Orbit.Start ();
 
 				NewPlanet.UpdateParameters (false);
