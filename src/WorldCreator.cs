@@ -332,21 +332,21 @@ public class WorldCreator : MonoBehaviour {
 				if (IsSecondHalf && Random.value > 0.5f)
 					ThisIsGasGiant = true;
 				
-				Planet NewPlanetPrefab = Instantiate(PlanetPrefab, NewPos, Quaternion.identity) as Planet;
+				Planet NewPlanet = Instantiate(PlanetPrefab, NewPos, Quaternion.identity) as Planet;
 
-				NewPlanetPrefab.Index = i;
-				NewPlanetPrefab.name = "Planet " + i;
-				NewPlanetPrefab.Name = "Planet " + i;
+				NewPlanet.Index = i;
+				NewPlanet.name = "Planet " + i;
+				NewPlanet.Name = "Planet " + i;
 				if (ThisIsGasGiant) {
-					NewPlanetPrefab.GasGiant=true;
-					NewPlanetPrefab.Radius = Random.Range (150, 200);//Use LoadedRadius instead if not generated
+					NewPlanet.GasGiant=true;
+					NewPlanet.Radius = Random.Range (150, 200);//Use LoadedRadius instead if not generated
 				} else {
-					NewPlanetPrefab.Radius = Random.Range (90, 100);//Use LoadedRadius instead if not generated
+					NewPlanet.Radius = Random.Range (90, 100);//Use LoadedRadius instead if not generated
 				}
-				NewPlanetPrefab.RotationVelocity = 0;
-				NewPlanetPrefab.UpdateParameters (false);
-				NewPlanetPrefab.LoadedPosition = NewPlanetPrefab.transform.position;
-				Planets.Add (NewPlanetPrefab);
+				NewPlanet.RotationVelocity = 0;
+				NewPlanet.UpdateParameters (false);
+				NewPlanet.LoadedPosition = NewPlanet.transform.position;
+				Planets.Add (NewPlanet);
 
 				// The value 100 is always replaced. Gas giants get 3 or 4 moons, other planets get
 				// 0 to 2, because the integer Random.Range excludes its upper bound.
@@ -358,16 +358,16 @@ public class WorldCreator : MonoBehaviour {
 				}
 				List<Vector3> MoonsPoints = new List<Vector3>();
 				for (int j = 0; j < MoonsCount; j++) {
-					Vector3 MoonStartPoint = GetRandomPointInDiskButKeepDistance (NewPlanetPrefab.transform.position, 300, 600, MoonsPoints,500);
+					Vector3 MoonStartPoint = GetRandomPointInDiskButKeepDistance (NewPlanet.transform.position, 300, 600, MoonsPoints,500);
 					MoonsPoints.Add (MoonStartPoint);
 
-					Planet MoonPrefab = Instantiate(PlanetPrefab, MoonStartPoint, Quaternion.identity) as Planet;
-					MoonPrefab.Radius = Random.Range (20, 40);//Use LoadedRadius instead if not generated
-					MoonPrefab.SatelliteOf = i;
-					MoonPrefab.UpdateParameters (false);
-					MoonPrefab.LoadedPosition = MoonPrefab.transform.position;
-					MoonPrefab.name = "Moon " + j;
-					Moons.Add (MoonPrefab);
+					Planet NewMoon = Instantiate(PlanetPrefab, MoonStartPoint, Quaternion.identity) as Planet;
+					NewMoon.Radius = Random.Range (20, 40);//Use LoadedRadius instead if not generated
+					NewMoon.SatelliteOf = i;
+					NewMoon.UpdateParameters (false);
+					NewMoon.LoadedPosition = NewMoon.transform.position;
+					NewMoon.name = "Moon " + j;
+					Moons.Add (NewMoon);
 				}
 
 			}
