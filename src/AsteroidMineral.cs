@@ -111,19 +111,18 @@ public class AsteroidMineral : MonoBehaviour
 
             if (Small)
             {
-                bool Empty = false;
-                // Empty is set true when any sector still has stock. Small asteroids are destroyed
-                // only once all eight are at 0.
+                bool HasStock = false;
+                // Small asteroids are destroyed only once all eight sectors are at 0.
                 foreach (float singleAmount in Amount)
                 {
                     if (singleAmount > 0f)
                     {
-                        Empty = true;
+                        HasStock = true;
                         break;
                     }
                 }
 
-                if (!Empty)
+                if (!HasStock)
                 {
                     DestroyAsteroid();
                 }
