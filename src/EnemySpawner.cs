@@ -210,16 +210,16 @@ public class EnemySpawner : MonoBehaviour
 	[RPC]
 	GameObject SpawnShipWithIDAnswer (int ForShipID, int PrefabID, Vector3 Pos, bool WithWarpEffect)
 	{
-		GameObject NMShip = null;
+		GameObject ForShip = null;
 		if (ForShipID != -1) 
 		{
-			NMShip = NetworkUtility.FindObjectWithID (ForShipID).gameObject;
+			ForShip = NetworkUtility.FindObjectWithID (ForShipID).gameObject;
 		}
 
 		GameObject NewShip = WorldCreator.Global.LoadNPCFromFile ("NPS/" + Ships[PrefabID].Path + ".ship", Pos, 3);
-		if (NMShip != null) 
+		if (ForShip != null) 
 		{
-			NewShip.GetComponent <Rigidbody>().velocity = NMShip.GetComponent <Rigidbody>().velocity;
+			NewShip.GetComponent <Rigidbody>().velocity = ForShip.GetComponent <Rigidbody>().velocity;
 		} 
 		else  
 		{
