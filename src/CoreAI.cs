@@ -153,10 +153,10 @@ public class CoreAI : MonoBehaviour, ISaveLoad
             {
                 if (FocusTaget.PartOf != null)
                 {
-                    CommandModule fakeCommander = FocusTaget.PartOf.GetMainCommandModule();
-                    if (fakeCommander != null)
+                    CommandModule targetCommander = FocusTaget.PartOf.GetMainCommandModule();
+                    if (targetCommander != null)
                     {
-                        fakeCommander.ReportAboutAttack(commandModule);
+                        targetCommander.ReportAboutAttack(commandModule);
                     }
                 }
                 // The timer counts only frames without a focus target. Any frame with a target
