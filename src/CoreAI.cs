@@ -332,10 +332,10 @@ public class CoreAI : MonoBehaviour, ISaveLoad
         }
         if (storage == null)
         {
-            int foreachtype = ResourcesList.Global.AllResources[ResourceID].Type;
+            int contentType = ResourcesList.Global.AllResources[ResourceID].Type;
             foreach (Storage thisStorage in TargetShip.Storages)
             {
-                if (thisStorage.ForContentType == foreachtype && thisStorage.ContentVolume == 0.0f)
+                if (thisStorage.ForContentType == contentType && thisStorage.ContentVolume == 0.0f)
                 {
                     storage = thisStorage;
                     storage.Modify(ResourceID, storage.MaxVolume / 2.0f, true);
