@@ -272,7 +272,7 @@ public class CoreAI : MonoBehaviour, ISaveLoad
                     waypointsSystem.Waypoints[0].waypointObject.transform.LookAt(Vector3.zero);
                 }
             }
-            if (Mathf.Abs(rotatorAI.AngleToTarget) <= 20.0f && Mathf.Abs(rotatorAI.AngularVelocity * (180.0f / Mathf.PI)) <= 5.0f)
+            if (Mathf.Abs(rotatorAI.AngleToTarget) <= 20.0f && Mathf.Abs(rotatorAI.AngularVelocity * Mathf.Rad2Deg) <= 5.0f)
             {
                 NewMovementVector.x = movementAI.MoveVector.x;
                 NewMovementVector.z = movementAI.MoveVector.z;
