@@ -25,7 +25,7 @@ public class StarGenerator : MonoBehaviour
 	{
 		float StartTime = Time.realtimeSinceStartup;
 
-		for (int i = 0; i < (int)Amount; i++)
+		for (int i = 0; i < Amount; i++)
 		{
 			Vector3 Pos = new Vector3(UnityEngine.Random.Range(-10f, 10f), 0, UnityEngine.Random.Range(-10f, 10f));
 
