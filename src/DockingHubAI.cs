@@ -41,8 +41,7 @@ public class DockingHubAI : MonoBehaviour, ISaveLoad {
 		{
 			// Seconds left before the reservation expires; negative once late. Example: request at
 			// 100, now 150, gives 120 - 50 = 70.
-			float t = MaxTimeForDocking - (float)(GameManager.Global.GameTime - RequestTime);
-			return t;
+			return MaxTimeForDocking - (float)(GameManager.Global.GameTime - RequestTime);
 		}
 
 		public void Load()

@@ -305,7 +305,7 @@ public class Planet : MonoBehaviour {
         {
             // OrbitsAltitudes is filled only by UpdateParameters with orbital mechanics on.
             Vector3 Near = GameUtility.GetRandomPosOnCircleAroundPlanet(Index, OrbitsAltitudes[1]);
-            AsteroidMineral NewAsteroid = AsteroidSpawnerOrbital.Global.SpawnAsteroid(Near);
+            AsteroidSpawnerOrbital.Global.SpawnAsteroid(Near);
         }
     }
 

@@ -32,8 +32,6 @@ public class VelocityRenderer : MonoBehaviour
 
     void Update()
     {
-        bool requiredShow = true;
-
         if (Input.GetKeyDown(InputEditor.Global.GetKeyCodeByName("Show velocity")))
         {
             Switch();
@@ -54,7 +52,7 @@ public class VelocityRenderer : MonoBehaviour
 
         // Vectors are only updated when the selected object's root has a Rigidbody; otherwise the
         // labels show old values.
-        if (ForObject != null && RelativeTo != null && Show == requiredShow && RelativeTo.root.GetComponent<Rigidbody>() != null)
+        if (ForObject != null && RelativeTo != null && Show && RelativeTo.root.GetComponent<Rigidbody>() != null)
         {
             RelativeVelocity = ForObject.velocity - RelativeTo.root.GetComponent<Rigidbody>().velocity;
             DirectionToTarget = RelativeTo.position - ForObject.worldCenterOfMass;
