@@ -153,10 +153,10 @@ public class CoreAI : MonoBehaviour, ISaveLoad
             {
                 if (FocusTaget.PartOf != null)
                 {
-                    CommandModule fakeCommander = FocusTaget.PartOf.GetMainCommandModule();
-                    if (fakeCommander != null)
+                    CommandModule targetCommander = FocusTaget.PartOf.GetMainCommandModule();
+                    if (targetCommander != null)
                     {
-                        fakeCommander.ReportAboutAttack(commandModule);
+                        targetCommander.ReportAboutAttack(commandModule);
                     }
                 }
                 // The timer counts only frames without a focus target. Any frame with a target
@@ -272,7 +272,7 @@ public class CoreAI : MonoBehaviour, ISaveLoad
                     waypointsSystem.Waypoints[0].waypointObject.transform.LookAt(Vector3.zero);
                 }
             }
-            if (Mathf.Abs(rotatorAI.AngleToTarget) <= 20.0f && Mathf.Abs(rotatorAI.AngularVelocity * (180.0f / Mathf.PI)) <= 5.0f)
+            if (Mathf.Abs(rotatorAI.AngleToTarget) <= 20.0f && Mathf.Abs(rotatorAI.AngularVelocity * Mathf.Rad2Deg) <= 5.0f)
             {
                 NewMovementVector.x = movementAI.MoveVector.x;
                 NewMovementVector.z = movementAI.MoveVector.z;
@@ -332,10 +332,10 @@ public class CoreAI : MonoBehaviour, ISaveLoad
         }
         if (storage == null)
         {
-            int foreachtype = ResourcesList.Global.AllResources[ResourceID].Type;
+            int contentType = ResourcesList.Global.AllResources[ResourceID].Type;
             foreach (Storage thisStorage in TargetShip.Storages)
             {
-                if (thisStorage.ForContentType == foreachtype && thisStorage.ContentVolume == 0.0f)
+                if (thisStorage.ForContentType == contentType && thisStorage.ContentVolume == 0.0f)
                 {
                     storage = thisStorage;
                     storage.Modify(ResourceID, storage.MaxVolume / 2.0f, true);

@@ -199,10 +199,10 @@ public class WorldCreator : MonoBehaviour {
 
 		if (GameManager.Global.OrbitalMechanics) {
 			int PlanetsCount = 5;
-			int StartRadiusDevorce = 500;
+			int OrbitsMargin = 500;
 			// With the default radius 7000 and 5 planets, (7000 - 500 - 500) / 6 = 1000 between
 			// orbits.
-			float DistanceBetweenOrbits = (StarSystemRadius - StartRadiusDevorce - StartRadiusDevorce) / (PlanetsCount + 1);
+			float DistanceBetweenOrbits = (StarSystemRadius - OrbitsMargin - OrbitsMargin) / (PlanetsCount + 1);
 
 			StarSystemClass.Planets = new Planet[PlanetsCount + 1];
 
@@ -210,12 +210,12 @@ public class WorldCreator : MonoBehaviour {
 
 			for (int i = 1; i <= PlanetsCount; i++) {
 
-				float CurrentRadiusDevorce = StartRadiusDevorce + DistanceBetweenOrbits * i;
+				float CurrentOrbitRadius = OrbitsMargin + DistanceBetweenOrbits * i;
 				// Planets 4 and 5 are moved out one extra slot, which leaves a free orbit between
 				// planet 3 and planet 4. With the defaults, orbits land at 1500, 2500, 3500, 5500
 				// and 6500. The main asteroid belt is placed in this gap.
 				if (i > 3)
-					CurrentRadiusDevorce = StartRadiusDevorce + DistanceBetweenOrbits * (i + 1);
+					CurrentOrbitRadius = OrbitsMargin + DistanceBetweenOrbits * (i + 1);
 
 				Planet NewPlanet = Instantiate(PlanetPrefab) as Planet;
 				NewPlanet.Index = i;
@@ -231,7 +231,7 @@ public class WorldCreator : MonoBehaviour {
 				OrbitOnRails Orbit = NewPlanet.orbitOnRails = NewPlanet.gameObject.AddComponent<OrbitOnRails> ();
 				Orbit.CenterPlanet = StarSystemClass.Planets [0];
 				Orbit.Phase = Random.Range (0, 2 * Mathf.PI);
-				Orbit.SetOrbitRadius (CurrentRadiusDevorce);//Or used LoadedOrbitRadius and Velocity
+				Orbit.SetOrbitRadius (CurrentOrbitRadius);//Or used LoadedOrbitRadius and Velocity
 				Orbit.Start ();
 
 				NewPlanet.UpdateParameters (false);
@@ -332,21 +332,21 @@ public class WorldCreator : MonoBehaviour {
 				if (IsSecondHalf && Random.value > 0.5f)
 					ThisIsGasGiant = true;
 				
-				Planet NewPlanetPrefab = Instantiate(PlanetPrefab, NewPos, Quaternion.identity) as Planet;
+				Planet NewPlanet = Instantiate(PlanetPrefab, NewPos, Quaternion.identity) as Planet;
 
-				NewPlanetPrefab.Index = i;
-				NewPlanetPrefab.name = "Planet " + i;
-				NewPlanetPrefab.Name = "Planet " + i;
+				NewPlanet.Index = i;
+				NewPlanet.name = "Planet " + i;
+				NewPlanet.Name = "Planet " + i;
 				if (ThisIsGasGiant) {
-					NewPlanetPrefab.GasGiant=true;
-					NewPlanetPrefab.Radius = Random.Range (150, 200);//Use LoadedRadius instead if not generated
+					NewPlanet.GasGiant=true;
+					NewPlanet.Radius = Random.Range (150, 200);//Use LoadedRadius instead if not generated
 				} else {
-					NewPlanetPrefab.Radius = Random.Range (90, 100);//Use LoadedRadius instead if not generated
+					NewPlanet.Radius = Random.Range (90, 100);//Use LoadedRadius instead if not generated
 				}
-				NewPlanetPrefab.RotationVelocity = 0;
-				NewPlanetPrefab.UpdateParameters (false);
-				NewPlanetPrefab.LoadedPosition = NewPlanetPrefab.transform.position;
-				Planets.Add (NewPlanetPrefab);
+				NewPlanet.RotationVelocity = 0;
+				NewPlanet.UpdateParameters (false);
+				NewPlanet.LoadedPosition = NewPlanet.transform.position;
+				Planets.Add (NewPlanet);
 
 				// The value 100 is always replaced. Gas giants get 3 or 4 moons, other planets get
 				// 0 to 2, because the integer Random.Range excludes its upper bound.
@@ -358,16 +358,16 @@ public class WorldCreator : MonoBehaviour {
 				}
 				List<Vector3> MoonsPoints = new List<Vector3>();
 				for (int j = 0; j < MoonsCount; j++) {
-					Vector3 MoonStartPoint = GetRandomPointInDiskButKeepDistance (NewPlanetPrefab.transform.position, 300, 600, MoonsPoints,500);
+					Vector3 MoonStartPoint = GetRandomPointInDiskButKeepDistance (NewPlanet.transform.position, 300, 600, MoonsPoints,500);
 					MoonsPoints.Add (MoonStartPoint);
 
-					Planet MoonPrefab = Instantiate(PlanetPrefab, MoonStartPoint, Quaternion.identity) as Planet;
-					MoonPrefab.Radius = Random.Range (20, 40);//Use LoadedRadius instead if not generated
-					MoonPrefab.SatelliteOf = i;
-					MoonPrefab.UpdateParameters (false);
-					MoonPrefab.LoadedPosition = MoonPrefab.transform.position;
-					MoonPrefab.name = "Moon " + j;
-					Moons.Add (MoonPrefab);
+					Planet NewMoon = Instantiate(PlanetPrefab, MoonStartPoint, Quaternion.identity) as Planet;
+					NewMoon.Radius = Random.Range (20, 40);//Use LoadedRadius instead if not generated
+					NewMoon.SatelliteOf = i;
+					NewMoon.UpdateParameters (false);
+					NewMoon.LoadedPosition = NewMoon.transform.position;
+					NewMoon.name = "Moon " + j;
+					Moons.Add (NewMoon);
 				}
 
 			}
@@ -504,13 +504,13 @@ public class WorldCreator : MonoBehaviour {
 
 				// Station 2 is the mirror of station 1 through the planet's centre. P + (C - P) *
 				// 2 = 2C - P, which puts it on the opposite side of the same orbit.
-				Vector3 FornediumPointPos = GameUtility.GetRandomPosOnCircleAroundPlanet (i, CurrentPlanet.OrbitsAltitudes [2]);
+				Vector3 FirstStationPos = GameUtility.GetRandomPosOnCircleAroundPlanet (i, CurrentPlanet.OrbitsAltitudes [2]);
 
 				if(StationsCount >= 1)
-				CreateNPCStation (FornediumPointPos, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 1, 2);
+				CreateNPCStation (FirstStationPos, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 1, 2);
 
 				if(StationsCount >= 2)
-				CreateNPCStation (FornediumPointPos + (CurrentPlanet.transform.position - FornediumPointPos) * 2, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 2, 2);
+				CreateNPCStation (FirstStationPos + (CurrentPlanet.transform.position - FirstStationPos) * 2, Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 2, 2);
 
 				if(StationsCount >= 3)
 				CreateNPCStation (GameUtility.GetRandomPosOnCircleAroundPlanet (i, CurrentPlanet.OrbitsAltitudes [0]), Faction, GameUtility.IntToGreekAlphabet (i - 1) + " " + 3, 2);
