@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-public partial class CommandModule : MonoBehaviour 
+public class CommandModule : MonoBehaviour 
 {
 	public bool Active;
 	public string Name;
