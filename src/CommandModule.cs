@@ -50,7 +50,7 @@ public class CommandModule : MonoBehaviour
 	public int DockingToPortID = -1;
 	[Header ("Docking")]
 	public DockingHubAI DockingToHub;
-	public int DockingState = -1; 
+	public int DockingState = ComDockingState.Undocked; 
 	public int PositionInQueue = -1;
 	public object DockingHubAIData;
 	public int DockedToHubID;
@@ -214,7 +214,7 @@ public class CommandModule : MonoBehaviour
 
 			DockingToPortID = -1;
 			PositionInQueue = -1;
-			DockingState = -1;
+			DockingState = ComDockingState.Undocked;
 		}
 	}
 
