@@ -423,7 +423,7 @@ public class ShipCore: MonoBehaviour
             foreach (Storage TheStorage in Storages)
             {
                 // Content type 2 marks power storages.
-                if (TheStorage.ForContentType == 2)
+                if (TheStorage.ForContentType == ContentTypes.Power)
                 {
                     PowerStorages.Add(TheStorage);
                 }
@@ -436,7 +436,7 @@ public class ShipCore: MonoBehaviour
                     Storage[] Storagess = SC.Storages;
                     foreach (Storage TheStorage in Storagess)
                     {
-                        if (TheStorage.ForContentType == 2)
+                        if (TheStorage.ForContentType == ContentTypes.Power)
                         {
                             PowerStorages.Add(TheStorage);
                         }
