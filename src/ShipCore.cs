@@ -332,7 +332,7 @@ public class ShipCore: MonoBehaviour
 
 		foreach (ShipCore SC in ConnectedParts) {
 			// Connector overlays are shown only on owned bodies or faction 0 bodies.
-			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == 0) {
+			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == ModuleCore.ModuleFaction.Neutral) {
 				SetShowConnectorsOnShip (ShowConnectors, SC.transform);
 			}
 		}
@@ -384,7 +384,7 @@ public class ShipCore: MonoBehaviour
 		}
 
 		foreach (ShipCore SC in ConnectedParts) {
-			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == 0) {
+			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == ModuleCore.ModuleFaction.Neutral) {
 				SetShowJointsOnShip (ShowJoints, SC);
 			}
 		}
