@@ -432,9 +432,7 @@ public class ShipCore: MonoBehaviour
             {
                 if (SC != this)
                 {
-                    PowerSource[] Plants = SC.GetComponentsInChildren<PowerSource>();
-                    Storage[] Storagess = SC.Storages;
-                    foreach (Storage TheStorage in Storagess)
+                    foreach (Storage TheStorage in SC.Storages)
                     {
                         if (TheStorage.ForContentType == ContentTypes.Power)
                         {
