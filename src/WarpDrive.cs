@@ -99,8 +99,8 @@ public class WarpDrive : MonoBehaviour {
 
         // Cost grows with the bubble area. For example, Radius 5 gives about 78.5, so (activation
         // + distance + velocity cost) is multiplied by about 0.98 after the division by 80.
-        float Density = Mathf.PI * Mathf.Pow(Radius, 2);
-        TotalPower = ((ActivationCost + PowerForDistance + PowerForVelocity) * Density) / 80f;
+        float Area = Mathf.PI * Mathf.Pow(Radius, 2);
+        TotalPower = ((ActivationCost + PowerForDistance + PowerForVelocity) * Area) / 80f;
         // This is the power rate that delivers TotalPower over exactly ChargeTime seconds when
         // fully supplied.
         float PowerLevelRequired = TotalPower / ChargeTime;
