@@ -49,8 +49,8 @@ public class LaserRenderer : MonoBehaviour
 
             LineRendererScript.material.mainTextureOffset = new Vector2(Time.time * ScrollSpeed, 0);
 
-            Color zeroColor = new Color(1, 1, 1, 1);
-            Color startingColor = new Color(1, 1, 1, 0);
+            Color startColor = new Color(1, 1, 1, 1);
+            Color endColor = new Color(1, 1, 1, 0);
 
             StartEffect.transform.localScale = Vector3.one * (1 + flipping) * ConnectedLaser.PowerFactor;
 
@@ -67,18 +67,18 @@ public class LaserRenderer : MonoBehaviour
                 float factor = HitDistance / MaxDistance;
                 factor = 1 - factor;
 
-                startingColor.a = factor;
+                endColor.a = factor;
             }
             else {
                 // With no hit, the ray ends at MaxDistance along local z and fades fully to
                 // transparent.
                 LineRendererScript.SetPosition(1, new Vector3(0, 0, ConnectedLaser.MaxDistance));
 
-                startingColor.a = 0;
+                endColor.a = 0;
                 ImpactEffect.SetActive(false);
             }
 
-            LineRendererScript.SetColors(zeroColor, startingColor);
+            LineRendererScript.SetColors(startColor, endColor);
         }
         else {
             StartEffect.SetActive(false);
