@@ -214,9 +214,9 @@ public class Grabber : MonoBehaviour , ISaveLoad {
 		ConnectedTo = null;
     }
 		
-	private void UpdateRigidbodyPosition (Transform ObjectID) {
-		Transform _root = ObjectID.root;
-		int _ObjectID = _root.GetComponent<global::ObjectID> ().ID;
+	private void UpdateRigidbodyPosition (Transform Part) {
+		Transform _root = Part.root;
+		int _ObjectID = _root.GetComponent<ObjectID> ().ID;
 		this.GetComponent<NetworkView> ().RPC ("UpdateRigidbodyPositionSync", RPCMode.Others, _ObjectID, _root.position, _root.eulerAngles.y);
     }
 
