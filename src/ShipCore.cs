@@ -332,7 +332,7 @@ public class ShipCore: MonoBehaviour
 
 		foreach (ShipCore SC in ConnectedParts) {
 			// Connector overlays are shown only on owned bodies or faction 0 bodies.
-			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == 0) {
+			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == ModuleCore.ModuleFaction.Neutral) {
 				SetShowConnectorsOnShip (ShowConnectors, SC.transform);
 			}
 		}
@@ -384,7 +384,7 @@ public class ShipCore: MonoBehaviour
 		}
 
 		foreach (ShipCore SC in ConnectedParts) {
-			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == 0) {
+			if (SC.ConsistOfModules [0].isMine || SC.ConsistOfModules [0].Faction == ModuleCore.ModuleFaction.Neutral) {
 				SetShowJointsOnShip (ShowJoints, SC);
 			}
 		}
@@ -423,7 +423,7 @@ public class ShipCore: MonoBehaviour
             foreach (Storage TheStorage in Storages)
             {
                 // Content type 2 marks power storages.
-                if (TheStorage.ForContentType == 2)
+                if (TheStorage.ForContentType == ContentTypes.Power)
                 {
                     PowerStorages.Add(TheStorage);
                 }
@@ -432,11 +432,9 @@ public class ShipCore: MonoBehaviour
             {
                 if (SC != this)
                 {
-                    PowerSource[] Plants = SC.GetComponentsInChildren<PowerSource>();
-                    Storage[] Storagess = SC.Storages;
-                    foreach (Storage TheStorage in Storagess)
+                    foreach (Storage TheStorage in SC.Storages)
                     {
-                        if (TheStorage.ForContentType == 2)
+                        if (TheStorage.ForContentType == ContentTypes.Power)
                         {
                             PowerStorages.Add(TheStorage);
                         }
