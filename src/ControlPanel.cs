@@ -12,7 +12,7 @@ public class ControlPanel : MonoBehaviour
     /// Clears the result first, so a selection without a matching component ends with ConnectedTo
     /// null and Root hidden.
     /// </summary>
-    public void GetWoofType(Type RequiredType)
+    public void ConnectToSelected(Type RequiredType)
     {
         ConnectedTo = null;
         SelectionIsMine = false;

@@ -13,7 +13,7 @@ public class HitPointsCP : ControlPanel {
 	
 	void Update () 
 	{
-		GetWoofType(typeof(HitPoints));
+		ConnectToSelected(typeof(HitPoints));
 
 		if (ConnectedTo != null)
 		{

@@ -13,7 +13,7 @@ public class HotkeyControllerCP : ControlPanel {
 	/// Rebuilds the buttons only when the connected controller changes, not every frame.
 	/// </summary>
 	void Update(){
-		GetWoofType(typeof(HotkeyController));
+		ConnectToSelected(typeof(HotkeyController));
 
 		if(ConnectedTo != null)
 			hotkeyController = (HotkeyController)ConnectedTo;

@@ -11,7 +11,7 @@ public class LaserCP : ControlPanel {
 	
 	void Update () 
 	{
-		GetWoofType(typeof(Laser));
+		ConnectToSelected(typeof(Laser));
 
 		if (ConnectedTo != null)
 		{

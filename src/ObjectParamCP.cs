@@ -18,7 +18,7 @@ public class ObjectParamCP : ControlPanel {
 	public ShipNameChanger shipNameChanger;
 	
 	void Update () {
-		GetWoofType(typeof(ModuleCore));
+		ConnectToSelected(typeof(ModuleCore));
 		if (ConnectedTo != null)
 		{
 			ModuleCore connectedModule = (ModuleCore)ConnectedTo;

@@ -8,7 +8,7 @@ public class PowerGeneratorCP : ControlPanel {
 
 	void Update () 
 	{
-		GetWoofType(typeof(PowerGenerator));
+		ConnectToSelected(typeof(PowerGenerator));
 
 		if (ConnectedTo != null)
 		{

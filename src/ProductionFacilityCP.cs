@@ -9,7 +9,7 @@ public class ProductionFacilityCP : ControlPanel {
 
 	void Update () 
 	{
-		GetWoofType(typeof(ProductionFacility));
+		ConnectToSelected(typeof(ProductionFacility));
 
 		if (ConnectedTo != null)
 		{

@@ -20,7 +20,7 @@ public class ShieldCP : ControlPanel
 
     void Update()
     {
-        GetWoofType(typeof(ShieldGenerator));
+        ConnectToSelected(typeof(ShieldGenerator));
 
         if (ConnectedTo != null)
         {

@@ -25,7 +25,7 @@ public class StoragePanel : ControlPanel
     void Update()
     {
         // Fills ConnectedTo with the selected Storage, if any.
-        GetWoofType(typeof(Storage));
+        ConnectToSelected(typeof(Storage));
 
         if (ConnectedTo != null)
         {

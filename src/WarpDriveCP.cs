@@ -20,7 +20,7 @@ public class WarpDriveCP : ControlPanel
 
     void Update () 
     {
-        GetWoofType(typeof(WarpDrive));
+        ConnectToSelected(typeof(WarpDrive));
         if (ConnectedTo != null)
         {
             warpDrive = (WarpDrive)ConnectedTo;
