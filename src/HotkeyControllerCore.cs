@@ -22,10 +22,10 @@ public class HotkeyControllerCore : MonoBehaviour {
 			{
 				if(ship != null)
 				{
-					HotkeyController[] foos = ship.GetComponentsInChildren<HotkeyController>();
-					foreach(HotkeyController foo in foos)
+					HotkeyController[] controllers = ship.GetComponentsInChildren<HotkeyController>();
+					foreach(HotkeyController controller in controllers)
 					{
-						foo.Active = true;
+						controller.Active = true;
 					}
 				}
 			}
