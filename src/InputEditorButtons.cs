@@ -17,8 +17,8 @@ public class InputEditorButtons : MonoBehaviour
 
     public void UpdateText()
     {
-        string name3 = InputEditor.Global.Hotkeys[ID].ToString();
-        name3 = InputEditor.Global.ConvertKeyCodeName(name3);
-        ButtonsText.text = InputEditor.Global.HotkeysNames[ID] + ": <color=" + "#71B2D8" + ">" + name3 + "</color>";
+        string KeyName = InputEditor.Global.Hotkeys[ID].ToString();
+        KeyName = InputEditor.Global.ConvertKeyCodeName(KeyName);
+        ButtonsText.text = InputEditor.Global.HotkeysNames[ID] + ": <color=" + "#71B2D8" + ">" + KeyName + "</color>";
     }
 }
