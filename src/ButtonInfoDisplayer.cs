@@ -25,9 +25,9 @@ public class ButtonInfoDisplayer : MonoBehaviour {
     {
         bool Trigger = false;
 
-        bool Name2 = false;
-        bool Hotkey2 = false;
-        bool Description2 = false;
+        bool ShowName = false;
+        bool ShowHotkey = false;
+        bool ShowDescription = false;
 
         
         float Distance = Vector3.Distance(Input.mousePosition, PrevMousePos);
@@ -50,7 +50,7 @@ public class ButtonInfoDisplayer : MonoBehaviour {
         {
             if (ConnectedTo.Title != string.Empty)
             {
-                Name2 = true;
+                ShowName = true;
 
                 // Title is shown with its first letter upper case and the rest lower case; a
                 // one-letter title gives an empty rest.
@@ -63,17 +63,17 @@ public class ButtonInfoDisplayer : MonoBehaviour {
             }
             if (ConnectedTo.Key != KeyCode.None)
             {
-                Hotkey2 = true;
+                ShowHotkey = true;
                 Hotkey.text = "Hotkey: "+ConnectedTo.Key.ToString();
             }
             if (ConnectedTo.Description != string.Empty)
             {
-                Description2 = true;
+                ShowDescription = true;
                 Description.text = ConnectedTo.Description;
             }
         }
 
-        Trigger = Trigger && (Name2 || Hotkey2 || Description2);
+        Trigger = Trigger && (ShowName || ShowHotkey || ShowDescription);
 
         if (Trigger)
         {
@@ -87,9 +87,9 @@ public class ButtonInfoDisplayer : MonoBehaviour {
         // Each SetActive is called only on change, to avoid needless UI rebuilds.
         if (Root.gameObject.activeSelf != Trigger) { Root.gameObject.SetActive(Trigger); }
 
-        if (Name.gameObject.activeSelf != Name2) { Name.gameObject.SetActive(Name2);}
-        if (Hotkey.gameObject.activeSelf != Hotkey2) { Hotkey.gameObject.SetActive(Hotkey2);}
-        if (Description.gameObject.activeSelf != Description2) { Description.gameObject.SetActive(Description2);}
+        if (Name.gameObject.activeSelf != ShowName) { Name.gameObject.SetActive(ShowName);}
+        if (Hotkey.gameObject.activeSelf != ShowHotkey) { Hotkey.gameObject.SetActive(ShowHotkey);}
+        if (Description.gameObject.activeSelf != ShowDescription) { Description.gameObject.SetActive(ShowDescription);}
 	}
 
     /// <summary>
