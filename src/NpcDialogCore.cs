@@ -170,10 +170,10 @@ public class NpcDialogCore : MonoBehaviour {
 				}
 
 				SelectedNpcCore = SelectionManager.Selected.root.GetComponentInChildren<NpcCore>();
-				bool DeathstarUndock = ShipSwitcher.Global.ActiveComModule != null && ShipSwitcher.Global.ActiveComModule.DockingState == ComDockingState.Undocked;
+				bool ActiveShipUndocked = ShipSwitcher.Global.ActiveComModule != null && ShipSwitcher.Global.ActiveComModule.DockingState == ComDockingState.Undocked;
 				// The dock button needs an NpcCore and an active command module that is
 				// Undocked.
-				if(SelectedNpcCore != null && DeathstarUndock)
+				if(SelectedNpcCore != null && ActiveShipUndocked)
 				{
 					ButtonDock.SetActive(true);
 				}
