@@ -89,12 +89,12 @@ public class CameraController : MonoBehaviour {
 		KeyCode PanKey = InputEditor.Global.GetKeyCodeByName("Camera Pan");
 		KeyCode RotKey = InputEditor.Global.GetKeyCodeByName("Camera Rotate");
 
-		int RightMButton = 1;
-		int LeftMButton = 2;
+		int RotateMButton = 1;
+		int PanMButton = 2;
 		if(GameSettings.Global.SwapMouseButtons)
 		{
-			RightMButton = 2;
-			LeftMButton = 1;
+			RotateMButton = 2;
+			PanMButton = 1;
 		}
 
 		if (Input.GetKey(KeyCode.LeftAlt))
@@ -119,7 +119,7 @@ public class CameraController : MonoBehaviour {
 		{
 			Vector3 ReceivedPanInput = Vector3.zero;
 
-			if (Input.GetMouseButton(LeftMButton) || Input.GetKey(PanKey))
+			if (Input.GetMouseButton(PanMButton) || Input.GetKey(PanKey))
 			{
 				// Pan moves opposite to the mouse so the scene follows the cursor; dividing by 100
 				// keeps the sensitivity fields in whole numbers.
@@ -193,7 +193,7 @@ public class CameraController : MonoBehaviour {
 		
 		if (ControlEnabled && !MainMenu.Global.ShowMenu)
 		{
-			if (Input.GetMouseButton(RightMButton) || Input.GetKey(RotKey))
+			if (Input.GetMouseButton(RotateMButton) || Input.GetKey(RotKey))
 			{
 				float HorInvert = 1;
 				float VerInvert = 1;
