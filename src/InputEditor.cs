@@ -233,9 +233,7 @@ public class InputEditor : MonoBehaviour
 		// convert loaded hotkeys from raw to KeyCode's
 		for (int i = 0; i < ValuesArray.Length-1; i++)
 		{
-			int TempCode = (int.Parse(ValuesArray[i]));
-			KeyCode TempCode2 = (KeyCode)TempCode;
-			TempHotkeys.Add(TempCode2);
+			TempHotkeys.Add((KeyCode)int.Parse(ValuesArray[i]));
 		}
 
 		// overwrite hotkeys
