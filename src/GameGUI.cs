@@ -333,12 +333,9 @@ public class GameGUI : MonoBehaviour
                     float WholeBuildTime =
                         DockingToHub.DockingTasks[LocalDockingPortID].GetTimeForDocking();
 
-                    string GetTimeLabel = Utility.IntToTime((int)(WholeBuildTime));
-                    int PortLabel = ShipSwitcher.Global.ActiveComModule.DockingToPortID + 1;
-
                     DockingLabelText.text = LocalizationCore.GetTextByID(480) +
                         "\n" +
-                        GetTimeLabel;
+                        Utility.IntToTime((int)WholeBuildTime);
 
                     // The lights sit 0.5 units below the port along world Y and copy its rotation.
                     DockingLights.gameObject.SetActive(true);
