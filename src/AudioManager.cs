@@ -34,7 +34,7 @@ public class AudioManager : MonoBehaviour
     public void PlayInPos(AudioClip Audio, Transform ParentTo, float Volume = 1)
     {
         AudioSource Instance =
-            (AudioSource)Instantiate(AudioSourcePrefab);
+            Instantiate(AudioSourcePrefab);
 
         Instance.transform.parent = ParentTo;
         Instance.transform.localPosition = Vector3.zero;
@@ -52,7 +52,7 @@ public class AudioManager : MonoBehaviour
     public void PlayInPosition(AudioClip Audio, Vector3 Position, float Volume = 1)
     {
         AudioSource Instance =
-            (AudioSource)Instantiate(AudioSourcePrefab);
+            Instantiate(AudioSourcePrefab);
 
         Instance.transform.position = Position;
 

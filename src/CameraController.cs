@@ -186,7 +186,7 @@ public class CameraController : MonoBehaviour {
 			}
 			else if(TempTarget == null)
 			{
-				TempTarget = (Rigidbody)Instantiate(TempTargetPrefab, TargetPosition, Quaternion.identity);
+				TempTarget = Instantiate(TempTargetPrefab, TargetPosition, Quaternion.identity);
 				TempTarget.velocity = TargetVelocity;
 			}
 		}

@@ -42,7 +42,7 @@ public class CircleDisplayer : MonoBehaviour {
 		}
 		if(cd.Circle == null)
 		{
-			cd.Circle = GameObject.Instantiate(IngameGizmosCore.Global.Circle) as Transform;
+			cd.Circle = GameObject.Instantiate(IngameGizmosCore.Global.Circle);
 		}
 		cd.Display = true;
 

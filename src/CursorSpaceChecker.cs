@@ -19,7 +19,7 @@ public class CursorSpaceChecker : MonoBehaviour {
         Global = this;
         // Replaces the prefab reference with a scene instance, so later moves and colour changes
         // never touch the prefab asset.
-        CircleTransform = (Transform)Instantiate(CircleTransform);
+        CircleTransform = Instantiate(CircleTransform);
     }
 
     public void FixedUpdate()

@@ -141,7 +141,7 @@ public class GameGUI : MonoBehaviour
     {
         // The circle is created once and kept for the whole session. Update moves it around
         // instead of enabling or disabling it.
-        CaptureRadiusCircle = (Transform)
+        CaptureRadiusCircle =
             Instantiate(CaptureRadiusCirclePrefab);
 
         CaptureRadiusCircle.gameObject.name =
@@ -516,7 +516,7 @@ public class GameGUI : MonoBehaviour
         }
 
         // Display UI
-        OrbitParamCP panel = (OrbitParamCP)Instantiate(OrbitParamPanelPrefab);
+        OrbitParamCP panel = Instantiate(OrbitParamPanelPrefab);
         // worldPositionStays is false so the panel keeps the layout of its prefab inside the
         // canvas.
         panel.transform.SetParent(CanvasRoot, false);
@@ -553,7 +553,7 @@ public class GameGUI : MonoBehaviour
 
     public PointLabel CreatePointLabel()
     {
-        PointLabel NewPointLabel = (PointLabel)
+        PointLabel NewPointLabel =
             Instantiate(PointLabelPrefab);
         NewPointLabel.transform.SetParent(PointLabelHolder, false);
 

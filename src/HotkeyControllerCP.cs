@@ -36,7 +36,7 @@ public class HotkeyControllerCP : ControlPanel {
 		for(int i=0;i<hotkeyController.Actions.Length;i++){
 			FunctionHotkey newPrefab;
 			// One button per action; its Index ties it to the matching Actions entry.
-			newPrefab = (FunctionHotkey)Instantiate(FunctionPrefab);
+			newPrefab = Instantiate(FunctionPrefab);
 			newPrefab.transform.SetParent(Root.transform, false);
 			newPrefab.ConnectedTo = hotkeyController;
 			newPrefab.Name.text = hotkeyController.Actions[i].Name;

@@ -37,7 +37,7 @@ public class IconGenerator : MonoBehaviour
         for (int i = 0; i < ObjectsArray.Length; i++)
         {
             Debug.Log("Generate icon for object" + i);
-            GameObject O = (GameObject)Instantiate(ObjectsArray[i].gameObject, transform.position, Quaternion.identity);
+            GameObject O = Instantiate(ObjectsArray[i].gameObject, transform.position, Quaternion.identity);
 
             O.GetComponent<ModuleCore>().RecalcualteBounds();
             Bounds B = O.GetComponent<ModuleCore>().bounds;

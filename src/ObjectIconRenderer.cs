@@ -17,7 +17,7 @@ public class ObjectIconRenderer : MonoBehaviour
     {
         // Icons start under CanvasUI; callers may reparent them, as VisibleOnRadar does for
         // non-radar objects.
-        ObjectIcon New = Instantiate(ObjectIconPrefab) as ObjectIcon;
+        ObjectIcon New = Instantiate(ObjectIconPrefab);
         New.transform.SetParent(CanvasUI, false);
         New.ConnectedTo = ForObject;
         return New;

@@ -30,7 +30,7 @@ public class PopupTextEditorCore : MonoBehaviour
         }
 
         // Create editor
-        PopupTextEditorInstance = (PopupTextEditor)
+        PopupTextEditorInstance =
             Instantiate(PopupTextEditorPrefab);
 
         // worldPositionStays is false so the prefab keeps its UI layout under Parent.
