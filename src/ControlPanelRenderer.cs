@@ -142,7 +142,7 @@ public class ControlPanelRenderer : MonoBehaviour {
 			{
 				// Assumes the storage's parent carries a ModuleCore.
 				bool IsMine = FoundStorage.transform.parent.GetComponent<ModuleCore>().isMine;
-				bool IsNeutral = FoundStorage.transform.parent.GetComponent<ModuleCore>().Faction == 0;
+				bool IsNeutral = FoundStorage.transform.parent.GetComponent<ModuleCore>().Faction == ModuleCore.ModuleFaction.Neutral;
 
 				// Storages may be opened if owned, neutral (faction 0) or on the active ship.
 				bool IsOnMyShip = Storage.isBelongToOneSystem(ShipSwitcher.Global.ActiveShipCore.transform, FoundStorage.transform);
