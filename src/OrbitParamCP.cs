@@ -70,7 +70,7 @@ public class OrbitParamCP : MonoBehaviour {
 		Period.text = Utility.IntToTime(Mathf.RoundToInt(ConnectedTo.Period));
 		Velocity.text = Math.Round(ConnectedTo.OrbitalVelocity,2).ToString();
 		// The factor converts radians per second to degrees per second.
-		AngularVelocity.text = Math.Round(ConnectedTo.GetComponent<Rigidbody>().angularVelocity.y*57.29578f,3).ToString();
+		AngularVelocity.text = Math.Round(ConnectedTo.GetComponent<Rigidbody>().angularVelocity.y*Mathf.Rad2Deg,3).ToString();
 	}
 
 	public void Close()
