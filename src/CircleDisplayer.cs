@@ -18,7 +18,7 @@ public class CircleDisplayer : MonoBehaviour {
 		}
 		Display = false;
 
-		Circle.position = this.transform.position + new Vector3(0,0,0);
+		Circle.position = this.transform.position;
 		Circle.rotation = transform.rotation;
 		// The circle is tilted 90 degrees about X relative to the target's rotation.
 		Circle.Rotate (90f,0,0);

@@ -54,7 +54,7 @@ public class GuiRaycaster : MonoBehaviour
                 if (scrollRect != null) {
                     // One wheel notch scrolls by about the handle's size, so long lists scroll in
                     // smaller fractions.
-                    scrollRect.verticalScrollbar.value += Input.GetAxis("Mouse ScrollWheel") * 1 * scrollRect.verticalScrollbar.size;
+                    scrollRect.verticalScrollbar.value += Input.GetAxis("Mouse ScrollWheel") * scrollRect.verticalScrollbar.size;
                     CameraController.Global.CursorOverScrollRect = true;
                 }
 
