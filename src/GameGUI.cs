@@ -141,7 +141,7 @@ public class GameGUI : MonoBehaviour
     {
         // The circle is created once and kept for the whole session. Update moves it around
         // instead of enabling or disabling it.
-        CaptureRadiusCircle = (Transform)
+        CaptureRadiusCircle =
             Instantiate(CaptureRadiusCirclePrefab);
 
         CaptureRadiusCircle.gameObject.name =
@@ -333,12 +333,9 @@ public class GameGUI : MonoBehaviour
                     float WholeBuildTime =
                         DockingToHub.DockingTasks[LocalDockingPortID].GetTimeForDocking();
 
-                    string GetTimeLabel = Utility.IntToTime((int)(WholeBuildTime));
-                    int PortLabel = ShipSwitcher.Global.ActiveComModule.DockingToPortID + 1;
-
                     DockingLabelText.text = LocalizationCore.GetTextByID(480) +
                         "\n" +
-                        GetTimeLabel;
+                        Utility.IntToTime((int)WholeBuildTime);
 
                     // The lights sit 0.5 units below the port along world Y and copy its rotation.
                     DockingLights.gameObject.SetActive(true);
@@ -519,7 +516,7 @@ public class GameGUI : MonoBehaviour
         }
 
         // Display UI
-        OrbitParamCP panel = (OrbitParamCP)Instantiate(OrbitParamPanelPrefab);
+        OrbitParamCP panel = Instantiate(OrbitParamPanelPrefab);
         // worldPositionStays is false so the panel keeps the layout of its prefab inside the
         // canvas.
         panel.transform.SetParent(CanvasRoot, false);
@@ -556,7 +553,7 @@ public class GameGUI : MonoBehaviour
 
     public PointLabel CreatePointLabel()
     {
-        PointLabel NewPointLabel = (PointLabel)
+        PointLabel NewPointLabel =
             Instantiate(PointLabelPrefab);
         NewPointLabel.transform.SetParent(PointLabelHolder, false);
 
