@@ -44,17 +44,17 @@ public class ModuleJoint : MonoBehaviour
         ShowRender = NewValue;
         if (NewValue)
         {
-            Transform _iteobj = (Transform)GameObject.Instantiate(ModuleJointController.Global.ChildPrefab);
-            _iteobj.transform.parent = transform;
-            _iteobj.localPosition = Position;
+            Transform Icon = (Transform)GameObject.Instantiate(ModuleJointController.Global.ChildPrefab);
+            Icon.transform.parent = transform;
+            Icon.localPosition = Position;
             // The icon faces outward along the joint direction, so it must be placed at Position
             // before LookAt.
-            _iteobj.LookAt(GetWorldPos() + GetWorldDirection());
-            _iteobj.GetComponent<ModuleJointRenderer>().ConnectedModuleJoint = this;
-            RenderObject = _iteobj.gameObject;
-            collider = _iteobj.GetComponent<Collider>();
-            RenderObject = _iteobj.gameObject;
-            collider = _iteobj.GetComponent<Collider>();
+            Icon.LookAt(GetWorldPos() + GetWorldDirection());
+            Icon.GetComponent<ModuleJointRenderer>().ConnectedModuleJoint = this;
+            RenderObject = Icon.gameObject;
+            collider = Icon.GetComponent<Collider>();
+            RenderObject = Icon.gameObject;
+            collider = Icon.GetComponent<Collider>();
         }
         else
         {
@@ -132,17 +132,17 @@ public class ModuleJoint : MonoBehaviour
                     // command module; the attach is refused.
                     if (moduleCore.transform.root != AbleConnectTo.moduleCore.transform.root)
                     {
-                        CommandModule _iteCommandModule_0 = null;
-                        CommandModule _iteCommandModule_1 = null;
+                        CommandModule OwnCommandModule = null;
+                        CommandModule OtherCommandModule = null;
                         if (moduleCore.PartOf != null)
                         {
-                            _iteCommandModule_0 = moduleCore.PartOf.GetMainCommandModule();
+                            OwnCommandModule = moduleCore.PartOf.GetMainCommandModule();
                         }
                         if (AbleConnectTo.moduleCore.PartOf != null)
                         {
-                            _iteCommandModule_1 = AbleConnectTo.moduleCore.PartOf.GetMainCommandModule();
+                            OtherCommandModule = AbleConnectTo.moduleCore.PartOf.GetMainCommandModule();
                         }
-                        if (_iteCommandModule_0 != null && _iteCommandModule_1 != null)
+                        if (OwnCommandModule != null && OtherCommandModule != null)
                         {
                             return false;
                         }
@@ -152,11 +152,11 @@ public class ModuleJoint : MonoBehaviour
                     MoveTo(AbleConnectTo);
                     if (!TestMode)
                     {
-                        int _iteID = AbleConnectTo.moduleCore.GetComponent<ObjectID>().ID;
+                        int OtherModuleID = AbleConnectTo.moduleCore.GetComponent<ObjectID>().ID;
                         // Peers are sent the object ID and the list index of the target joint, so
                         // Joints must be in the same order everywhere.
-                        int _indexJoint = AbleConnectTo.moduleCore.Joints.IndexOf(AbleConnectTo);
-                        moduleCore.GetComponent<NetworkView>().RPC("AttachJoint", RPCMode.All, new object[3] { Index, _iteID, _indexJoint });
+                        int OtherJointIndex = AbleConnectTo.moduleCore.Joints.IndexOf(AbleConnectTo);
+                        moduleCore.GetComponent<NetworkView>().RPC("AttachJoint", RPCMode.All, new object[3] { Index, OtherModuleID, OtherJointIndex });
                     }
                     return true;
                 }
@@ -170,24 +170,24 @@ public class ModuleJoint : MonoBehaviour
     /// </summary>
     public void AttachTo(int ModuleID, int JointIndex)
     {
-        ModuleCore _iteModuleCore = NetworkUtility.FindObjectWithID(ModuleID).GetComponent<ModuleCore>();
-        ModuleJoint _iteModuleJoint = null;
-        if (_iteModuleCore.Joints.Count > JointIndex)
+        ModuleCore OtherModule = NetworkUtility.FindObjectWithID(ModuleID).GetComponent<ModuleCore>();
+        ModuleJoint OtherJoint = null;
+        if (OtherModule.Joints.Count > JointIndex)
         {
-            _iteModuleJoint = _iteModuleCore.Joints[JointIndex];
+            OtherJoint = OtherModule.Joints[JointIndex];
         }
         else
         {
-            Debug.LogError("Out of range. JointIndex: " + JointIndex + " Count: " + _iteModuleCore.Joints.Count);
+            Debug.LogError("Out of range. JointIndex: " + JointIndex + " Count: " + OtherModule.Joints.Count);
             return;
         }
-        MoveTo(_iteModuleJoint);
-        ConnectedTo = _iteModuleJoint;
-        _iteModuleJoint.ConnectedTo = this;
-        EditorSystem.Global.ConnectObjects(moduleCore.transform, _iteModuleCore.transform);
+        MoveTo(OtherJoint);
+        ConnectedTo = OtherJoint;
+        OtherJoint.ConnectedTo = this;
+        EditorSystem.Global.ConnectObjects(moduleCore.transform, OtherModule.transform);
         transform.root.BroadcastMessage("UpdateParts", SendMessageOptions.DontRequireReceiver);
         // A module attached to a hidden module is hidden as well.
-        if (!_iteModuleCore.GetIsVisible())
+        if (!OtherModule.GetIsVisible())
         {
             moduleCore.SetVisibility(false);
         }
@@ -224,67 +224,65 @@ public class ModuleJoint : MonoBehaviour
     /// </summary>
     public ModuleJoint GetNearestJoint()
     {
-        Vector3 _iteWorldPos = GetWorldPos();
-        float _iteNumber = float.PositiveInfinity;
-        ModuleJoint _iteJoint = null;
-        Ray _iteRay = new Ray(_iteWorldPos, GetWorldDirection());
-        RaycastHit _iteHit;
-        bool _iteDo = Physics.Raycast(_iteRay, out _iteHit, 1f, (int)ModuleJointController.Global.RaycastLayerMask);
-        ModuleCore _iteModuleCore = null;
-        if (_iteDo)
+        Vector3 WorldPos = GetWorldPos();
+        float NearestDistance = float.PositiveInfinity;
+        ModuleJoint NearestJoint = null;
+        RaycastHit Hit;
+        ModuleCore HitModule = null;
+        if (Physics.Raycast(new Ray(WorldPos, GetWorldDirection()), out Hit, 1f, ModuleJointController.Global.RaycastLayerMask))
         {
-            _iteModuleCore = _iteHit.collider.GetComponentInParent<ModuleCore>();
+            HitModule = Hit.collider.GetComponentInParent<ModuleCore>();
         }
-        if (_iteModuleCore != null)
+        if (HitModule != null)
         {
-            float _iteSearchLength = 0.5f;
-            if (_iteModuleCore.transform.root == transform.root)
+            float SearchRadius = 0.5f;
+            if (HitModule.transform.root == transform.root)
             {
                 // Joints on the same root must almost coincide (0.01) rather than be within 0.5.
-                _iteSearchLength = 0.01f;
+                SearchRadius = 0.01f;
             }
-            if (transform.root != _iteModuleCore.transform.root && Storage.isPhysPartsOfSameShip(transform, _iteModuleCore.transform))
+            if (transform.root != HitModule.transform.root && Storage.isPhysPartsOfSameShip(transform, HitModule.transform))
             {
                 return null;
             }
-            foreach (ModuleJoint _iteModuleJoint in _iteModuleCore.Joints)
+            foreach (ModuleJoint Candidate in HitModule.Joints)
             {
-                if (_iteModuleJoint.ConnectedTo == null)
+                if (Candidate.ConnectedTo == null)
                 {
                     if (!moduleCore.PreviewMode)
                     {
                         // Faction 0 accepts any faction; preview modules skip the check.
-                        if (_iteModuleJoint.moduleCore.Faction != moduleCore.Faction && _iteModuleJoint.moduleCore.Faction != 0)
+                        if (Candidate.moduleCore.Faction != moduleCore.Faction && Candidate.moduleCore.Faction != 0)
                         {
                             continue;
                         }
                     }
-                    float _iteConnected = Vector3.Dot(GetWorldDirection(), _iteModuleJoint.GetWorldDirection());
+                    float Dot = Vector3.Dot(GetWorldDirection(), Candidate.GetWorldDirection());
                     // A dot product below -0.9 means the two directions are within about 25.8
                     // degrees of exactly opposite.
-                    if (_iteConnected < -0.9f)
+                    if (Dot < -0.9f)
                     {
-                        float _iteNear = Vector3.Distance(_iteModuleJoint.GetWorldPos(), _iteWorldPos);
-                        if (_iteNear < _iteSearchLength)
+                        float Distance = Vector3.Distance(Candidate.GetWorldPos(), WorldPos);
+                        if (Distance < SearchRadius)
                         {
-                            if (_iteNear < _iteNumber)
+                            if (Distance < NearestDistance)
                             {
-                                _iteNumber = _iteNear;
-                                _iteJoint = _iteModuleJoint;
+                                NearestDistance = Distance;
+                                NearestJoint = Candidate;
                             }
                         }
                     }
                 }
             }
         }
-        return _iteJoint;
+        return NearestJoint;
     }
     public float GetDistanceToNearestJoint()
     {
-        ModuleJoint _p0 = GetNearestJoint();
-        if (_p0 != null)
+        ModuleJoint Nearest = GetNearestJoint();
+        if (Nearest != null)
         {
-            return Vector3.Distance(transform.position, _p0.transform.position);
+            return Vector3.Distance(transform.position, Nearest.transform.position);
         }
         // Returns -1 when there is no candidate; distance is measured between transforms, not
         // joint points.
@@ -300,13 +298,13 @@ public class ModuleJoint : MonoBehaviour
         {
             return;
         }
-        ModuleJoint _iteJoint = GetNearestJoint();
-        if (_iteJoint != null)
+        ModuleJoint Nearest = GetNearestJoint();
+        if (Nearest != null)
         {
-            float _iteNumber = Vector3.Distance(GetWorldPos(), _iteJoint.GetWorldPos());
+            float Distance = Vector3.Distance(GetWorldPos(), Nearest.GetWorldPos());
             // A candidate is only attached when it is within 0.1, tighter than the 0.5 search
             // radius.
-            if (_iteNumber <= 0.1f)
+            if (Distance <= 0.1f)
             {
                 Attach();
             }
@@ -333,13 +331,13 @@ public class ModuleJoint : MonoBehaviour
         // Turns this whole root about Y so this joint faces against the other. For example, with
         // the root at 30, this joint at 90 and the other at 0, the root goes to 0 + (30 - 90) -
         // 180 = -240.
-        float _iteBetweenAngle = transform.root.eulerAngles.y - Utility.Vector3ToDegree(GetWorldDirection());
-        float _iteOtherAngle = Utility.Vector3ToDegree(OtherJoint.GetWorldDirection()) + _iteBetweenAngle - 180;
-        transform.root.eulerAngles = new Vector3(0f, _iteOtherAngle, 0f);
+        float BetweenAngle = transform.root.eulerAngles.y - Utility.Vector3ToDegree(GetWorldDirection());
+        float RootAngle = Utility.Vector3ToDegree(OtherJoint.GetWorldDirection()) + BetweenAngle - 180;
+        transform.root.eulerAngles = new Vector3(0f, RootAngle, 0f);
         // The offset is taken after rotating, so that the joint point lands exactly on the other
         // joint.
-        Vector3 _iteOffset = transform.root.position - GetWorldPos();
-        transform.root.position = OtherJoint.GetWorldPos() + _iteOffset;
+        Vector3 Offset = transform.root.position - GetWorldPos();
+        transform.root.position = OtherJoint.GetWorldPos() + Offset;
         return true;
     }
     public Vector3 GetWorldPos()
@@ -357,9 +355,9 @@ public class ModuleJoint : MonoBehaviour
             Gizmos.color = Color.yellow;
             Gizmos.DrawLine(transform.position, AbleConnectTo.transform.position);
         }
-        Vector3 _ite_0 = GetWorldPos();
-        Gizmos.DrawWireCube(_ite_0, Vector3.one * 0.05f);
-        Gizmos.DrawLine(_ite_0, _ite_0 + GetWorldDirection() * 0.2f);
+        Vector3 WorldPos = GetWorldPos();
+        Gizmos.DrawWireCube(WorldPos, Vector3.one * 0.05f);
+        Gizmos.DrawLine(WorldPos, WorldPos + GetWorldDirection() * 0.2f);
         // An editor helper: the position snaps to 0.125 steps and the direction to whole units,
         // then the source is cleared so it applies only once.
         if (CopyTransformFrom != null)
