@@ -53,8 +53,6 @@ public class ModuleJoint : MonoBehaviour
             Icon.GetComponent<ModuleJointRenderer>().ConnectedModuleJoint = this;
             RenderObject = Icon.gameObject;
             collider = Icon.GetComponent<Collider>();
-            RenderObject = Icon.gameObject;
-            collider = Icon.GetComponent<Collider>();
         }
         else
         {
