@@ -30,24 +30,21 @@ public class BuildEffect : MonoBehaviour
     }
     private void SpawnEffect()
     {
-        ParticleSystem _prefab = null;
+        ParticleSystem Sparks = null;
         if (!OrangeEffect)
         {
-            _prefab = (ParticleSystem)Instantiate(WeldingPrefabBlue);
+            Sparks = Instantiate(WeldingPrefabBlue);
         }
         else
         {
-            _prefab = (ParticleSystem)Instantiate(WeldingPrefabOrange);
+            Sparks = Instantiate(WeldingPrefabOrange);
         }
-        _prefab.transform.parent = transform;
-        float _x = Random.Range(-Size.x, Size.x);
-        float _y = Random.Range(-Size.y, Size.y);
-        _prefab.transform.localPosition = new Vector3(_x, 0f, _y);
+        Sparks.transform.parent = transform;
+        Sparks.transform.localPosition = new Vector3(Random.Range(-Size.x, Size.x), 0f, Random.Range(-Size.y, Size.y));
         // The integer overload of Random.Range gives 0 to 359 whole degrees.
-        _prefab.transform.localEulerAngles = new Vector3(0f, Random.Range(0, 360), 0f);
-        float _genDuration = Random.Range(MinDuration, MaxDuration);
+        Sparks.transform.localEulerAngles = new Vector3(0f, Random.Range(0, 360), 0f);
         // Each spark lives a random time between MinDuration and MaxDuration before it is
         // destroyed.
-        Destroy(_prefab.gameObject, _genDuration);
+        Destroy(Sparks.gameObject, Random.Range(MinDuration, MaxDuration));
     }
 }
