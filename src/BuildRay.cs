@@ -17,9 +17,8 @@ public class BuildRay : MonoBehaviour
             SelectedModule = null;
             RaycastHit hit;
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            bool _hit = Physics.Raycast(ray, out hit);
 
-            if (_hit && hit.collider.transform.parent != null)
+            if (Physics.Raycast(ray, out hit) && hit.collider.transform.parent != null)
             {
                 ModuleCore MC = hit.collider.transform.parent.GetComponent<ModuleCore>();
                 Debug.Log(MC);

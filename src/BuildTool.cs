@@ -18,8 +18,7 @@ public class BuildTool : MonoBehaviour
 
         RaycastHit hit;
         // The ray starts one unit up, so a module level with the tool is still hit.
-        bool _hit = Physics.Raycast(transform.position + Vector3.up, -Vector3.up, out hit);
-        if (_hit) {
+        if (Physics.Raycast(transform.position + Vector3.up, -Vector3.up, out hit)) {
             ModuleCore core = hit.collider.transform.GetComponentInParent<ModuleCore>();
             if (core != null) {
                 // Finished modules, with BuildProgress at 1 or more, are skipped.
