@@ -72,13 +72,13 @@ public class EditorSystem : MonoBehaviour
 	void Awake()
 	{
 		EditorSystem.Global = this;
-		CenterOfMassIcon = Instantiate(CenterOfMassIcon) as Transform;
-		CenterOfThrustIcon = Instantiate(CenterOfThrustIcon) as Transform;
+		CenterOfMassIcon = Instantiate(CenterOfMassIcon);
+		CenterOfThrustIcon = Instantiate(CenterOfThrustIcon);
 	}
 
 	void Start()
 	{
-		ShipyardRadiusCircle = Instantiate(ShipyardRadiusCirclePrefab) as Transform;
+		ShipyardRadiusCircle = Instantiate(ShipyardRadiusCirclePrefab);
 	}
 
 	void Update()
@@ -294,7 +294,7 @@ public class EditorSystem : MonoBehaviour
 
     public ModuleCore CreatePreviewFor(int ModuleID)
     {
-        ModuleCore PreviewWindow = Instantiate(SpawnWindow.Global.Objects[ModuleID]) as ModuleCore;
+        ModuleCore PreviewWindow = Instantiate(SpawnWindow.Global.Objects[ModuleID]);
         Destroy(PreviewWindow.GetComponent<Gravity>());
         PreviewWindow.MakePreview();
 
@@ -519,7 +519,7 @@ public class EditorSystem : MonoBehaviour
 	[RPC]
 	public void BuildInPos(int PrefabID, int FirstJointIndex, int SecondModuleID, int SecondJointIndex, byte[] ByteIdArray, int ToShipID, int ForFaction)
 	{
-		ModuleCore NewModule = Instantiate(SpawnWindow.Global.Objects[PrefabID]) as ModuleCore;
+		ModuleCore NewModule = Instantiate(SpawnWindow.Global.Objects[PrefabID]);
 
 		NewModule.name = SpawnWindow.Global.Objects[PrefabID].name;
 
@@ -576,13 +576,13 @@ public class EditorSystem : MonoBehaviour
 	[RPC]
 	public void RequestToBuildModuleInOpenSpaceRPC(Vector3 Pos, float Rotation, int PrefabID, int IDForRoot, int IDForDockingport, int ForFaction)
 	{
-		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, Pos, Quaternion.identity) as Rigidbody;
+		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, Pos, Quaternion.identity);
 		ShipRoot.transform.eulerAngles = new Vector3(0f, Rotation, 0f);
 		ShipRoot.GetComponent<ObjectID>().ID = IDForRoot;
 
 		AutoStartOrbiting.ApplyForce(ShipRoot);
 
-		ModuleCore RealModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], Pos, Quaternion.identity) as ModuleCore;
+		ModuleCore RealModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], Pos, Quaternion.identity);
 		RealModule.transform.parent = ShipRoot.transform;
 		RealModule.transform.localEulerAngles = Vector3.zero;
 		RealModule.GetComponent<ObjectID>().ID = IDForDockingport;
@@ -929,7 +929,7 @@ public class EditorSystem : MonoBehaviour
 		if (DebugMassCenter) GameUtility.Global.PlaceCube(ShipOldRigidbody.worldCenterOfMass, Color.blue, 0.5f);
 		if (DebugMassCenter) GameUtility.Global.PlaceCube(ShipOldRigidbody.worldCenterOfMass + ShipOldRigidbody.GetComponent<Rigidbody>().velocity, Color.blue, 0.25f);
 
-		Rigidbody NewShipRigidbody = Instantiate(EmptyShipRootPrefab, Modules[0].transform.position, Modules[0].transform.rotation) as Rigidbody;
+		Rigidbody NewShipRigidbody = Instantiate(EmptyShipRootPrefab, Modules[0].transform.position, Modules[0].transform.rotation);
 		NewShipRigidbody.gameObject.name = "Ship (" + Modules.Length + ")";
 		NewShipRigidbody.GetComponent<ObjectID>().ID = NewObjectID;
 		NewShipRigidbody.GetComponent<NetworkView>().viewID = NewNetworkViewID;
@@ -1047,11 +1047,11 @@ public class EditorSystem : MonoBehaviour
 	public void BuildDockingPortToOtherDockingPort(int OtherDockingPortID, int PrefabID, int IDForRoot, int IDForDockingport)
 	{
 		DockingPort OtherDockingPort = NetworkUtility.FindObjectWithID(OtherDockingPortID).GetComponent<DockingPort>();
-		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, OtherDockingPort.transform.position, OtherDockingPort.transform.rotation) as Rigidbody;
+		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, OtherDockingPort.transform.position, OtherDockingPort.transform.rotation);
 		ShipRoot.velocity = OtherDockingPort.transform.root.GetComponent<Rigidbody>().velocity;
 		ShipRoot.GetComponent<ObjectID>().ID = IDForRoot;
 
-		ModuleCore DockingPortModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], OtherDockingPort.transform.position, OtherDockingPort.transform.rotation) as ModuleCore;
+		ModuleCore DockingPortModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], OtherDockingPort.transform.position, OtherDockingPort.transform.rotation);
 		DockingPortModule.transform.parent = ShipRoot.transform;
 		DockingPortModule.RemovePhysicalComponents();
 

@@ -8,7 +8,7 @@ public class EngineeringBayController : MonoBehaviour
     void Update()
     {
         engineeringBay = null;
-        if ((bool)SelectionManager.Selected)
+        if (SelectionManager.Selected)
         {
             engineeringBay = SelectionManager.Selected.GetComponentInChildren<EngineeringBay>();
         }

@@ -44,7 +44,7 @@ public class ModuleJoint : MonoBehaviour
         ShowRender = NewValue;
         if (NewValue)
         {
-            Transform Icon = (Transform)GameObject.Instantiate(ModuleJointController.Global.ChildPrefab);
+            Transform Icon = GameObject.Instantiate(ModuleJointController.Global.ChildPrefab);
             Icon.transform.parent = transform;
             Icon.localPosition = Position;
             // The icon faces outward along the joint direction, so it must be placed at Position

@@ -12,7 +12,7 @@ public class ModuleJointCreator : MonoBehaviour
 	/// </summary>
 	void Awake ()
 	{
-		ModuleJoint NewJoint = (ModuleJoint)Instantiate(EditorSystem.Global.ModuleJointPrefab, transform.position, transform.rotation);
+		ModuleJoint NewJoint = Instantiate(EditorSystem.Global.ModuleJointPrefab, transform.position, transform.rotation);
 		NewJoint.transform.parent = transform.parent;
 
         NewJoint.NoNeedSubstrate = NoNeedSubstrate;

@@ -183,7 +183,7 @@ public class SpawnWindow : MonoBehaviour
 		
 		GeneratedButtons = new ModuleBuildButton[Objects.Length];
 		for (int i = 0; i < Objects.Length; i++) {
-			GeneratedButtons [i] = Instantiate (IconPrefab) as ModuleBuildButton;
+			GeneratedButtons [i] = Instantiate (IconPrefab);
 			int CategoryId = Objects [i].GetComponent<ModuleCore> ().Category;
 			// A module's Category must be a valid index into Categories.
 			Transform GenerateIn = Categories [CategoryId].Content.transform;

@@ -68,7 +68,7 @@ public class Storage: MonoBehaviour
 
 		if (NewValue == true) {
 				if (ConnectedStorageIcon == null) {
-						ConnectedStorageIcon = GameObject.Instantiate (StorageIconCore.Global.StorageIconPrefab) as StorageIcon;
+						ConnectedStorageIcon = GameObject.Instantiate (StorageIconCore.Global.StorageIconPrefab);
 						ConnectedStorageIcon.transform.SetParent (StorageIconCore.Global.CanvasUI, false);
 						ConnectedStorageIcon.ConnectedStorage = this;
 				}
