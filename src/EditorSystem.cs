@@ -294,26 +294,26 @@ public class EditorSystem : MonoBehaviour
 
     public ModuleCore CreatePreviewFor(int ModuleID)
     {
-        ModuleCore PreviewWindow = Instantiate(SpawnWindow.Global.Objects[ModuleID]);
-        Destroy(PreviewWindow.GetComponent<Gravity>());
-        PreviewWindow.MakePreview();
+        ModuleCore Preview = Instantiate(SpawnWindow.Global.Objects[ModuleID]);
+        Destroy(Preview.GetComponent<Gravity>());
+        Preview.MakePreview();
 
         //Так как в объни нельзя включить коннекторы
-		ShipCore.SetShowJointsOnTransform(true, PreviewWindow.transform);
+		ShipCore.SetShowJointsOnTransform(true, Preview.transform);
 
         // Снимаем выделение с выделенной группы
         SelectionManager.ClearSelection();
 
         // Удаляем радар в объните, он не имеет смысла
-        Radar radar = PreviewWindow.GetComponentInChildren<Radar>();
+        Radar radar = Preview.GetComponentInChildren<Radar>();
         if (radar != null)
         {
             Destroy(radar.gameObject);
         }
         
-        triggerBoundsCheck = PreviewWindow.gameObject.AddComponent<TriggerBoundsCheck>();
+        triggerBoundsCheck = Preview.gameObject.AddComponent<TriggerBoundsCheck>();
 
-        return PreviewWindow;
+        return Preview;
     }
 
 	public void SwitchCenterOfMass()
