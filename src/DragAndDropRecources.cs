@@ -47,7 +47,7 @@ public class DragAndDropRecources : MonoBehaviour
 			ModuleCore Module = HoveredStorageIcon.ConnectedStorage.GetComponent<ModuleCore>();
 			// Every hovered storage must carry a ModuleCore. Faction 0 counts as public and may be
 			// used by anyone.
-			MineOrPublic = Module.isMine || Module.Faction == 0;
+			MineOrPublic = Module.isMine || Module.Faction == ModuleCore.ModuleFaction.Neutral;
 		}
 	// Grab resource
 		if(HoveredResourceIcon != null)

@@ -703,7 +703,7 @@ public class EditorSystem : MonoBehaviour
 				}
 			}
 
-			if (ForModule.isMine || ForModule.Faction == 0)
+			if (ForModule.isMine || ForModule.Faction == ModuleCore.ModuleFaction.Neutral)
 			{
 				if (ConstructionByNPCShipyard != null)
 				{

@@ -24,7 +24,7 @@ public class EngineeringBayController : MonoBehaviour
                 {
                     if (!SelectionManager.HoverModuleCore.IsAsteroid && !SelectionManager.HoverModuleCore.isDebris && !SelectionManager.HoverModuleCore.isRocket)
                     {
-                        if (SelectionManager.HoverModuleCore.isMine || SelectionManager.HoverModuleCore.Faction == 0)
+                        if (SelectionManager.HoverModuleCore.isMine || SelectionManager.HoverModuleCore.Faction == ModuleCore.ModuleFaction.Neutral)
                         {
                             //Check Range
                             float Range = Vector3.Distance(engineeringBay.ArmBase.position, SelectionManager.HoverModuleCore.transform.position);

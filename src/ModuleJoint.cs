@@ -250,7 +250,7 @@ public class ModuleJoint : MonoBehaviour
                     if (!moduleCore.PreviewMode)
                     {
                         // Faction 0 accepts any faction; preview modules skip the check.
-                        if (Candidate.moduleCore.Faction != moduleCore.Faction && Candidate.moduleCore.Faction != 0)
+                        if (Candidate.moduleCore.Faction != moduleCore.Faction && Candidate.moduleCore.Faction != ModuleCore.ModuleFaction.Neutral)
                         {
                             continue;
                         }
