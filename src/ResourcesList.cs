@@ -57,14 +57,14 @@ public class ResourcesList : MonoBehaviour
         tmp.Name = LocalizationCore.GetTextByID(176);
         tmp.Symbol = "C";
         tmp.Density = 1950;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(177);
         tmp.Symbol = "Al";
         tmp.Density = 2700;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
 
@@ -72,77 +72,77 @@ public class ResourcesList : MonoBehaviour
         tmp.Name = LocalizationCore.GetTextByID(178);
         tmp.Symbol = "Si";
         tmp.Density = 2329;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(179);
         tmp.Symbol = "Ag";
         tmp.Density = 10490;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(180);
         tmp.Symbol = "Ti";
         tmp.Density = 4540;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(181);
         tmp.Symbol = "Fe";
         tmp.Density = 7874;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(182);
         tmp.Symbol = "Co";
         tmp.Density = 8900;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(183);
         tmp.Symbol = "Ni";
         tmp.Density = 8908f;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(184);
         tmp.Symbol = "Cu";
         tmp.Density = 8960;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(185);
         tmp.Symbol = "Nb";
         tmp.Density = 8570;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(186);
         tmp.Symbol = "O";
         tmp.Density = 3520;
-        tmp.Type = 0;
+        tmp.Type = ContentTypes.PressurisedLiquid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(187);
         tmp.Symbol = "H";
         tmp.Density = 3520;
-        tmp.Type = 0;
+        tmp.Type = ContentTypes.PressurisedLiquid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(188);
         tmp.Symbol = "Xe";
         tmp.Density = 3520;
-        tmp.Type = 0;
+        tmp.Type = ContentTypes.PressurisedLiquid;
         AllResources.Add(tmp);
 
 
@@ -151,28 +151,28 @@ public class ResourcesList : MonoBehaviour
         tmp.Name = LocalizationCore.GetTextByID(189);
         tmp.Symbol = "Ice";
         tmp.Density = 3520;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(190);
         tmp.Symbol = "C60";
         tmp.Density = 1700;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(191);
         tmp.Symbol = "D";
         tmp.Density = 1110;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
 
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(192);
         tmp.Symbol = "U";
         tmp.Density = 8100;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
         // Indivisible entry: excluded from mass-based mechanics, though it still carries a
         // density.
@@ -181,7 +181,7 @@ public class ResourcesList : MonoBehaviour
         tmp.EngName = "Ammo";
         tmp.Symbol = LocalizationCore.GetTextByID(193);
         tmp.Density = 4000;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         tmp.Indivisible = true;
         AllResources.Add(tmp);
 
@@ -191,7 +191,7 @@ public class ResourcesList : MonoBehaviour
         tmp.Symbol = LocalizationCore.GetTextByID(194);
         tmp.Density = 0f;
         // The only entry with type 2, so lookups for gas (0) or solid (1) never return it.
-        tmp.Type = 2;
+        tmp.Type = ContentTypes.Power;
         tmp.Price = 0.1f;
         AllResources.Add(tmp);
 
@@ -200,14 +200,14 @@ public class ResourcesList : MonoBehaviour
         tmp.EngName = "Food";
         tmp.Symbol = LocalizationCore.GetTextByID(195);
         tmp.Density = 2f;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         AllResources.Add(tmp);
         tmp = new Resource();
         tmp.Name = LocalizationCore.GetTextByID(594);
         tmp.EngName = "Supplies";
         tmp.Symbol = LocalizationCore.GetTextByID(594);
         tmp.Density = 500;
-        tmp.Type = 1;
+        tmp.Type = ContentTypes.Solid;
         tmp.Indivisible = true;
         AllResources.Add(tmp);
 
