@@ -1005,8 +1005,6 @@ public class EditorSystem : MonoBehaviour
 
 	public Vector3 WorldToGridPoint(Vector3 WorldPos)
 	{
-		Vector3 RoundToInt3 = new Vector3(0f, 0f, 0f);
-
 		WorldPos.y = 0f;
 
 		Vector3 LocalPlacementPos = Ship.InverseTransformPoint(WorldPos);
@@ -1014,7 +1012,7 @@ public class EditorSystem : MonoBehaviour
 		LocalPlacementPos = Utility.Vector3Round(LocalPlacementPos, 0.5f);
 
 		// Коррекция центра клетки на четвертинку совпадения клетки модуля и грида
-		LocalPlacementPos -= (RoundToInt3 + new Vector3(0.25f, 0f, 0.25f));
+		LocalPlacementPos -= new Vector3(0.25f, 0f, 0.25f);
 
 		return Ship.TransformPoint(LocalPlacementPos);
 	}
