@@ -18,7 +18,6 @@ public class Electrolyzer : MonoBehaviour {
 	void Update () {
 		// Inputs and outputs are first tried one by one. The calls with true run only when all
 		// four succeeded this frame.
-		bool Combined = true;
 		// When inactive, the flags keep their last values.
 		if (!Active)
 			return;
@@ -58,7 +57,7 @@ public class Electrolyzer : MonoBehaviour {
 			}
 		}
 
-		if ((IceConnected & PowerConnected & Output1Connected & Output2Connected) == Combined) {
+		if (IceConnected & PowerConnected & Output1Connected & Output2Connected) {
 			IceConnector.ConnectedTo.Modify (-ProductionSpeed * Time.deltaTime, true);
 			powerConnector.ConnectedTo.Modify (-PowerConsumption * Time.deltaTime, true);
 			
