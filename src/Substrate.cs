@@ -8,16 +8,16 @@ public class Substrate : MonoBehaviour
     {
         Joints = transform.parent.GetComponentsInChildren<ModuleJoint>();
 
-        bool Hide = false;
+        bool AnyConnected = false;
         foreach (ModuleJoint item in Joints)
         {
             if (item.ConnectedTo != null)
             {
-                Hide = true;
+                AnyConnected = true;
             }
         }
 
         // The renderer is enabled only while at least one joint under the parent is connected.
-        GetComponent<Renderer>().enabled = Hide;
+        GetComponent<Renderer>().enabled = AnyConnected;
     }
 }
