@@ -72,13 +72,13 @@ public class EditorSystem : MonoBehaviour
 	void Awake()
 	{
 		EditorSystem.Global = this;
-		CenterOfMassIcon = Instantiate(CenterOfMassIcon) as Transform;
-		CenterOfThrustIcon = Instantiate(CenterOfThrustIcon) as Transform;
+		CenterOfMassIcon = Instantiate(CenterOfMassIcon);
+		CenterOfThrustIcon = Instantiate(CenterOfThrustIcon);
 	}
 
 	void Start()
 	{
-		ShipyardRadiusCircle = Instantiate(ShipyardRadiusCirclePrefab) as Transform;
+		ShipyardRadiusCircle = Instantiate(ShipyardRadiusCirclePrefab);
 	}
 
 	void Update()
@@ -294,26 +294,26 @@ public class EditorSystem : MonoBehaviour
 
     public ModuleCore CreatePreviewFor(int ModuleID)
     {
-        ModuleCore PreviewWindow = Instantiate(SpawnWindow.Global.Objects[ModuleID]) as ModuleCore;
-        Destroy(PreviewWindow.GetComponent<Gravity>());
-        PreviewWindow.MakePreview();
+        ModuleCore Preview = Instantiate(SpawnWindow.Global.Objects[ModuleID]);
+        Destroy(Preview.GetComponent<Gravity>());
+        Preview.MakePreview();
 
         //Так как в объни нельзя включить коннекторы
-		ShipCore.SetShowJointsOnTransform(true, PreviewWindow.transform);
+		ShipCore.SetShowJointsOnTransform(true, Preview.transform);
 
         // Снимаем выделение с выделенной группы
         SelectionManager.ClearSelection();
 
         // Удаляем радар в объните, он не имеет смысла
-        Radar radar = PreviewWindow.GetComponentInChildren<Radar>();
+        Radar radar = Preview.GetComponentInChildren<Radar>();
         if (radar != null)
         {
             Destroy(radar.gameObject);
         }
         
-        triggerBoundsCheck = PreviewWindow.gameObject.AddComponent<TriggerBoundsCheck>();
+        triggerBoundsCheck = Preview.gameObject.AddComponent<TriggerBoundsCheck>();
 
-        return PreviewWindow;
+        return Preview;
     }
 
 	public void SwitchCenterOfMass()
@@ -519,7 +519,7 @@ public class EditorSystem : MonoBehaviour
 	[RPC]
 	public void BuildInPos(int PrefabID, int FirstJointIndex, int SecondModuleID, int SecondJointIndex, byte[] ByteIdArray, int ToShipID, int ForFaction)
 	{
-		ModuleCore NewModule = Instantiate(SpawnWindow.Global.Objects[PrefabID]) as ModuleCore;
+		ModuleCore NewModule = Instantiate(SpawnWindow.Global.Objects[PrefabID]);
 
 		NewModule.name = SpawnWindow.Global.Objects[PrefabID].name;
 
@@ -576,13 +576,13 @@ public class EditorSystem : MonoBehaviour
 	[RPC]
 	public void RequestToBuildModuleInOpenSpaceRPC(Vector3 Pos, float Rotation, int PrefabID, int IDForRoot, int IDForDockingport, int ForFaction)
 	{
-		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, Pos, Quaternion.identity) as Rigidbody;
+		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, Pos, Quaternion.identity);
 		ShipRoot.transform.eulerAngles = new Vector3(0f, Rotation, 0f);
 		ShipRoot.GetComponent<ObjectID>().ID = IDForRoot;
 
 		AutoStartOrbiting.ApplyForce(ShipRoot);
 
-		ModuleCore RealModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], Pos, Quaternion.identity) as ModuleCore;
+		ModuleCore RealModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], Pos, Quaternion.identity);
 		RealModule.transform.parent = ShipRoot.transform;
 		RealModule.transform.localEulerAngles = Vector3.zero;
 		RealModule.GetComponent<ObjectID>().ID = IDForDockingport;
@@ -703,7 +703,7 @@ public class EditorSystem : MonoBehaviour
 				}
 			}
 
-			if (ForModule.isMine || ForModule.Faction == 0)
+			if (ForModule.isMine || ForModule.Faction == ModuleCore.ModuleFaction.Neutral)
 			{
 				if (ConstructionByNPCShipyard != null)
 				{
@@ -929,7 +929,7 @@ public class EditorSystem : MonoBehaviour
 		if (DebugMassCenter) GameUtility.Global.PlaceCube(ShipOldRigidbody.worldCenterOfMass, Color.blue, 0.5f);
 		if (DebugMassCenter) GameUtility.Global.PlaceCube(ShipOldRigidbody.worldCenterOfMass + ShipOldRigidbody.GetComponent<Rigidbody>().velocity, Color.blue, 0.25f);
 
-		Rigidbody NewShipRigidbody = Instantiate(EmptyShipRootPrefab, Modules[0].transform.position, Modules[0].transform.rotation) as Rigidbody;
+		Rigidbody NewShipRigidbody = Instantiate(EmptyShipRootPrefab, Modules[0].transform.position, Modules[0].transform.rotation);
 		NewShipRigidbody.gameObject.name = "Ship (" + Modules.Length + ")";
 		NewShipRigidbody.GetComponent<ObjectID>().ID = NewObjectID;
 		NewShipRigidbody.GetComponent<NetworkView>().viewID = NewNetworkViewID;
@@ -1005,8 +1005,6 @@ public class EditorSystem : MonoBehaviour
 
 	public Vector3 WorldToGridPoint(Vector3 WorldPos)
 	{
-		Vector3 RoundToInt3 = new Vector3(0f, 0f, 0f);
-
 		WorldPos.y = 0f;
 
 		Vector3 LocalPlacementPos = Ship.InverseTransformPoint(WorldPos);
@@ -1014,7 +1012,7 @@ public class EditorSystem : MonoBehaviour
 		LocalPlacementPos = Utility.Vector3Round(LocalPlacementPos, 0.5f);
 
 		// Коррекция центра клетки на четвертинку совпадения клетки модуля и грида
-		LocalPlacementPos -= (RoundToInt3 + new Vector3(0.25f, 0f, 0.25f));
+		LocalPlacementPos -= new Vector3(0.25f, 0f, 0.25f);
 
 		return Ship.TransformPoint(LocalPlacementPos);
 	}
@@ -1047,11 +1045,11 @@ public class EditorSystem : MonoBehaviour
 	public void BuildDockingPortToOtherDockingPort(int OtherDockingPortID, int PrefabID, int IDForRoot, int IDForDockingport)
 	{
 		DockingPort OtherDockingPort = NetworkUtility.FindObjectWithID(OtherDockingPortID).GetComponent<DockingPort>();
-		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, OtherDockingPort.transform.position, OtherDockingPort.transform.rotation) as Rigidbody;
+		Rigidbody ShipRoot = Instantiate(EmptyShipRootPrefab, OtherDockingPort.transform.position, OtherDockingPort.transform.rotation);
 		ShipRoot.velocity = OtherDockingPort.transform.root.GetComponent<Rigidbody>().velocity;
 		ShipRoot.GetComponent<ObjectID>().ID = IDForRoot;
 
-		ModuleCore DockingPortModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], OtherDockingPort.transform.position, OtherDockingPort.transform.rotation) as ModuleCore;
+		ModuleCore DockingPortModule = Instantiate(SpawnWindow.Global.Objects[PrefabID], OtherDockingPort.transform.position, OtherDockingPort.transform.rotation);
 		DockingPortModule.transform.parent = ShipRoot.transform;
 		DockingPortModule.RemovePhysicalComponents();
 
