@@ -130,7 +130,7 @@ public class Asteroid2 : MonoBehaviour
         {
           Vector3 InstantiatePos = transform.position + new Vector3(i, 0, k);
         
-          Transform Instantiated = (Transform)Instantiate(BlockPrefab, InstantiatePos, transform.rotation);
+          Transform Instantiated = Instantiate(BlockPrefab, InstantiatePos, transform.rotation);
           Instantiated.parent = transform;
           
           RenderBlocks[i, k] = Instantiated;

@@ -71,7 +71,7 @@ public class AsteroidSpawnerOrbital : MonoBehaviour
     {
         int PrefabID = PickPrefab(Prefabs, Small);
         AsteroidMineral Prefab = Prefabs[PrefabID].GetComponent<AsteroidMineral>();
-        AsteroidMineral NewAsteroid = Instantiate(Prefab, Pos, Quaternion.Euler(0, Random.Range(0, 360f), 0)) as AsteroidMineral;
+        AsteroidMineral NewAsteroid = Instantiate(Prefab, Pos, Quaternion.Euler(0, Random.Range(0, 360f), 0));
         NewAsteroid.PrefabID = PrefabID;
         NewAsteroid.Small = Small;
         NewAsteroid.Radius = Prefab.Radius * Scale * Random.Range(0.7f, 1.3f);

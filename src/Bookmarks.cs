@@ -121,7 +121,7 @@ public class Bookmarks : MonoBehaviour {
 	}
 
 	public void AddToFavourites() {
-		Transform fav = Instantiate(ServerPrefab) as Transform;
+		Transform fav = Instantiate(ServerPrefab);
 		fav.SetParent(MainHost, false);
 		fav.GetComponent<Toggle>().group = MainToggle;
 		
@@ -138,7 +138,7 @@ public class Bookmarks : MonoBehaviour {
 	public void LoadToFavourites() {
 		if (Servers.Count > 0) {
 			for (int i = 0; i < Servers.Count; i++) {
-				Transform fav = Instantiate(ServerPrefab) as Transform;
+				Transform fav = Instantiate(ServerPrefab);
 				// Passing false keeps the prefab's local layout under the UI parent.
 				fav.SetParent(MainHost, false);
 				fav.GetComponent<Toggle>().group = MainToggle;

@@ -173,7 +173,7 @@ public class Cannon : Weapon {
         }
 
         Vector3 CurrentPoint = transform.TransformPoint(BarrelPoints[BarrelIndex]);        
-        Rigidbody ProjectileInstance = (Rigidbody)Instantiate(Projectile, CurrentPoint, transform.rotation);
+        Rigidbody ProjectileInstance = Instantiate(Projectile, CurrentPoint, transform.rotation);
         Projectile projectile = ProjectileInstance.GetComponent<Projectile>();
         projectile.LaunchedFrom = transform.root;
         projectile.Lifetime = ProjectileLifetime;
@@ -196,7 +196,7 @@ public class Cannon : Weapon {
         Proj.Damage *= Quality;
 
         transform.root.GetComponent<Rigidbody>().AddForceAtPosition(-transform.forward * RecoilForce, transform.position);
-        Transform FireEffectInstance = (Transform)Instantiate(FireEffect, CurrentPoint, transform.rotation);
+        Transform FireEffectInstance = Instantiate(FireEffect, CurrentPoint, transform.rotation);
         FireEffectInstance.parent = transform;
         GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip);
         ProjectileInstance.GetComponent<ObjectID>().ID = ObjectID;

@@ -31,13 +31,13 @@ public class CinematicDistruction : MonoBehaviour
     void MiniExplode() {
         // Needs at least one module; an empty array makes this index invalid.
         int randomIndex = Random.Range(0, AllModules.Length);
-        Rigidbody _new = (Rigidbody)Instantiate(MiniExplosionPrefab, AllModules[randomIndex].transform.position + new Vector3(0, 3, 0), Quaternion.identity);
+        Rigidbody _new = Instantiate(MiniExplosionPrefab, AllModules[randomIndex].transform.position + new Vector3(0, 3, 0), Quaternion.identity);
         // Explosions take the object's velocity so they move along with it.
         _new.velocity = GetComponent<Rigidbody>().velocity;
     }
 
     void Large() {
-        Rigidbody _new = (Rigidbody)Instantiate(LargeExplosionPrefab, transform.position + new Vector3(0, 3, 0), Quaternion.identity);
+        Rigidbody _new = Instantiate(LargeExplosionPrefab, transform.position + new Vector3(0, 3, 0), Quaternion.identity);
         _new.velocity = GetComponent<Rigidbody>().velocity;
 
         Destroy(gameObject);

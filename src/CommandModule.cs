@@ -119,7 +119,7 @@ public class CommandModule : MonoBehaviour
 		{
 			if (capturingStationGUI == null) 
 			{
-				capturingStationGUI = (CapturingStationGUI)Instantiate (GameGUI.Global.CapturingStationGUIPrefab);
+				capturingStationGUI = Instantiate (GameGUI.Global.CapturingStationGUIPrefab);
 				capturingStationGUI.transform.SetParent (GameGUI.Global.CanvasRoot, false);
 			}
 			capturingStationGUI.transform.position = GameUtility.WorldToScreenPoint (CapturingCommandModule.transform.position);
@@ -127,7 +127,7 @@ public class CommandModule : MonoBehaviour
 
 			if (CaptureRadiusCircle == null) 
 			{
-				CaptureRadiusCircle = (Transform)Instantiate (GameGUI.Global.CaptureRadiusCirclePrefab);
+				CaptureRadiusCircle = Instantiate (GameGUI.Global.CaptureRadiusCirclePrefab);
 			}
 			CaptureRadiusCircle.position = CapturingCommandModule.transform.position;
 

@@ -56,7 +56,7 @@ public class Connector : MonoBehaviour {
         {
             if (ConnectorRendererInstance == null)
             {
-                ConnectorRendererInstance = Instantiate(ConnectorCore.Global.ConnectorRendererPrefab) as ConnectorRenderer;
+                ConnectorRendererInstance = Instantiate(ConnectorCore.Global.ConnectorRendererPrefab);
                 ConnectorRendererInstance.transform.parent = transform;
                 ConnectorRendererInstance.transform.localPosition = LocalPos;
                 ConnectorRendererInstance.transform.localEulerAngles = new Vector3(90,0,0);

@@ -116,7 +116,7 @@ public class CoreAI : MonoBehaviour, ISaveLoad
             {
                 // The finder is created once and parented to the ship so it moves with it. Turning
                 // AI control off destroys it.
-                aITargetFinder = Instantiate(AIController.Global.AITargetFinderPrefab, transform.position, transform.rotation) as AITargetFinder;
+                aITargetFinder = Instantiate(AIController.Global.AITargetFinderPrefab, transform.position, transform.rotation);
                 aITargetFinder.transform.parent = transform;
             }
         }

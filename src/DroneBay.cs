@@ -31,7 +31,7 @@ public class DroneBay : MonoBehaviour {
 
 	[RPC] public void CreateDrone(int ObjectID, NetworkViewID networkViewID) {
 		if (AssignedDrone != null) return; // this peer has the bay's drone already
-		AssignedDrone = Instantiate(DronePrefab, transform.position, transform.rotation) as Builder;
+		AssignedDrone = Instantiate(DronePrefab, transform.position, transform.rotation);
 		AssignedDrone.transform.parent = transform;
 		AssignedDrone.AssignedBay = transform;
 

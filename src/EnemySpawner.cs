@@ -311,7 +311,7 @@ public class EnemySpawner : MonoBehaviour
 
 	public void CreateWarpEffect (Vector3 SpawnPos, Vector3 Velocity) 
 	{
-		GameObject warpOut = (GameObject)Instantiate (WarpOutEffect, SpawnPos, Quaternion.identity);
+		GameObject warpOut = Instantiate (WarpOutEffect, SpawnPos, Quaternion.identity);
 		warpOut.GetComponent <Rigidbody>().velocity = Velocity;
 	}
 

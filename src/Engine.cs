@@ -214,7 +214,7 @@ public class Engine : MonoBehaviour, ISaveLoad
 
             if (visualEffect != null && visualEffectInstance == null && moduleCore.GetIsVisible()) // Spawn Visual Effect
             {
-                visualEffectInstance = (EngineEffectController)Instantiate(visualEffect);
+                visualEffectInstance = Instantiate(visualEffect);
                 visualEffectInstance.engine = this;
                 visualEffectInstance.transform.parent = this.transform;
                 visualEffectInstance.transform.localEulerAngles = Vector3.zero;

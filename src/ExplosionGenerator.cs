@@ -14,17 +14,17 @@ public class ExplosionGenerator : MonoBehaviour
 	/// </summary>
 	void Start () 
 	{
-		ExplosionWave NewWave = Instantiate(WavePrefab, transform.position, Quaternion.identity) as ExplosionWave;
+		ExplosionWave NewWave = Instantiate(WavePrefab, transform.position, Quaternion.identity);
 		NewWave.SetEnergy(Energy);
 
 		if (VisualPrefab != null)
 		{
-			ExplosionVisualEffect NewVisual = Instantiate(VisualPrefab, transform.position, Quaternion.identity) as ExplosionVisualEffect;
+			ExplosionVisualEffect NewVisual = Instantiate(VisualPrefab, transform.position, Quaternion.identity);
 			NewVisual.SetSize(Energy * 0.2f);
 		}
 		if (VisualPrefab2 != null)
 		{
-			GameObject NewVisual = Instantiate(VisualPrefab2, transform.position, Quaternion.identity) as GameObject;
+			GameObject NewVisual = Instantiate(VisualPrefab2, transform.position, Quaternion.identity);
 			// Parented here, so it moves with this object and is destroyed with it.
 			NewVisual.transform.parent = transform;
 		}

@@ -303,7 +303,7 @@ public class GameUtility : MonoBehaviour
     {
         // A debug marker; the material access creates a per-instance copy, so the colour change
         // affects only this cube.
-        Transform CubeInstance = (Transform)Instantiate(GameManager.Global.NetworkPosDebugPrefabA);
+        Transform CubeInstance = Instantiate(GameManager.Global.NetworkPosDebugPrefabA);
         CubeInstance.position = Position;
         CubeInstance.localScale = Vector3.one*Size;
         CubeInstance.GetComponent<MeshRenderer>().material.color = color;

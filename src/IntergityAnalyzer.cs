@@ -72,7 +72,7 @@ public class IntergityAnalyzer : MonoBehaviour
 
 	void DetachObjectGroup (Transform[] Objects)
 	{
-		Transform Newbie = Instantiate(RigidbodyPrefab) as Transform;
+		Transform Newbie = Instantiate(RigidbodyPrefab);
 		Vector3 CenterOfMass = GetCenterOfMass (Objects);
 		Newbie.position = CenterOfMass;
 

@@ -140,7 +140,7 @@ public class Laser : Weapon
 						}
 						
 						if(ImpactDamageEffectInstance == null){
-							ImpactDamageEffectInstance = Instantiate(ImpactDamageEffectPrefab) as Transform;
+							ImpactDamageEffectInstance = Instantiate(ImpactDamageEffectPrefab);
 						}
 						
 						if(ImpactDamageEffectInstance != null){

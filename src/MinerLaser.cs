@@ -26,7 +26,7 @@ public class MinerLaser : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Replaces the prefab reference with its own child instance, so Start must run only once.
-		VisualEffect = Instantiate(VisualEffect) as ParticleSystem;
+		VisualEffect = Instantiate(VisualEffect);
 		VisualEffect.transform.parent = transform;
 		VisualEffect.transform.localPosition = new Vector3(0, 0.2f, 0);
 		VisualEffect.transform.localEulerAngles = new Vector3(0, 180, 0);

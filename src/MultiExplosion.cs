@@ -24,7 +24,7 @@ public class MultiExplosion : MonoBehaviour
 		float RandomZ = Random.Range(-AreaSize, AreaSize);
 		Vector3 SpawnPos = transform.position + new Vector3(RandomX, 0, RandomZ);
 
-        ExplosionVisualEffect Instance = Instantiate(Prefab, SpawnPos, Quaternion.identity) as ExplosionVisualEffect;
+        ExplosionVisualEffect Instance = Instantiate(Prefab, SpawnPos, Quaternion.identity);
         Instance.SetSize(Random.Range(0.2f,0.8f));
 		
 		CountCurrent++;

@@ -32,7 +32,7 @@ public class NetworkUtility : MonoBehaviour
   
   public static int GetIdCount(GameObject ForPrefab)
   {
-    GameObject Clone = (GameObject)Instantiate(ForPrefab, new Vector3(10000, 10000, 10000), Quaternion.identity);
+    GameObject Clone = Instantiate(ForPrefab, new Vector3(10000, 10000, 10000), Quaternion.identity);
     
     ObjectID[] AllIds = Clone.GetComponentsInChildren<ObjectID>();
     
@@ -124,7 +124,7 @@ public class NetworkUtility : MonoBehaviour
   [RPC]
   void InstantiateShipForClients(int PrefabID, Vector3 Position, byte[] ByteIdArray)
   {
-    GameObject Clone = (GameObject)Instantiate(RegisteredPrefabs[PrefabID], Position, Quaternion.identity);
+    GameObject Clone = Instantiate(RegisteredPrefabs[PrefabID], Position, Quaternion.identity);
     
     int[] IdArray = ByteConvertor.BytesToIntArray(ByteIdArray);
     

@@ -32,7 +32,7 @@ public class PerformanceTester : MonoBehaviour
                     // in X and Z.
                     Vector3 Pos = Obj.position + new Vector3(i * 10, 0, j * 10) + new Vector3(10, 0, 10);
                     Quaternion Rot = Quaternion.Euler(0, Random.Range(0, 360), 0);
-                    Transform New = (Transform)Instantiate(Obj, Pos, Rot);
+                    Transform New = Instantiate(Obj, Pos, Rot);
                     AutoStartOrbiting.ApplyForce(New.GetComponent<Rigidbody>());
 
                     Destroy(New.GetComponent<OrbitTrajectory>());
@@ -100,7 +100,7 @@ public class PerformanceTester : MonoBehaviour
             // squared box colliders.
             Vector3 Origin = new Vector3(3000,0,0);
             Vector3 Pos = Origin + new Vector3(10, 0, 0) * i;
-            Transform New = (Transform)Instantiate(RootPrefab, Pos, Quaternion.identity);
+            Transform New = Instantiate(RootPrefab, Pos, Quaternion.identity);
 
             for (int j = 0; j < LoopSizeOfSubobjects; j++)
             {

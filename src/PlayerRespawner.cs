@@ -77,7 +77,7 @@ public class PlayerRespawner : MonoBehaviour
         else {
             Place = new Vector3(3000, 0, 0);
         }
-        SpawnBeacon = (Transform)Instantiate(SpawnBeaconPrefab, Place, Quaternion.identity);
+        SpawnBeacon = Instantiate(SpawnBeaconPrefab, Place, Quaternion.identity);
     }
 
     public void CreateNewShip()

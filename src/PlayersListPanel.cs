@@ -30,7 +30,7 @@ public class PlayersListPanel : MonoBehaviour
     
     for(int i = 0; i < NetworkPlayerList.Global.Players.Count; i++)
     {
-      PlayerLinePanel NewPlayerLine = (PlayerLinePanel)Instantiate(PlayerLinePrefab);
+      PlayerLinePanel NewPlayerLine = Instantiate(PlayerLinePrefab);
       
       NewPlayerLine.transform.SetParent(ContentGroup, false);
       

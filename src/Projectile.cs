@@ -48,7 +48,7 @@ public class Projectile : MonoBehaviour {
             Vector3 HitPoint = Hit.point;
             // Assumes every hit root has a Rigidbody.
             Rigidbody HitRoot = Hit.transform.root.GetComponent<Rigidbody>();
-            Rigidbody hitEffectInst = (Rigidbody)Instantiate(ImpactEffect, HitPoint, Quaternion.identity);
+            Rigidbody hitEffectInst = Instantiate(ImpactEffect, HitPoint, Quaternion.identity);
             hitEffectInst.transform.LookAt(HitPoint + Hit.normal);
             hitEffectInst.velocity = HitRoot.velocity;
 

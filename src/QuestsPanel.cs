@@ -21,7 +21,7 @@ public class QuestsPanel : MonoBehaviour
         if (ConnectedTo.AvailableQuests == null) return;
         foreach (QuestsHolder.Quest Quest in ConnectedTo.AvailableQuests)
         {
-            Text NewLine = Instantiate(QuestLinePrefab) as Text;
+            Text NewLine = Instantiate(QuestLinePrefab);
             NewLine.transform.SetParent(ContentGroup, false);
             NewLine.text = ResourcesList.Global.GetName(Quest.ResourceID) + " x" + Quest.Amount + " - " + Quest.Reward + " " + LocalizationCore.GetTextByID(581);
             CreatedLines.Add(NewLine);

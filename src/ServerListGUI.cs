@@ -76,7 +76,7 @@ public class ServerListGUI : MonoBehaviour
 
     public void AddServerInList(gameserveritem_t NewlyAddedServer)
     {
-        ServerListItemGUI Item = (ServerListItemGUI)Instantiate(ItemPrefab);
+        ServerListItemGUI Item = Instantiate(ItemPrefab);
 
         Item.transform.SetParent(Holder, false);
         InstantiatedItems.Add(Item);
@@ -106,7 +106,7 @@ public class ServerListGUI : MonoBehaviour
     {
         for (int i = 0; i < 20; i++)
         {
-            ServerListItemGUI Item = (ServerListItemGUI)Instantiate(ItemPrefab);
+            ServerListItemGUI Item = Instantiate(ItemPrefab);
 
             Item.transform.SetParent(Holder, false);
             InstantiatedItems.Add(Item);

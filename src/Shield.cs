@@ -26,7 +26,7 @@ public class Shield : MonoBehaviour
     private void OnCollisionEnter(Collision collision)
     {
         // The effect is reset to the shield parent origin, then turned toward the hitting object.
-        Transform Ob = Instantiate(ImpactEffectPrefab) as Transform;
+        Transform Ob = Instantiate(ImpactEffectPrefab);
         Ob.parent = ShieldCollider.parent;
         Ob.localEulerAngles = Vector3.zero;
         Ob.localPosition = Vector3.zero;

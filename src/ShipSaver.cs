@@ -609,7 +609,7 @@ public class ShipSaver : MonoBehaviour
 		//Root
 
 		object[] RootData=(object[])ShipData[0];
-		GameObject SpawnedRoot= Instantiate(ShipRootPrefab) as GameObject;
+		GameObject SpawnedRoot= Instantiate(ShipRootPrefab);
 
 		SaveLoadCore.LoadRigidbody(SpawnedRoot.GetComponent<Rigidbody>(),RootData);
 
@@ -631,7 +631,7 @@ public class ShipSaver : MonoBehaviour
 			int PrefabID=(int)OneModuleRecord[3];
 			
 			Transform PrefabForSpawn=SpawnWindow.Global.Objects[PrefabID].transform;
-			Transform SpawnedModule=Instantiate(PrefabForSpawn,Position,Rotation) as Transform;
+			Transform SpawnedModule=Instantiate(PrefabForSpawn,Position,Rotation);
 			SpawnedModule.parent=SpawnedRoot.transform;
 			SpawnedModule.name=PrefabForSpawn.name;
 			

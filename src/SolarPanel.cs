@@ -89,7 +89,7 @@ public class SolarPanel : MonoBehaviour
 
             for (int i = 0; i < NumberOfSegments; i++)
             {
-                Transform Segment = Instantiate(SegmentPrefab) as Transform;
+                Transform Segment = Instantiate(SegmentPrefab);
                 float Sign = 1;
 
                 if(i % 2 == 0)

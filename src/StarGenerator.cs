@@ -29,7 +29,7 @@ public class StarGenerator : MonoBehaviour
 		{
 			Vector3 Pos = new Vector3(UnityEngine.Random.Range(-10f, 10f), 0, UnityEngine.Random.Range(-10f, 10f));
 
-			Transform star = (Transform)Instantiate(Star, Pos, Quaternion.identity);
+			Transform star = Instantiate(Star, Pos, Quaternion.identity);
 			star.parent = transform;
             float RandomValue = UnityEngine.Random.value;
             // The curve maps a uniform 0 to 1 value to a scale; MinScale and MaxScale are not

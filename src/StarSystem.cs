@@ -79,7 +79,7 @@ public class StarSystem : MonoBehaviour {
 
 	public void GenerateSectorsGUI () {
 		for (int i = 0; i < Sectors.Length; i++) {
-			SectorGUI NewGUI = Instantiate (SectorGUIPrefab) as SectorGUI;
+			SectorGUI NewGUI = Instantiate (SectorGUIPrefab);
 			NewGUI.transform.SetParent (GameGUI.Global.CanvasRoot, false);
 			NewGUI.AssignedSectorID = i;
 		}

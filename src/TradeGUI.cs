@@ -40,7 +40,7 @@ public class TradeGUI : MonoBehaviour
 
         for (int i = 0; i < ConnectedTradeManager.BuyOrders.Count; i++)
         {
-            TradeFieldGUI newObj = Instantiate(TradeFieldPrefab) as TradeFieldGUI;
+            TradeFieldGUI newObj = Instantiate(TradeFieldPrefab);
             newObj.transform.SetParent(RootBuy, false);
 
             newObj.ConnectedTradeManager = ConnectedTradeManager;

@@ -54,7 +54,7 @@ public class TurretController : MonoBehaviour
 
     void Start()
     {
-        TurretRendererInstance = Instantiate(WeaponInput.Global.TurretRendererPrefab) as TurretRangeVisualizer;
+        TurretRendererInstance = Instantiate(WeaponInput.Global.TurretRendererPrefab);
         TurretRendererInstance.TurretClass = this;
         TurretRendererInstance.Render();
 
@@ -219,7 +219,7 @@ public class TurretController : MonoBehaviour
         {
             if (TurretTargetRendererInstance == null)
             {
-                TurretTargetRendererInstance = Instantiate(WeaponInput.Global.TurretTargetRendererPrefab) as TurretTargetRenderer;
+                TurretTargetRendererInstance = Instantiate(WeaponInput.Global.TurretTargetRendererPrefab);
                 TurretTargetRendererInstance.ConnectedTurret = this;
             }
         }

@@ -175,7 +175,7 @@ public class WarpDrive : MonoBehaviour {
                 t.GetComponent<Rigidbody>().position = ArrivalPos + rootOffset;
                 t.GetComponent<Rigidbody>().velocity = TargetVelocity;
             }
-            GameObject arrivalEffect = Instantiate(ArrivalEffectPrefab, ArrivalPos, Quaternion.identity) as GameObject;
+            GameObject arrivalEffect = Instantiate(ArrivalEffectPrefab, ArrivalPos, Quaternion.identity);
             arrivalEffect.transform.LookAt(ArrivalPos + PushDirection);
             arrivalEffect.GetComponent<Rigidbody>().velocity = TargetVelocity;
         }

@@ -116,7 +116,7 @@ public class WaypointsSystem : MonoBehaviour {
 
 	[RPC]
 	public void CreateWaypointAnswer(Vector3 Position, Vector3 LookAt, int ObjectID, NetworkViewID networkViewID) {
-		GameObject obj = Instantiate(AIController.Global.WaypointObjectPrefab, Position, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(AIController.Global.WaypointObjectPrefab, Position, Quaternion.identity);
 		obj.transform.LookAt(LookAt);
 		AutoStartOrbiting.ApplyForce(obj.GetComponent<Rigidbody>());
 		// The waypoint is queued before its fields are set.

@@ -18,7 +18,7 @@ public class WeaponAttacher : MonoBehaviour {
         EditorSystem.Global.StopPlacement();
         StopPlacement();
 
-        PreviewObject = Instantiate(SpawnWindow.Global.Objects[ModuleID]) as ModuleCore;
+        PreviewObject = Instantiate(SpawnWindow.Global.Objects[ModuleID]);
 
         PreviewObject.MakePreview();
     }

@@ -168,7 +168,7 @@ public class WorldCreator : MonoBehaviour {
 
 	void CreateStar(){
 
-		StarSystemClass.Planets [0] = Instantiate (StarPrefab) as Planet;
+		StarSystemClass.Planets [0] = Instantiate (StarPrefab);
 
 		StarSystemClass.Planets [0].Radius = 200;
 		StarSystemClass.Planets [0].Density = 0.05f;
@@ -217,7 +217,7 @@ public class WorldCreator : MonoBehaviour {
 				if (i > 3)
 					CurrentOrbitRadius = OrbitsMargin + DistanceBetweenOrbits * (i + 1);
 
-				Planet NewPlanet = Instantiate(PlanetPrefab) as Planet;
+				Planet NewPlanet = Instantiate(PlanetPrefab);
 				NewPlanet.Index = i;
 				NewPlanet.name = "Planet " + i;
 				NewPlanet.Name = "Planet " + i;
@@ -332,7 +332,7 @@ public class WorldCreator : MonoBehaviour {
 				if (IsSecondHalf && Random.value > 0.5f)
 					ThisIsGasGiant = true;
 				
-				Planet NewPlanet = Instantiate(PlanetPrefab, NewPos, Quaternion.identity) as Planet;
+				Planet NewPlanet = Instantiate(PlanetPrefab, NewPos, Quaternion.identity);
 
 				NewPlanet.Index = i;
 				NewPlanet.name = "Planet " + i;
@@ -361,7 +361,7 @@ public class WorldCreator : MonoBehaviour {
 					Vector3 MoonStartPoint = GetRandomPointInDiskButKeepDistance (NewPlanet.transform.position, 300, 600, MoonsPoints,500);
 					MoonsPoints.Add (MoonStartPoint);
 
-					Planet NewMoon = Instantiate(PlanetPrefab, MoonStartPoint, Quaternion.identity) as Planet;
+					Planet NewMoon = Instantiate(PlanetPrefab, MoonStartPoint, Quaternion.identity);
 					NewMoon.Radius = Random.Range (20, 40);//Use LoadedRadius instead if not generated
 					NewMoon.SatelliteOf = i;
 					NewMoon.UpdateParameters (false);
@@ -675,7 +675,7 @@ public class WorldCreator : MonoBehaviour {
 		}
 
 		for (int i = 1; i < Planets; i++) {
-			Planet NewPlanet = Instantiate (PlanetPrefab) as Planet;
+			Planet NewPlanet = Instantiate (PlanetPrefab);
 			NewPlanet.Load ((object[])PlanetsSaves [i], false);
 			NewPlanet.Index = i;
 			NewPlanet.name = "Planet " + i;
@@ -696,7 +696,7 @@ public class WorldCreator : MonoBehaviour {
 			int AsteroidID = (int)AsteroidSaveData [3];
 			if (!(bool)AsteroidSaveData [6]) {
 				AsteroidMineral AsteroidPrefab = AsteroidGenerator.AsteroidPrefabs[AsteroidID].GetComponent<AsteroidMineral>();
-				AsteroidMineral NewAsteroid = Instantiate (AsteroidPrefab) as AsteroidMineral;
+				AsteroidMineral NewAsteroid = Instantiate (AsteroidPrefab);
 				NewAsteroid.name = "Asteroid " + i;
 				// The rigidbody state is applied before the asteroid's own Load.
 				SaveLoadCore.LoadRigidbody (NewAsteroid.GetComponent<Rigidbody> (), (object[])AsteroidsData [i * 2]);
@@ -706,7 +706,7 @@ public class WorldCreator : MonoBehaviour {
 				LoadedAsteroids [i] = NewAsteroid.gameObject;
 			} else {
 				AsteroidMineral AsteroidPrefab = AsteroidSpawnerStatic.AsteroidsPrefabs[AsteroidID].GetComponent<AsteroidMineral>();
-				AsteroidMineral NewAsteroid = Instantiate (AsteroidPrefab) as AsteroidMineral;
+				AsteroidMineral NewAsteroid = Instantiate (AsteroidPrefab);
 				NewAsteroid.name = "Asteroid " + i + " (Static)";
 				SaveLoadCore.LoadRigidbody (NewAsteroid.GetComponent<Rigidbody> (), (object[])AsteroidsData [i * 2]);
 				NewAsteroid.Load (AsteroidSaveData);
