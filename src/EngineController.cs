@@ -115,8 +115,8 @@ public class EngineController : MonoBehaviour
     public void SwitchStabilizerRPC (bool ToState)
     {
         NetworkView NetView = GetComponent<NetworkView>();
-        // The bool cast tests for a missing NetworkView, in which case the call does nothing.
-        if ((bool)NetView)
+        // A missing NetworkView tests false, in which case the call does nothing.
+        if (NetView)
             NetView.RPC("SwitchStabilizer", RPCMode.All, ToState);
     }
 

@@ -233,7 +233,7 @@ public class Grabber : MonoBehaviour , ISaveLoad {
 
 		// Slot 0 is read back into AutoGrab: on while something is held, so the loaded grabber
 		// catches it again, or while AutoGrab is on.
-		data [0] = (bool)(FixedJointClass) || AutoGrab;
+		data [0] = FixedJointClass || AutoGrab;
 		data [1] = Open;
 
 		return (data);
